@@ -1,0 +1,18 @@
+using UnityEngine;
+using JumpConstants = BattleGrid.JumpConstants;
+
+/// <summary>
+/// Kinds of battle objective.
+/// </summary>
+public enum BattleTypeID
+{
+	regularBattle,
+	rangeFort,
+	ambush,
+	surviveXTurns,
+	escapeToPointX,
+	assassinateThingY,
+	mineAllMines,
+	tunnel,
+	finalBattle
+}

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public class CSVManager : MonoBehaviour
+{
+    private List<string> strings = new List<string>();
+
+    public List<string> ReadLines(string filePath)
+    {
+        List<string> res = new List<string>();//Setup reader
+
+        string line;
+
+        StreamReader r = new StreamReader(filePath);//Read line by line and add to list
+        while ((line = r.ReadLine()) != null)
+        {
+            res.Add(line);
+        }
+
+        r.Close();//Close reader to free resources
+
+        return res;
+    }
+
+    /// <summary>
+    /// A field that starts with a quote is joined with the following fields up to the next one
+    /// containing a quote, and then every quote is removed.
+    /// </summary>
+    public string[] SplitLine(string str)//Splits a line into its comma separated values
+    {
+        char[] charSeparator = new char[] { ',' };// and store it in an array with ',' sign as separator
+        string[] sArr = str.Split(charSeparator, System.StringSplitOptions.None);//Split each string in an array with the ',' sign as a separator
+
+        for (int i = 0; i < sArr.Length; i++)//Add the commas back for line items with multiple properties
+        {
+            // The first field is never joined, even when it starts with a quote.
+            if (i > 0 && sArr[i].Length > 0 && sArr[i].Substring(0, 1) == "\"")//Check only elements that starts with \" till the array ends
+            {
+                // The joined pieces stay in the array as well, so a quoted comma gives extra
+                // trailing fields, e.g. a,"b,c" gives a / b,c / c.
+                for (int y = i + 1; y < sArr.Length; y++)
+                {
+                    sArr[i] += "," + sArr[y];//Add comma and consecutive value(s) to index with start value
+                    if (sArr[y].IndexOf("\"") != -1)
+                        break;
+                }
+            }
+        }
+
+        for (int i = 0; i < sArr.Length; i++)//Apply string replacement after comma split below and correct array values                 
+            sArr[i] = sArr[i].Replace("\"", string.Empty);
+
+        return sArr;
+    }
+
+    /// <summary>
+    /// Creates or overwrites the file, writing one line per string.
+    /// </summary>
+    public void WriteLines(string filePath, List<string> strings)
+    {
+        StreamWriter sw = File.CreateText(filePath);
+
+        foreach (string s in strings)
+        {
+            sw.WriteLine(s);
+        }
+        sw.Close();
+    }
+}

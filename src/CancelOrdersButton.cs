@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// No members.
+/// </summary>
+public class CancelOrdersButton : MonoBehaviour
+{
+}

@@ -1,0 +1,20 @@
+/// <summary>
+/// Three challenge tiers.
+/// </summary>
+public enum ChallengeDifficulty
+{
+	easy,
+	medium,
+	hard
+}
+
+/// <summary>
+/// count is a sentinel for the number of types.
+/// </summary>
+public enum ChallengeTypeID
+{
+	createThing,
+	winVsAIWithOnlyUnit,
+	useAbility,
+	count // do not use
+}

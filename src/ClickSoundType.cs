@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Click sound to play.
+/// </summary>
+public enum ClickSoundType
+{
+    basic,
+    major,
+    none
+}

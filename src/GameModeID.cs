@@ -1,0 +1,8 @@
+/// <summary>
+/// World map or battle.
+/// </summary>
+public enum GameModeID
+{
+	world,
+	battle
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Rules deciding which targets an ability may pick.
+/// </summary>
+public enum TargetingTag
+{
+	opponent,
+	allyOrSelf,
+	onlySelf,
+	summonThingOrMine
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Three unit categories, chosen by position.
+/// </summary>
+public enum ThingCategory
+{
+	caster,
+	might,
+	support
+}

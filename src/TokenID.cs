@@ -1,0 +1,68 @@
+/// <summary>
+/// Values are positional with no explicit numbers; add new tokens only at the end so existing ones
+/// keep their values.
+/// </summary>
+public enum TokenID
+{
+	range,
+	duration,
+	meleeAttacksCastThis,
+	moreCasts,
+	cooldown,
+	linePattern,
+	multipleCasts,
+	chooseNumberOfCasts,
+	autoCast,
+	catapultType,
+	reduceMinRange,
+	shootMultipleArrowsAtAngle,
+	removeFriendlyFire,
+	allowTargetingOthersBesideSelf,
+	areaOfEffect,
+	allowTargetingWalls,
+	ignoreWalls,
+	targetsTakeLessDamage,
+	targetsTakeMoreDamageFromFutureAttacks,
+	targetsDealLessMeleeDam,
+	targetsDealMoreMeleeDam,
+	reduceTargetMovementRangeAndSpeed,
+	increaseMovementRangeAndSpeed,
+	healTarget,
+	damageTarget,
+	damageOverTime,
+	healOverTime,
+	removeNegatives,
+	removePositives,
+	targetDodgesArrows,
+	targetSkipsTurn,
+	stunTarget,
+	casterGainsHealthPerTarget,
+	casterLosesLessHealthPerTarget,
+	teleportCaster,
+	increaseTargetMaxHealth,
+	decreaseTargetMaxHealth,
+	targetGainAmmoForPrimaryAbility,
+	makeTargetInvisible,
+	gainAmmoWhenGainingAmmo,
+	castIfnearbyAllyDies,
+	thingMovement,
+	/// <summary>
+	/// From here on the names read as unit stat changes rather than ability changes; the enum does
+	/// not enforce that split.
+	/// </summary>
+	cheaper,
+	longerStunImmunity,
+	addedHealth,
+	healthMultiplier,
+	healthRegenNotUsedForRewards,
+	addedMeleeDamage,
+	damageMultiplier,
+	moreAttacks,
+	damageVsMounted,
+	buildNearAnyUnit,
+	notMounted,
+	notWall,
+	canMeleeAttack,
+	despawnSlower,
+	canMine
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// farm is the only member, so it is also the default value.
+/// </summary>
+public enum VillageUpgradeTypeID
+{
+	farm
+}
