@@ -7,7 +7,8 @@ public enum ArmorMaterial
 {
 	flesh,
 	wood,
-	metal
+	metal,
+	none
 }
 
 public enum AbilityCategory

@@ -227,7 +227,7 @@ public class Ability
     /// The archetype id is its index in the shared archetype list, so it has to be created before
     /// being added there; it is also recorded on this ability.
     /// </summary>
-    public ArcheType AddAbilityArchetype(TokenID[] ids)
+    public ArcheType AddAbilityArchetype(params TokenID[] ids)
     {
         ArcheType archeType = new ArcheType(general.manageContent.defineAbilities.archeTypes.Count, this, ids);
         general.manageContent.defineAbilities.archeTypes.Add(archeType);

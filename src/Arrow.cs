@@ -627,23 +627,23 @@ public class Arrow : MonoBehaviour
     {
         if (ability != null && ability.arrowParticles != 0)
         {
-            if (ability.arrowParticles == (int)ParticlesDroppable.light)
+            if (ability.arrowParticles == (int)DroppableParticles.light)
             {
                 ShowDroppableParticles(lightDroppableParticlesPrefab);
             }
-            else if (ability.arrowParticles == (int)ParticlesDroppable.dustLarge)
+            else if (ability.arrowParticles == (int)DroppableParticles.dustLarge)
             {
                 ShowDroppableParticles(dustProjectileParticlesLargePrefab);
             }
-            else if (ability.arrowParticles == (int)ParticlesDroppable.dustSmall)
+            else if (ability.arrowParticles == (int)DroppableParticles.dustSmall)
             {
                 ShowDroppableParticles(dustProjectileParticlesSmallPrefab);
             }
-            else if (ability.arrowParticles == (int)ParticlesDroppable.darkness)
+            else if (ability.arrowParticles == (int)DroppableParticles.darkness)
             {
                 ShowDroppableParticles(darknessDroppableParticlesPrefab);
             }
-            else if (ability.arrowParticles == (int)ParticlesDroppable.wax)
+            else if (ability.arrowParticles == (int)DroppableParticles.wax)
             {
                 ShowDroppableParticles(waxDroppableParticlesPrefab);
             }

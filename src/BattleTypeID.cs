@@ -1,5 +1,4 @@
 using UnityEngine;
-using JumpConstants = BattleGrid.JumpConstants;
 
 /// <summary>
 /// Kinds of battle objective.

@@ -30,7 +30,7 @@ public class BezierLine : MonoBehaviour
         p2 = newP2;
 
         // Skips drawing outside the chosen view; noView means show in any view.
-        if (general == null || (general.viewID != showInViewID && showInViewID != ViewID.noView))
+        if (general == null || (general.viewID != showInViewID && showInViewID != ViewID.none))
         {
             return;
         }

@@ -16,5 +16,6 @@ public enum ChallengeTypeID
 	createThing,
 	winVsAIWithOnlyUnit,
 	useAbility,
+	destroyThing,
 	count // do not use
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System;
 using Steamworks;
 using UnityEngine.UI;
-using HybridWebSocket;
 
 /// <summary>
 /// Builds and refreshes the local player's time-limited challenges, saves them encrypted per Steam
@@ -179,7 +178,7 @@ public class ChallengeManager : MonoBehaviour
 
         // XP is added to the Steam leaderboard score, which is what Update reads back as the
         // player's level.
-        steamManager.GetLeaderboardById(LeaderBoardID.xp).UpdateScore(amount, ScoreOperator.add);
+        steamManager.GetLeaderboardById(LeaderBoardID.xp).UpdateScore(amount);
     }
 
     private void TestInput()
@@ -565,7 +564,7 @@ public class ChallengeManager : MonoBehaviour
             return;
         }
 
-        if (general.manageMatch.matchFinishResult == FactionResult.won)
+        if (general.manageMatch.matchFinishResult == FinishResult.victory)
         {
             RewardXP(baseXpForMPWin, localizationManager.dictionary["challenge_won_mp_game"]);
         }

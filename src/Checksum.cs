@@ -1,5 +1,4 @@
 using UnityEngine;
-using HybridWebSocket;
 using System;
 
 //Can be made into struct

@@ -38,7 +38,7 @@ public class ChooseThisAIDifficulty : MonoBehaviour
         // Shown as locked only when the locks availability category is active; otherwise the
         // description tooltip is used.
         if(aIDifficultyLevel.unLockable.locked > 0
-            && general.manageUI.GetInteractabilityOfButton(ManageUI.AvailabilityCategory.locks) > 0)
+            && general.manageUI.GetInteractabilityOfButton(1, 1) > 0)
         {
             lockedObject.SetActive(true);
             string toolTipText = aIDifficultyLevel.unLockable.unLockDescription;
@@ -80,7 +80,7 @@ public class ChooseThisAIDifficulty : MonoBehaviour
         {
             return;
         }
-        if(general.manageUI.GetInteractabilityOfButton(ManageUI.AvailabilityCategory.locks) > 0)
+        if(general.manageUI.GetInteractabilityOfButton(1, 1) > 0)
         {
             button.interactable = true;
         }

@@ -51,7 +51,7 @@ public class ChooseThisMonsterHunt : MonoBehaviour
             // shows no "0-0".
             if(monsterHuntType.victoryCounts.wins>0 || monsterHuntType.victoryCounts.losses>0)
             {
-                str=str+"\n"+ manageUI.GetVictoryCountDescription(in monsterHuntType.victoryCounts);
+                str=str+"\n"+ manageUI.GetVictoryCountDescription(monsterHuntType.victoryCounts);
             }
             toolTipShower.tipText=str;
             this.lockedObject.SetActive(false);
@@ -60,7 +60,7 @@ public class ChooseThisMonsterHunt : MonoBehaviour
         if(monsterHuntType.victoryCounts.wins>0 || monsterHuntType.victoryCounts.losses>0)
         {
             victoryCountObject.SetActive(true);
-            victoryCountText.text=manageUI.GetVictoryCountTextShort(in monsterHuntType.victoryCounts);
+            victoryCountText.text=manageUI.GetVictoryCountTextShort(monsterHuntType.victoryCounts);
         }
         else
         {

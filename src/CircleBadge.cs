@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 using UnityEngine;
 
 /// <summary>
@@ -296,7 +295,7 @@ public class CircleBadge : MonoBehaviour
     /// </summary>
     public void RefreshWithSelectCircleMode()
     {
-        if(general.managePowers.selectCircleMode == SelectCircleMode.off)
+        if(general.managePowers.selectCircleMode == SelectCircleMode.none)
         {
             selectCircleObject.SetActive(false);
             return;

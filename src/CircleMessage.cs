@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 public class CircleMessage : MonoBehaviour
 {

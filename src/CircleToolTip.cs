@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 using UnityEngine;
 
 public class CircleToolTip : MonoBehaviour

@@ -64,7 +64,7 @@ public class DefineTokenTypes : MonoBehaviour
         ability.targetingTags.AddRange(new TargetingTag[] { TargetingTag.allyOrSelf, TargetingTag.opponent, TargetingTag.onlySelf, TargetingTag.summonThingOrMine });
         token.tokenShopCategoryID = TokenShopCategoryID.abilityFriendly;
 
-        token = mg.tokenTypes[(int)TokenID.attackingCastsThis];
+        token = mg.tokenTypes[(int)TokenID.meleeAttacksCastThis];
         token.name = "Melee attacks cast this";
         token.technicalName = "melee_attack_casts_this";
         token.epicName = "Magic glove";
@@ -78,7 +78,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;           // Can't get because we don't have this ability, no point in getting
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.advancedNotOwned });
 
-        token = mg.tokenTypes[(int)TokenID.extraArrows];
+        token = mg.tokenTypes[(int)TokenID.moreCasts];
         token.name = "More casts";
         token.epicName = "Genie Lamp";
         token.earliestAppearDay = 0;
@@ -88,7 +88,7 @@ public class DefineTokenTypes : MonoBehaviour
         ability.targetingTags.AddRange(new TargetingTag[] { TargetingTag.opponent, TargetingTag.onlySelf, TargetingTag.allyOrSelf, TargetingTag.summonThingOrMine });
         token.tokenShopCategoryID = TokenShopCategoryID.abilityFriendly;
 
-        token = mg.tokenTypes[(int)TokenID.coolDown];
+        token = mg.tokenTypes[(int)TokenID.cooldown];
         token.name = "Cooldown";
         token.epicName = "Charmed Stopwatch";
         token.hasLevels = 0;
@@ -139,7 +139,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;           // Counter for opponent
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.basicNotOwned, TokenPoolId.lateGameMayBeOwned });
 
-        token = mg.tokenTypes[(int)TokenID.autoCastEachRound];
+        token = mg.tokenTypes[(int)TokenID.autoCast];
         token.name = "Auto-cast";
         token.epicName = "Automaton";
         ability = token.AddAbilityToken();
@@ -152,7 +152,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;           // Counter for opponent
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.basicNotOwned, TokenPoolId.advancedNotOwned, TokenPoolId.lateGameMayBeOwned });
 
-        token = mg.tokenTypes[(int)TokenID.catapultTypeProjectile];
+        token = mg.tokenTypes[(int)TokenID.catapultType];
         token.name = "Catapult-like projectile";
         token.epicName = "Bullseye";
         token.earliestAppearDay = 20;
@@ -168,11 +168,11 @@ public class DefineTokenTypes : MonoBehaviour
         // value that PostProcess replaces.
         token.thingPriceAdd = -10;
 
-        token = mg.tokenTypes[(int)TokenID.poisonable];
+        token = mg.tokenTypes[(int)TokenID.reduceMinRange];
         // Not used
         token.notUsed = 1;
 
-        token = mg.tokenTypes[(int)TokenID.shootAngledArrows];
+        token = mg.tokenTypes[(int)TokenID.shootMultipleArrowsAtAngle];
         token.name = "Multiple arrows at angle";    // more than once a round with difficulty scaling
         token.epicName = "Fan of Arrows"; 
         ability = token.AddAbilityToken();
@@ -197,7 +197,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.abilityHostile;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.targetOthers];
+        token = mg.tokenTypes[(int)TokenID.allowTargetingOthersBesideSelf];
         token.name = "Target others";
         token.epicName = "Cheers";
         ability = token.AddAbilityToken();
@@ -210,7 +210,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.splash];
+        token = mg.tokenTypes[(int)TokenID.areaOfEffect];
         token.name = "Area of effect";
         token.epicName = "Super Splasher";
         ability = token.AddAbilityToken();
@@ -225,7 +225,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.advancedNotOwned });
 
-        token = mg.tokenTypes[(int)TokenID.mayTargetWalls];
+        token = mg.tokenTypes[(int)TokenID.allowTargetingWalls];
         token.name = "Allow targeting walls";
         token.epicName = "Wall Whisperer";
         ability = token.AddAbilityToken();
@@ -252,7 +252,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;                   // not that useful for player
         token.thingPriceAdd = 1;
 
-        token = mg.tokenTypes[(int)TokenID.damageTakenLess];
+        token = mg.tokenTypes[(int)TokenID.targetsTakeLessDamage];
         token.name = "Take less damage";         // over time, 
         token.epicName = "Steel Skin";
         ability = token.AddAbilityToken();
@@ -266,7 +266,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.abilityFriendly;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.damageTakenMore];            // over time
+        token = mg.tokenTypes[(int)TokenID.targetsTakeMoreDamageFromFutureAttacks];            // over time
         token.name = "Take extra damage";         // over time, 
         token.epicName = "Armor Curse";
         ability = token.AddAbilityToken();
@@ -278,7 +278,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.abilityHostile;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.damageDealtLess];            // over time
+        token = mg.tokenTypes[(int)TokenID.targetsDealLessMeleeDam];            // over time
         token.name = "Less melee damage";         // over time, 
         token.epicName = "Hand of the Goddess";
         ability = token.AddAbilityToken();
@@ -290,7 +290,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.damageDealtMore];            // over time
+        token = mg.tokenTypes[(int)TokenID.targetsDealMoreMeleeDam];            // over time
         token.name = "More melee damage";         // over time, 
         token.epicName = "Bone Slicer";
         ability = token.AddAbilityToken();
@@ -302,7 +302,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.movementSlow];             // over time
+        token = mg.tokenTypes[(int)TokenID.reduceTargetMovementRangeAndSpeed];             // over time
         token.name = "Slower movement";          // over time,
         token.epicName = "Sticky Footing";
         token.earliestAppearDay = 5;
@@ -315,7 +315,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.abilityHostile;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.movementFast];             // over time
+        token = mg.tokenTypes[(int)TokenID.increaseMovementRangeAndSpeed];             // over time
         token.name = "Faster movement";          // over time,
         token.epicName = "Lightning boots";
         token.earliestAppearDay = 5;
@@ -375,7 +375,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.abilityFriendly;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.removeBuffs];
+        token = mg.tokenTypes[(int)TokenID.removeNegatives];
         token.name = "Remove negative spells";
         token.epicName = "Sacred Halo";
         token.earliestAppearDay = 10;
@@ -390,7 +390,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.removePositiveBuffs];
+        token = mg.tokenTypes[(int)TokenID.removePositives];
         token.name = "Remove positive spells";       // however the enemy can always get more positive spells
         token.epicName = "Sinister Horns";
         token.earliestAppearDay = 20;
@@ -404,7 +404,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.dodgeArrows];
+        token = mg.tokenTypes[(int)TokenID.targetDodgesArrows];
         token.name = "Dodge arrows";
         token.epicName = "Umbrella Shield";
         token.earliestAppearDay = 20;
@@ -418,7 +418,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.skipTarget];
+        token = mg.tokenTypes[(int)TokenID.targetSkipsTurn];
         token.name = "Skips a turn";
         token.epicName = "Turn Skipper";
         ability = token.AddAbilityToken();
@@ -442,7 +442,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.advancedNotOwned, TokenPoolId.lateGameMayBeOwned });
         token.tokenAlignmentID = TokenAlignmentID.hostile;                          
 
-        token = mg.tokenTypes[(int)TokenID.casterGainsHp];
+        token = mg.tokenTypes[(int)TokenID.casterGainsHealthPerTarget];
         token.name = "Caster gains health";
         token.epicName = "Vial of Blood";
         ability = token.AddAbilityToken();
@@ -451,11 +451,11 @@ public class DefineTokenTypes : MonoBehaviour
         ability.targetingTags.AddRange(new TargetingTag[] { TargetingTag.opponent , TargetingTag.onlySelf, TargetingTag.allyOrSelf, TargetingTag.summonThingOrMine});
         token.tokenShopCategoryID = TokenShopCategoryID.abilityFriendly;
 
-        token = mg.tokenTypes[(int)TokenID.casterLosesHpLess];                 // note not used
+        token = mg.tokenTypes[(int)TokenID.casterLosesLessHealthPerTarget];                 // note not used
         token.name = "Caster loses less health";              // of melee damage
         token.notUsed = 1;
 
-        token = mg.tokenTypes[(int)TokenID.teleportThermselves];
+        token = mg.tokenTypes[(int)TokenID.teleportCaster];
         token.name = "Teleport";
         token.epicName = "Dimension Mirror";
         ability = token.AddAbilityToken();
@@ -467,7 +467,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;                   // not useful for player
         token.AddTokenPoolIds(new TokenPoolId[] { TokenPoolId.advancedNotOwned });
 
-        token = mg.tokenTypes[(int)TokenID.healthMaxMore];
+        token = mg.tokenTypes[(int)TokenID.increaseTargetMaxHealth];
         token.name = "Higher maximum health";          // over time,
         token.epicName = "Fountain of Youth";
         ability = token.AddAbilityToken();
@@ -480,7 +480,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.friendly;
 
-        token = mg.tokenTypes[(int)TokenID.healthMaxLess];
+        token = mg.tokenTypes[(int)TokenID.decreaseTargetMaxHealth];
         token.name = "Lower maximum health";          // over time,
         token.epicName = "Voodoo doll";
         ability = token.AddAbilityToken();
@@ -493,7 +493,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
         token.tokenAlignmentID = TokenAlignmentID.hostile;
 
-        token = mg.tokenTypes[(int)TokenID.gainAmmo];
+        token = mg.tokenTypes[(int)TokenID.targetGainAmmoForPrimaryAbility];
         token.name = "Gain ammo";
         token.epicName = "Genie Orb";
         ability = token.AddAbilityToken();
@@ -502,7 +502,7 @@ public class DefineTokenTypes : MonoBehaviour
         ability.targetingTags.AddRange(new TargetingTag[] { TargetingTag.onlySelf , TargetingTag.allyOrSelf });
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
 
-        token = mg.tokenTypes[(int)TokenID.invisibility];           
+        token = mg.tokenTypes[(int)TokenID.makeTargetInvisible];           
         token.name = "Invisibility";
         token.epicName = "Ring of Invisibility";
         ability = token.AddAbilityToken();
@@ -516,7 +516,7 @@ public class DefineTokenTypes : MonoBehaviour
         token.tokenAlignmentID = TokenAlignmentID.friendly;
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
 
-        token = mg.tokenTypes[(int)TokenID.gainedAmmoEffective];
+        token = mg.tokenTypes[(int)TokenID.gainAmmoWhenGainingAmmo];
         token.name = "Ammo gaining more effective";
         token.epicName = "Magic Scripture";
         token.earliestAppearDay = 20;
@@ -528,7 +528,7 @@ public class DefineTokenTypes : MonoBehaviour
         ability.targetingTags.AddRange(new TargetingTag[] { TargetingTag.onlySelf, TargetingTag.opponent, TargetingTag.allyOrSelf, TargetingTag.summonThingOrMine });
         token.tokenShopCategoryID = TokenShopCategoryID.NONE;
 
-        token = mg.tokenTypes[(int)TokenID.castIfNearbyAllyDeath];
+        token = mg.tokenTypes[(int)TokenID.castIfnearbyAllyDies];
         token.name = "Auto-cast when ally dies";
         token.epicName = "Memorial Flower";
         ability = token.AddAbilityToken();
@@ -544,7 +544,7 @@ public class DefineTokenTypes : MonoBehaviour
 
         ///// Thing token /////
 
-        int tokenTypeCounter = (int)TokenID.castIfNearbyAllyDeath;          //last ability type
+        int tokenTypeCounter = (int)TokenID.castIfnearbyAllyDies;          //last ability type
         // Thing tokens take the slot right after castIfNearbyAllyDeath. That token must stay the
         // last ability TokenID, or these writes land on a named ability slot.
         tokenTypeCounter++;            // = first thing ID
@@ -1088,7 +1088,7 @@ public class DefineTokenTypes : MonoBehaviour
                     switch (t.tokenCategory)
                     {
                         case TokenCategory.thingType:
-                            if(t.thingTokenType.startAbilityEffect == AbilityID.NONE && t.thingTokenType.attackersGainAbilityEffectID == AbilityID.NONE)
+                            if(t.thingTokenType.startAbilityEffect == 0 && t.thingTokenType.attackersGainAbilityEffectID == 0)
                             {
                                 t.tokenShopCategoryID = TokenShopCategoryID.thing;
                             } else
@@ -1165,20 +1165,20 @@ public class DefineTokenTypes : MonoBehaviour
                     case TokenCategory.thingType:
                         // When both effect IDs are set, the attacker-gain effect's icon wins over
                         // the start effect's icon.
-                        if (t.thingTokenType.attackersGainAbilityEffectID > AbilityID.NONE)               // prefer attackersGain, since startfirstouch would have priority. See: gaini throwing dagger
+                        if (t.thingTokenType.attackersGainAbilityEffectID > 0)               // prefer attackersGain, since startfirstouch would have priority. See: gaini throwing dagger
                         {
                             int abilityID = (int)t.thingTokenType.attackersGainAbilityEffectID;
                             // The bounds and null check keeps an ID outside the abilities list
                             // from throwing. In that case the sprite stays as it was.
-                            if (abilityID > (int)AbilityID.NONE && abilityID < mg.abilities.Count && mg.abilities[abilityID] != null)
+                            if (abilityID > 0 && abilityID < mg.abilities.Count && mg.abilities[abilityID] != null)
                             {
                                 t.sprite = mg.abilities[abilityID].iconSprite;
                             }
                                 
-                        } else if(t.thingTokenType.startAbilityEffect > AbilityID.NONE)
+                        } else if(t.thingTokenType.startAbilityEffect > 0)
                         {
                             int abilityID = (int)t.thingTokenType.startAbilityEffect;
-                            if (abilityID > (int)AbilityID.NONE && abilityID < mg.abilities.Count && mg.abilities[abilityID] != null)
+                            if (abilityID > 0 && abilityID < mg.abilities.Count && mg.abilities[abilityID] != null)
                             {
                                 t.sprite = mg.abilities[abilityID].iconSprite;
                             }

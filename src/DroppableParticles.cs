@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class DroppableParticles : MonoBehaviour
 {
+	// Kinds in Ability.arrowParticles; 0 is none.
+	public const int light = 1, dustLarge = 2, dustSmall = 3, darkness = 4, wax = 5;
+
 	private GameObject manager;
 	private General general;
 	private ManageMatch manageMatch;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class DroppedWeapon : MonoBehaviour {
     public GameObject visual;

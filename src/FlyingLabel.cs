@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Resources;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class FlyingLabel : MonoBehaviour {

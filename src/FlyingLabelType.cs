@@ -6,5 +6,6 @@ public enum FlyingLabelType
 	message = 0,
 	resourceBattle = 1,
 	resourceWorld = 2,
-	battleCreatureTip = 3
+	battleCreatureTip = 3,
+	damage = 4
 };

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 using UnityEngine.Networking;
-using RenderHeads.Media.AVProVideo;
 
 public class FreeTokensManager : MonoBehaviour
 {

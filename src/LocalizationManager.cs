@@ -1,4 +1,3 @@
-using Events;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine.UI;
 using System.Linq;

@@ -550,7 +550,7 @@ public class ManageMatch : MonoBehaviour {
 										case OrderType.buy:
 											applicable = ApplyBuyOrder(tplayer, order);
 											break;
-										case OrderType.move:
+										case OrderType.MoveTo:
 											Thing t = FindThingByPermaId(order.i1);
 											if (ThingNotNull(t) > 0) {
 												t.thingOrders.AddOrderToApply(order);
@@ -560,7 +560,7 @@ public class ManageMatch : MonoBehaviour {
 												Debug.LogError("Can't find thing for move order: "+order.i1);
 											}
 											break;
-										case OrderType.shoot:
+										case OrderType.Shoot:
 											Thing t2 = FindThingByPermaId(order.i1);
 											if (ThingNotNull(t2) > 0) {
 												t2.thingOrders.AddOrderToApply(order);
@@ -1735,8 +1735,8 @@ public class ManageMatch : MonoBehaviour {
 						}
 					}
 					break;
-				case OrderType.move:
-				case OrderType.shoot:
+				case OrderType.MoveTo:
+				case OrderType.Shoot:
 					Thing tMove = FindThingByPermaId(o.i1);
 					if (ThingNotNull(tMove) > 0) {
 						if (tMove.player != general.locallyControlledPlayer) { //skip own orders (orders given mid turn only) to allow for the instant feedback as thing.attacksteps etc interpolate.

@@ -181,7 +181,7 @@ public class ManagePowers : MonoBehaviour
             switch (p.id)
             {
                 case (int)PowerID.alterMoney:
-                    general.locallyControlledPlayer.resources[(int)ResourceType.money] += p.amount;
+                    general.locallyControlledPlayer.resources[0] += p.amount;
                     qg.ChangePlayerRep(-price);
                     qg.TrySpendPowerUses(p);                    
                     ShowFavorGranted(p, price);

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using UnityEngine.EventSystems;
 
-using UnityEngine.Profiling;
-using DarkTreeDevelopment.FastNatPunchthrough;
-using UnityEngine.Analytics;
 using UnityEngine.Video;
 
 public partial class ManageUI : MonoBehaviour

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using UnityEngine.SceneManagement;
-using UnityEngine.Networking.PlayerConnection;
 using UnityEngine.Networking;
 using System.Linq;
 

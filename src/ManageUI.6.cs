@@ -1,4 +1,4 @@
-using System; using System.Collections.Generic; using UnityEngine.Networking; using UnityEngine; using Steamworks; using System.Linq; using System.IO; using UnityEngine.UI; using System.Threading.Tasks; using UnityEngine.SceneManagement; using TMPro; using System.Threading; using System.Text.RegularExpressions;
+using System; using System.Collections.Generic; using UnityEngine.Networking; using UnityEngine; using Steamworks; using System.Linq; using System.IO; using UnityEngine.UI; using System.Threading.Tasks; using System.Threading; using System.Text.RegularExpressions;
 
 public partial class ManageUI : MonoBehaviour
 {

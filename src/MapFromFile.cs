@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Networking.Types;
 
 [Serializable]
 public class MapData {

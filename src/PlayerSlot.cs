@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// One lobby row for a single player. Init must run before Refresh or any handler, since every

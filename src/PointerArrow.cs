@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Keeps an arrow inside the screen, inset by a 250-pixel margin, and turns it toward a world

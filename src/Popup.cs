@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// A small menu placed at the mouse. It closes on Escape, or on any click that is not over one of

@@ -1,4 +1,3 @@
-using AlnoVo;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AlnoVo;
 
 public class RewardTokenVisual: MonoBehaviour {
     public Token token;

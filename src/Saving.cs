@@ -797,6 +797,38 @@ public class Saving : MonoBehaviour
         Debug.Log("Deleting savegame: " + tpath);
         File.Delete(tpath);
     }
+
+    /// <summary>
+    /// Writes general.map as JSON into a folder of its own name under the map editor directory,
+    /// where MapImporter lists maps. fileId is 1 once the file is written, else 0. The save the
+    /// workshop uploader waits for starts its upload.
+    /// </summary>
+    public void SaveMap(out int fileId)
+    {
+        fileId = 0;
+        MapData map = general.map;
+        if (map == null || string.IsNullOrEmpty(map.name))
+        {
+            return;
+        }
+        try
+        {
+            string dir = general.mapImporter.editorMapDirectory + "/" + map.name;
+            CheckToCreateDirectory(dir);
+            File.WriteAllText(dir + "/" + map.name + ".json", JsonUtility.ToJson(map, true));
+            fileId = 1;
+        }
+        catch (IOException e)
+        {
+            Debug.LogError("SaveMap failed: " + e.Message);
+            return;
+        }
+        if (general.workshopItemUploader.uploadNextSavedMapToSteam > 0)
+        {
+            general.workshopItemUploader.uploadNextSavedMapToSteam = 0;
+            general.workshopItemUploader.StartUpload();
+        }
+    }
     
     public byte[] BytesFromGameState(GameState gameState)
     {

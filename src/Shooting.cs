@@ -129,7 +129,7 @@ public class Shooting : MonoBehaviour
                 for (int i = 0; i < thing.thingOrders.newOrders.Count; i++)
                 {
                     Order o = thing.thingOrders.newOrders[i];
-                    if (o != null && o.orderType == OrderType.shootSomething)
+                    if (o != null && o.orderType == OrderType.Shoot)
                     {
                         Ability orderedAbility = general.manageContent.defineAbilities.GetAbilityFromId(o.i2);
                         if (orderedAbility != null && (int)orderedAbility.summonBaseThingTypeID > 0)
@@ -230,7 +230,7 @@ public class Shooting : MonoBehaviour
             }
             else
             {
-                decidedLine.UpdateWithMultipleTargets(thing.currentPos, thing.movement.gridPos, thing.thingOrders.newOrders, OrderType.shootSomething, decidedLineMode, thing.player, thing.movement);
+                decidedLine.UpdateWithMultipleTargets(thing.currentPos, thing.movement.gridPos, thing.thingOrders.newOrders, OrderType.Shoot, decidedLineMode, thing.player, thing.movement);
                 if (showingAbility != null)
                 {
                     if (showingAbility.targetingSplashRadius > general.cellSize / 2 && showingAbility.isLinePattern <= 0)

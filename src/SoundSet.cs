@@ -57,5 +57,6 @@ public enum SoundSet
 	troll,
 	pumpinNecromancer,
 	pumpkinMan,
-	largeSplorch
+	largeSplorch,
+	none
 }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 
 public class SteamGameContent : MonoBehaviour

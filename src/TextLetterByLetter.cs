@@ -29,7 +29,7 @@ public class TextLetterByLetter : MonoBehaviour
 	{
 		// Whatever text is set after Awake cleared it is taken as the full text. This happens only
 		// once, since the phase never goes back to notStarted.
-		if (theVictimText.text.Length > 0 && magicTextPhase == MagicTextPhase.notStarted)
+		if (theVictimText.text.Length > 0 && magicTextPhase == MagicTextPhase.wait)
 		{
 			magicTextPhase = MagicTextPhase.started;
 			fullText = theVictimText.text;

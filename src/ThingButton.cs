@@ -120,7 +120,7 @@ public class ThingButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // The highlight shows only when the tutorial is on, no tip is active, and nothing has been
         // picked to place yet (thingType null).
         if (general.tutorialManager.tutorialEnabled > 0
-            && general.tutorialManager.activeTip == TutorialTipId.none
+            && general.tutorialManager.activeTip == TutorialTipID.none
             && manageUI.creatingThing != null && manageUI.creatingThing.thingType == null
 
             )

@@ -50,5 +50,6 @@ public enum ThingID
 	/// <summary>
 	/// stoneWall is last; add new things after it so earlier values keep their meaning.
 	/// </summary>
-	stoneWall
+	stoneWall,
+	donator
 }

@@ -68,9 +68,9 @@ public class TokenMarketRow
     /// </summary>
     public int TryBuyReRoll()
     {
-        if (general.locallyControlledPlayer.resources[(int)ResourceType.gold] >= this.thisRowReRollPrice)
+        if (general.locallyControlledPlayer.resources[0] >= this.thisRowReRollPrice)
         {
-            general.locallyControlledPlayer.resources[(int)ResourceType.gold] -= this.thisRowReRollPrice;
+            general.locallyControlledPlayer.resources[0] -= this.thisRowReRollPrice;
             ReRoll();
             general.manageSound.PlaySoundOnScreenRandom(general.manageSound.metalHitWood);
             general.locallyControlledPlayer.worldStats.spendingOnMarketReRolls += this.thisRowReRollPrice;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static TokenCategoryFunctions;
 
 /// <summary>
 /// Pairs a token with the ability or thing type it belongs to, so that owner's stats can be

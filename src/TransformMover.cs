@@ -63,7 +63,7 @@ public class TransformMover : MonoBehaviour
             diffVector = targetPosVisual - startPos;
         }
 
-        if (movingMode == MovingMode.constantSpeed) //not for movingmode nomove
+        if (movingMode == MovingMode.angled) //not for movingmode nomove
         {
             // The dTime factors cancel out, so flightDuration = distance / speed unless the 0.0001
             // floor applies. For example, distance 10 at speed 5 gives 2.

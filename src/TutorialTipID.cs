@@ -3,6 +3,7 @@
 /// </summary>
 public enum TutorialTipID
 {
+	none = -1,
 	buyCreatures,
 	endTurn,
 	moveOnMines,

@@ -140,11 +140,11 @@ public class WorkshopItemUploader : MonoBehaviour {
 			break;
 		case WSUploadStatus.savingLocally:
 			s = localizationManager.dictionary["workshop_saving_local"] + ": " 
-				+ saving.mapDirectory + "/" + general.map.name + "\n";
+				+ general.mapImporter.editorMapDirectory + "/" + general.map.name + "\n";
 			s += "\nID: " + lastCreateItemResult.ToString ();
 			break;
 		case WSUploadStatus.localSaveFailed:
-			s = "Failed to save: " + saving.mapDirectory + "/" + general.map.name;
+			s = "Failed to save: " + general.mapImporter.editorMapDirectory + "/" + general.map.name;
 			break;
 		case WSUploadStatus.uploading:
 			// These start values are replaced by the out parameters of GetItemUpdateProgress.
@@ -353,7 +353,7 @@ public class WorkshopItemUploader : MonoBehaviour {
 		bool setPreviewRez = SteamUGC.SetItemPreview (m_uGCUpdateHandle, imagePath); 
 		Debug.Log("Preview picture path: " + imagePath + " Result: " + setPreviewRez.ToString());
 
-		string contentDataDirectory = saving.mapDirectory + "/" + currentItem.subFolder + "/";
+		string contentDataDirectory = general.mapImporter.editorMapDirectory + "/" + currentItem.subFolder + "/";
 
 		lastUploadAttemptFolder = contentDataDirectory;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using static TerrainTile;
 
 /// <summary>
 /// Snapshot of one WorldCircle for saving. References are stored as ids or indexes into the content

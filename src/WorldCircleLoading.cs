@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using static TerrainTile;
 
 public class WorldCircleLoading : MonoBehaviour
 {

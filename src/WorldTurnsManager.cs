@@ -83,7 +83,7 @@ public class WorldTurnsManager : MonoBehaviour
 
             general.questManager.EndWorldTurn();
 
-            if (general.managePowers.selectCircleMode != ManagePowers.SelectCircleMode.noSelect)
+            if (general.managePowers.selectCircleMode != SelectCircleMode.none)
             {
                 general.managePowers.CancelSelectCircle();
             }

@@ -1,4 +1,3 @@
-using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Values of ManageMatch.matchFinishResult.
+/// </summary>
+public static class FinishResult
+{
+	public const int victory = 1;
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour: base of every UI component.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive() => isActiveAndEnabled;
+	}
+}
