@@ -829,6 +829,29 @@ public class Saving : MonoBehaviour
             general.workshopItemUploader.StartUpload();
         }
     }
+
+    /// <summary>
+    /// Makes the map saved in that folder of the map editor directory the current map, and lets
+    /// the workshop uploader update the item it was published as. Failures leave general.map.
+    /// </summary>
+    public void LoadMap(string folderName)
+    {
+        string path = general.mapImporter.editorMapDirectory + "/" + folderName + "/" + folderName + ".json";
+        if (!File.Exists(path))
+        {
+            Debug.LogError("LoadMap: no map at " + path);
+            return;
+        }
+        MapData map = JsonUtility.FromJson<MapData>(File.ReadAllText(path));
+        if (map == null)
+        {
+            Debug.LogError("LoadMap: invalid map at " + path);
+            return;
+        }
+        general.map = map;
+        general.workshopItemUploader.ResetPublishedFiledID();
+        general.workshopItemUploader.TrySetLoadedMapIDAndCurrentItem(map.publishedFileID, map);
+    }
     
     public byte[] BytesFromGameState(GameState gameState)
     {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator, ParticleSystem and Collider2D/PolygonCollider2D. Animators and particles
+// Stand-in for UnityEngine.Animator, ParticleSystem and PolygonCollider2D. Animators and particles
 // only hold their state; the polygon collider really tests points against its paths.
 using System.Collections.Generic;
 
@@ -7,18 +7,12 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public string stateName { get; private set; }
-		public float normalizedTime { get; private set; }
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { this.stateName = stateName; this.normalizedTime = normalizedTime; }
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => this.stateName = stateName;
 	}
 
 	public class ParticleSystem : Component { }
 
-	public abstract class Collider2D : Behaviour
-	{
-		public abstract bool OverlapPoint(Vector2 point);
-	}
-
-	public class PolygonCollider2D : Collider2D
+	public class PolygonCollider2D : Behaviour
 	{
 		List<Vector2[]> paths = new List<Vector2[]>();
 
@@ -29,13 +23,11 @@ namespace UnityEngine
 		}
 
 		public void SetPath(int index, Vector2[] points) => paths[index] = (Vector2[])points.Clone();
-		public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
 
-		public override bool OverlapPoint(Vector2 point)
+		public bool OverlapPoint(Vector2 point)
 		{
 			if (!isActiveAndEnabled) return false;
-			Vector3 s = transform.lossyScale, o = transform.position;
-			Vector2 p = new Vector2(s.x != 0 ? (point.x - o.x) / s.x : 0, s.y != 0 ? (point.y - o.y) / s.y : 0);
+			Vector2 p = transform.InverseTransformPoint(point);
 			bool inside = false;
 			foreach (Vector2[] path in paths)
 				for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)

@@ -6,8 +6,8 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; protected set; }
+		public int height { get; protected set; }
 	}
 
 	public class Texture2D : Texture
@@ -18,10 +18,10 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; } = new Rect(0, 0, 100, 100);
-		public Vector2 pivot { get; private set; } = new Vector2(50, 50);
-		public float pixelsPerUnit { get; private set; } = 100f;
+		Texture2D texture;
+		Rect rect = new Rect(0, 0, 100, 100);
+		Vector2 pivot = new Vector2(50, 50);
+		float pixelsPerUnit = 100f;
 		internal Sprite() { }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
@@ -33,7 +33,7 @@ namespace UnityEngine
 		{
 			physicsShape.Clear();
 			if (shapeIdx < 0 || shapeIdx >= GetPhysicsShapeCount()) throw new System.IndexOutOfRangeException();
-			float l = -pivot.x / pixelsPerUnit, b = -pivot.y / pixelsPerUnit;
+			float l = (0f - pivot.x) / pixelsPerUnit, b = (0f - pivot.y) / pixelsPerUnit;
 			float r = l + rect.width / pixelsPerUnit, t = b + rect.height / pixelsPerUnit;
 			physicsShape.AddRange(new[] { new Vector2(l, b), new Vector2(r, b), new Vector2(r, t), new Vector2(l, t) });
 			return 4;

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public class LineRenderer : Renderer
@@ -30,7 +29,6 @@ namespace UnityEngine
 		}
 
 		public void SetPosition(int index, Vector3 position) { if ((uint)index < (uint)positions.Length) positions[index] = position; }
-		public Vector3 GetPosition(int index) => (uint)index < (uint)positions.Length ? positions[index] : Vector3.zero;
 		public void SetPositions(Vector3[] positions) => System.Array.Copy(positions, this.positions, System.Math.Min(positions.Length, this.positions.Length));
 	}
 }

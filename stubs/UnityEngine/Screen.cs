@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Screen, Resolution, Cursor, CursorMode and SystemInfo: a fixed 1920x1080 display.
+// Stand-in for UnityEngine.Screen, Resolution, Cursor, CursorMode and SystemInfo: a 1920x1080 display whose window
+// size and full-screen flag hold what was set.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,7 +9,6 @@ namespace UnityEngine
 	public struct Resolution
 	{
 		public int width, height;
-		public override string ToString() => width + " x " + height;
 	}
 
 	public static class Screen
@@ -16,9 +16,10 @@ namespace UnityEngine
 		static Resolution R(int w, int h) => new Resolution { width = w, height = h };
 		public static Resolution currentResolution => R(1920, 1080);
 		public static Resolution[] resolutions => new[] { R(1280, 720), R(1366, 768), R(1600, 900), R(1920, 1080) };
-		public static int width => currentResolution.width;
-		public static int height => currentResolution.height;
+		public static int width { get; private set; } = 1920;
+		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; } = true;
+		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
 	}
 
 	public enum CursorMode { Auto, ForceSoftware }
