@@ -133,7 +133,7 @@ public class AIOverworldGeneric : MonoBehaviour
                 }
             }
 
-            ais.ListAbilityCasts(a, t, ref a.aIActions);
+            ais.ListAbilityCasts(a, t, ref a.aIActions, 0);
 
             // move close to hostile thing
             if (a.aIActions.Count <= 0 && t.thingType.isMobile > 0 && t.movement.IsFollowing() <= 0 && t.IsRooted() <= 0)

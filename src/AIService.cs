@@ -191,7 +191,7 @@ public class AIService : MonoBehaviour
 		if(t.shooting != null)
 		{
 			manageMovement.LimitShootingByRange(t.currentPos, ref dest, ab.range, ab.minRange);
-			Order order = manageOrders.CreateShootOrder(dest.x, dest.y, p, t, ab.id, 0);
+			Order order = manageOrders.CreateShootOrder(dest.x, dest.y, p, t, ab.id, 0, -1);
 			if (order != null)
 			{
 				t.thingOrders.AddNewOrder(order);

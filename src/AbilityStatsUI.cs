@@ -350,7 +350,7 @@ public class AbilityStatsUI : MonoBehaviour
                 // throwing on the list index.
                 if (a.summonBaseThingTypeID > 0)
                 {
-                    int typeID = a.summonBaseThingTypeID;
+                    int typeID = (int)a.summonBaseThingTypeID;
                     if (typeID >= 0 && typeID < mg.thingTypes.Count)
                     {
                         ThingType tt = mg.thingTypes[typeID];
@@ -367,7 +367,7 @@ public class AbilityStatsUI : MonoBehaviour
             case AbilityStats.summonMineTypeID:
                 if (a.summonMineTypeID > 0)
                 {
-                    int typeID = a.summonMineTypeID;
+                    int typeID = (int)a.summonMineTypeID;
                     if (typeID >= 0 && typeID < mg.mineTypes.Count)
                     {
                         MineType mt = mg.mineTypes[typeID];
@@ -677,9 +677,9 @@ public class AbilityStatsUI : MonoBehaviour
             case AbilityStats.removeAbilityEffectID:
                 // ID 0 means no ability is removed; IDs outside mg.abilities are ignored instead
                 // of throwing.
-                if (a.removeAbilityEffectID != 0 && a.removeAbilityEffectID > 0 && a.removeAbilityEffectID < mg.abilities.Count)
+                if (a.removeAbilityEffectID != 0 && a.removeAbilityEffectID > 0 && (int)a.removeAbilityEffectID < mg.abilities.Count)
                 {
-                    Ability removedAbility = mg.abilities[a.removeAbilityEffectID];
+                    Ability removedAbility = mg.abilities[(int)a.removeAbilityEffectID];
                     if (removedAbility != null)
                     {
                         text = localizationManager.RTags1(td["ability_effects_cancel_another_ability"], removedAbility.name);

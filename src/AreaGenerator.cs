@@ -98,7 +98,7 @@ public class AreaGenerator : MonoBehaviour
 			{
 				if(a.generated<=0)
 					a.GenerateAreaCircles();
-				a.worldCircles[0].Discover(true);
+				a.worldCircles[0].Discover(1);
 			}
 			a.ReCreateBadge();
 		}
@@ -174,17 +174,17 @@ public class AreaGenerator : MonoBehaviour
 					if((a.idInRound + offsetTreasuryPattern) % 2 == 1)
 						a.BecomeHostileArea();
 					else 
-						a.BecomeTreasureArea(true);
+						a.BecomeTreasureArea(1);
 				}
 				else if(a.round == 2)
 				{
 					if((a.idInRound + offsetTreasuryPattern) % 3 == 1)
-						a.BecomeTreasureArea(false);
+						a.BecomeTreasureArea(0);
 				}
 				else if(a.round == 3)
 				{
 					if((a.idInRound + offsetTreasuryPattern) % 4 == 1)
-						a.BecomeTreasureArea(true);
+						a.BecomeTreasureArea(1);
 					else if((a.idInRound + offsetTreasuryPattern) % 4 == 2)
 						a.BecomeHostileArea();
 				}
@@ -193,7 +193,7 @@ public class AreaGenerator : MonoBehaviour
 					if((a.idInRound + offsetTreasuryPattern) % 2 == 1)
 						a.BecomeHostileArea();
 					else 
-						a.BecomeTreasureArea(true);
+						a.BecomeTreasureArea(1);
 				}
 			}
 		}
@@ -241,11 +241,11 @@ public class AreaGenerator : MonoBehaviour
 				}
 				if(ar.isTreasureArea > 0)
 				{
-					area.BecomeTreasureArea(false);
+					area.BecomeTreasureArea(0);
 				}
 				else if(ar.isLegendaryTreasureArea > 0)
 				{
-					area.BecomeTreasureArea(true);
+					area.BecomeTreasureArea(1);
 				}
 				else if(ar.isHostileArea > 0)
 				{
@@ -299,7 +299,7 @@ public class AreaGenerator : MonoBehaviour
 				goalArea.GenerateAreaCircles();
 			foreach(WorldCircle wc in goalArea.worldCircles)
 			{
-				wc.Discover(true);
+				wc.Discover(1);
 			}
 		}
 	}

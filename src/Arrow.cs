@@ -334,7 +334,7 @@ public class Arrow : MonoBehaviour
                         if (ability == null || ability.targetHostileThings > 0)
                         {
                             int damageDone = target.thing.TakeDamageAOE(tempDamage, shootingThing, 0, 0, startPos, 0,
-                                lowDamageModifierMax100, 1000, thingType, target.dist, targets.Count);
+                                lowDamageModifierMax100, 1000, thingType, target.dist, targets.Count, 0);
 
                             if (damageDone > 0)
                             {
@@ -551,7 +551,7 @@ public class Arrow : MonoBehaviour
             Sprite deadSprite = null;
             deadSprite = ability.spriteArrowHalf;
 
-            generateMap.CreateDeadArrow(currentPos.x, currentPos.y, visual.transform.rotation, circle, deadSprite, null);
+            generateMap.CreateDeadArrow(currentPos.x, currentPos.y, visual.transform.rotation, circle, deadSprite, null, 0);
         }
         if (isPatternAbility <= 0)
         {

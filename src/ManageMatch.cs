@@ -733,7 +733,7 @@ public class ManageMatch : MonoBehaviour {
 			createMineRequests.Add (t);
 		}
 		public void CreateArrowRequest (Thing creatingThing, V2Int currentPos, ThingType thingType, Circle circle, Player player, Thing targetThing, int offX, int offY,
-						Thing shootingThing, Thing wasTransportingThing, long tdamage, V2Int customTargetPos, Ability ability, Thing extraThing) {
+						Thing shootingThing, Thing wasTransportingThing, long tdamage, V2Int customTargetPos, Ability ability, Thing extraThing = null) {
 			CreateArrowRequest t = new CreateArrowRequest(creatingThing, currentPos, thingType, circle, player, targetThing, offX, offY, shootingThing, wasTransportingThing, 
 			tdamage, new V2Int(customTargetPos.x, customTargetPos.y), ability, extraThing);
 			createArrowRequests.Add(t);
@@ -1614,7 +1614,7 @@ public class ManageMatch : MonoBehaviour {
 			if (BattleTurnLimitExceededInOverworld() > 0) {
 				general.worldUI.ShowTurnLimitExceededOrDiedOW(0);
 			}
-			manageUI.SelectNextUnitIfApplicable();
+			manageUI.SelectNextUnitIfApplicable(null);
 		}
 
 		public void EndTurn() {
@@ -1858,7 +1858,7 @@ public class ManageMatch : MonoBehaviour {
 			foreach (Thing t in battleThings) {
 				if (ThingNotNull(t) > 0) {
 					if (t.player.diplomacy[general.locallyControlledPlayer.id] <= 0) {
-						t.TakeDamage(t.hp*10, null, 1, 1, new V2Int(0, 0), 0, 1);
+						t.TakeDamage(t.hp*10, null, 1, 1, new V2Int(0, 0), 0, 1, 1000, 1000, null, null);
 					}
 				}
 			}

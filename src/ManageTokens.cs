@@ -14,7 +14,7 @@ public class ManageTokens : MonoBehaviour
         mg = GetComponent<ManageContent>();
     }
 
-    public Token CreateToken(TokenType tt, int level, int overWriteId = -1)
+    public Token CreateToken(TokenType tt, int level = 1, int overWriteId = -1)
     {
         if (tt == null)
         {

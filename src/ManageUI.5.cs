@@ -622,6 +622,12 @@ public partial class ManageUI : MonoBehaviour
         localizationOptionsContent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, c * 45);
     }
 
+    public void CloseLocalizationMenu()
+    {
+        localizationMenu.SetActive(false);
+        settingsMenu.SetActive(true);
+    }
+
     public void ShowUnlockedMenu()
     {
         if (Application.isEditor) // warning spam

@@ -568,7 +568,7 @@ public partial class ManageUI : MonoBehaviour
         ShowLobbyList();
         if (solraniaServerbrowser.isCreatingSolraniaGame <= 0)
         {
-            manageLobbyLines.DeleteLinesAndLocalEntriesThatHaveNotBeenUpdated(solraniaServerbrowser.serversLocal, manageLobbyLines.serverLines);
+            manageLobbyLines.DeleteLinesAndLocalEntriesThatHaveNotBeenUpdated(solraniaServerbrowser.serversLocal, manageLobbyLines.serverLines, manageLobbyLines.updateLobbiesTimerMax * 3f);
             manageLobbyLines.updateLobbiesTimer = 0.5f;
             HideCreatingServerPopup();
         }

@@ -682,7 +682,7 @@ public partial class ManageUI : MonoBehaviour
     /// <summary>
     /// Only one toast shows at a time, so any existing toast is removed first.
     /// </summary>
-    public void ShowToast(string str, Vector3 pos, float overWriteDurationSeconds = 0)
+    public void ShowToast(string str, Vector3 pos = default, float overWriteDurationSeconds = 0)
     {
         foreach (Transform child in toastGroup.transform)
         {

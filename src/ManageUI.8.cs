@@ -495,7 +495,7 @@ public partial class ManageUI: MonoBehaviour {
 			return 0;
 		}
 		foreach (ThingType tt in p.race.recruitList) {
-			if (p.HasResourcesForPriceList (tt.prices) > 0) {
+			if (p.HasResourcesForPriceList (tt.prices, 1) > 0) {
 				return 1;
 			}
 		}
@@ -574,7 +574,7 @@ public partial class ManageUI: MonoBehaviour {
 	}
 
 	public void StartMatchMaking () {
-		solraniaMatchMaking.StartMMCaller (mergeCoopInitiatorInsteadOfStartMatchMaking: -1);
+		solraniaMatchMaking.StartMMCaller ();
 		manageSound.PlaySoundOnScreen (manageSound.textBubbleSound, 0, 0, 0, 1);
 	}
 

@@ -333,7 +333,7 @@ public partial class ManageUI : MonoBehaviour
 
     public void RefreshButtonsGroupWithSelected(int refreshIfDefaultGroupIsActive, int switchToCurrentButtonsGroup = 0)
     {
-        SwitchToButtonsGroup(0);
+        SwitchToButtonsGroup(0, null);
     }
 
     public void ShowToolTip(float tx, float ty, string str, int ignoreScreenEdge = 0)

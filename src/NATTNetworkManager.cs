@@ -289,6 +289,24 @@ public class NATTNetworkManager : NATTraversal.NetworkManager
     {
         autoCreateAttempts = -1;
     }
+    // The first IPv4 address of this machine, shown to the player for LAN games; "" when it has none.
+    public string getLocalIPv4()
+    {
+        try
+        {
+            foreach (System.Net.IPAddress ip in System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName()).AddressList)
+            {
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
+                {
+                    return ip.ToString();
+                }
+            }
+        }
+        catch (SocketException)
+        {
+        }
+        return "";
+    }
     public void StartAutoRequestNatMatchListForTest()
     {
         requestNatMatchlistForTesting = 1;

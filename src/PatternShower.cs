@@ -48,4 +48,13 @@ public class PatternShower : MonoBehaviour
 			square.SetActive(false);
 		}
 	}
+
+	public void Remove()
+	{
+		foreach (GameObject square in squares)
+		{
+			Destroy(square);
+		}
+		squares.Clear();
+	}
 }

@@ -433,7 +433,7 @@ public class Player
         return thingsOfType[t.id];
     }
 
-    public int GetLeaderBoardScore(int leaderBoardId)
+    public int GetLeaderBoardScore(int leaderBoardId = 0)
     {
         int score = 0;
         if (leaderBoardScores.ContainsKey(leaderBoardId))

@@ -94,9 +94,9 @@ public class SnakeThing : MonoBehaviour
         // are created.
         Thing currentThing = thing;
         // Index 0 is rejected as well as anything past the list, so a zero id means "no body".
-        if (thingType.snakeBodyThingID > 0 && thingType.snakeBodyThingID < manageContent.thingTypes.Count)
+        if (thingType.snakeBodyThingID > 0 && (int)thingType.snakeBodyThingID < manageContent.thingTypes.Count)
         {
-            ThingType baseBodyThingType = manageContent.thingTypes[thingType.snakeBodyThingID];
+            ThingType baseBodyThingType = manageContent.thingTypes[(int)thingType.snakeBodyThingID];
             if (baseBodyThingType != null)
             {
                 // The player's own variant of the base body type is used, so the bodies follow

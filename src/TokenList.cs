@@ -21,7 +21,7 @@ public class TokenList
     public Player player; //<-- only goes here if expected token category == ability or thingType, but player sets the other two
     General general;
 
-    public TokenList(string techName, int maxCount, General general, TokenCategory expectedTokenCategory, Player p)
+    public TokenList(string techName, int maxCount, General general, TokenCategory expectedTokenCategory = TokenCategory.any, Player p = null)
     {
         this.techName = techName;
         this.maxCount = maxCount;
@@ -227,7 +227,7 @@ public class TokenList
         }
     }
 
-    public void DeleteAllTokens(int triggerCalcStatsInparents)
+    public void DeleteAllTokens(int triggerCalcStatsInparents = 1)
     {
         if (cantRemoveTokens > 0)
         {

@@ -150,7 +150,7 @@ public class TransformMover : MonoBehaviour
     /// <summary>
     /// Teleports the unit and clears all motion state, so Update does not resume an earlier glide.
     /// </summary>
-    public void JumpToPos(Vector3 v3Visual, int thasFlyingObject)
+    public void JumpToPos(Vector3 v3Visual, int thasFlyingObject = 0)
     {
         if (traGround == null || (thasFlyingObject > 0 && traFly == null))
         {

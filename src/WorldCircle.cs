@@ -802,7 +802,7 @@ public class WorldCircle : MonoBehaviour
             WorldThing w = worldThings[i];
             if (w != null && w.thing.player.id == p.id)
             {
-                w.thing.MarkForBeingDestroyed(null);
+                w.thing.MarkForBeingDestroyed(null, null);
                 w.thing.ActualDestroy();
             }
         }
@@ -1213,7 +1213,7 @@ public class WorldCircle : MonoBehaviour
                         long strengthTotalOnAverageLevel = 0;
                         foreach(ThingType tt in guardTTs)
                         {
-                            strengthTotalOnAverageLevel += worldManager.CalcThingTypeStrengthWithTokens(tt);
+                            strengthTotalOnAverageLevel += worldManager.CalcThingTypeStrengthWithTokens(tt, null);
                         }
                         strengthTotalOnAverageLevel = strengthTotalOnAverageLevel / Mathf.Max(1, guardTTs.Count);
                         // mass spreads the budget over the average type strength. Example: budget

@@ -65,7 +65,7 @@ public class WorldSaving : MonoBehaviour
 	/// A missing saved list keeps the caller's fallback; otherwise token slots keep their saved
 	/// indices and skip tokens that fail to load.
 	/// </summary>
-	public TokenList LoadTokenList (TokenListData tokenListData, TokenList fallback, Player p)
+	public TokenList LoadTokenList (TokenListData tokenListData, TokenList fallback, Player p = null)
 	{
 		if (tokenListData == null) {
 			return fallback;

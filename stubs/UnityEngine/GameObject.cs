@@ -31,6 +31,7 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => m_active;
 		public bool activeInHierarchy { get { for (Transform t = transform; t != null; t = t.m_parent) if (!t.gameObject.m_active) return false; return !m_destroyed; } }
+		public bool active => activeInHierarchy;
 		public bool CompareTag(string tag) => this.tag == tag;
 
 		public void SetActive(bool value)

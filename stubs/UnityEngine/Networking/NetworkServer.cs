@@ -88,7 +88,7 @@ namespace UnityEngine.Networking
 		internal static int port;
 		internal static NetworkManager manager;
 		internal static readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
-		public static readonly List<NetworkConnection> connections = new List<NetworkConnection>();
+		internal static readonly List<NetworkConnection> connections = new List<NetworkConnection>();
 		public static bool active { get; private set; }
 
 		public static bool Listen(int serverPort)
