@@ -272,7 +272,7 @@ public class General : MonoBehaviour
 			state ^= state << 5;
 			long span = (long)max - min;
 			lastRandomCaller = caller;
-			lastRandomRange = span <= 0 ? min : (int)(min + state % (ulong)span);
+			lastRandomRange = span <= 0 ? min : (int)(min + (long)(state % (ulong)span));
 			return lastRandomRange;
 		}
 	}

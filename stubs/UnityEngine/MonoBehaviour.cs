@@ -32,7 +32,7 @@ namespace UnityEngine
 
 		public static void print(object message) => Debug.Log(message);
 
-		internal enum Msg { Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
+		internal enum Msg { Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnGUI }
 		static readonly Dictionary<Type, MethodInfo[]> cache = new Dictionary<Type, MethodInfo[]>();
 		internal MethodInfo[] Messages
 		{

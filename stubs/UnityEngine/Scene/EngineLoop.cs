@@ -47,6 +47,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunStarts();
 			Broadcast(Msg.LateUpdate);
+			Broadcast(Msg.OnGUI);
 			Resume(Coroutine.Phase.EndOfFrame);
 			foreach (var d in timedDestroys.Where(d => d.time <= Time.m_time).ToList()) { timedDestroys.Remove(d); QueueDestroy(d.obj, 0); }
 			while (destroyQueue.Count > 0)
