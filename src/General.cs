@@ -247,6 +247,7 @@ public class General : MonoBehaviour
 	// Single player games that are not on the overworld give the local human this player slot.
 	const int spBattleLocalPlayerIndex = 4;
 	float playTimeSaveTimer;
+	int settingsLoaded;
 
 	/// <summary>
 	/// The deterministic random source of the lockstep simulation: one xorshift sequence seeded by
@@ -413,7 +414,6 @@ public class General : MonoBehaviour
 		steamLobbyChat.Init();
 		GetComponent<AIService>().Init();
 		GetComponent<AIOverworldGeneric>().Init();
-		workshopItemUploader.Init();
 
 		if (steamManager != null && steamManager.m_bInitialized)
 		{
@@ -429,7 +429,7 @@ public class General : MonoBehaviour
 		totalPlayTimeMinutes += Time.unscaledDeltaTime / 60f;
 		// Play time is written once a minute, so a crash loses at most a minute of it.
 		playTimeSaveTimer += Time.unscaledDeltaTime;
-		if (playTimeSaveTimer >= 60f)
+		if (playTimeSaveTimer >= 60f && settingsLoaded > 0)
 		{
 			playTimeSaveTimer = 0;
 			PlayerPrefs.SetFloat("totalPlayTimeMinutes", totalPlayTimeMinutes);
@@ -451,31 +451,14 @@ public class General : MonoBehaviour
 	/// </summary>
 	public void GetSettings()
 	{
-		soundSetting = PlayerPrefs.GetInt("soundSetting", soundSetting);
-		ambientSoundSetting = PlayerPrefs.GetInt("ambientSoundSetting", ambientSoundSetting);
-		musicSetting = PlayerPrefs.GetInt("musicSetting", musicSetting);
-		fullScreenSetting = PlayerPrefs.GetInt("fullScreenSetting", fullScreenSetting);
-		edgeScrollSetting = PlayerPrefs.GetInt("edgeScrollSetting", edgeScrollSetting);
-		screenShakeSetting = PlayerPrefs.GetInt("screenShakeSetting", screenShakeSetting);
-		showOwnerSprites = PlayerPrefs.GetInt("showOwnerSprites", showOwnerSprites);
-		advertiseMPMatchesOnDiscordSetting = PlayerPrefs.GetInt("advertiseMPMatchesOnDiscordSetting", advertiseMPMatchesOnDiscordSetting);
-		showEveryonesMovesInActionPhase = PlayerPrefs.GetInt("showEveryonesMovesInActionPhase", showEveryonesMovesInActionPhase);
-		showGrid = PlayerPrefs.GetInt("showGrid", showGrid);
-		allyColors = PlayerPrefs.GetInt("allyColors", allyColors);
-		battleTurnEndConfirmation = PlayerPrefs.GetInt("battleTurnEndConfirmation", battleTurnEndConfirmation);
-		showCircleTokensBeforeAttack = PlayerPrefs.GetInt("showCircleTokensBeforeAttack", showCircleTokensBeforeAttack);
-		autoSelectNextIdleCreature = PlayerPrefs.GetInt("autoSelectNextIdleCreature", autoSelectNextIdleCreature);
-		showFullGames = PlayerPrefs.GetInt("showFullGames", showFullGames);
-		showGamesInOtherRegions = PlayerPrefs.GetInt("showGamesInOtherRegions", showGamesInOtherRegions);
-		showPasswordGames = PlayerPrefs.GetInt("showPasswordGames", showPasswordGames);
-		gameSpeed = PlayerPrefs.GetInt("gameSpeed", gameSpeed);
+		foreach (string f in savedIntSettings)
+		{
+			System.Reflection.FieldInfo fi = GetType().GetField(f);
+			fi.SetValue(this, PlayerPrefs.GetInt(f, (int)fi.GetValue(this)));
+		}
 		localPlayerDiscordName = PlayerPrefs.GetString("discordName", localPlayerDiscordName);
 		localPlayerDiscordTag = PlayerPrefs.GetString("discordTag", localPlayerDiscordTag);
-		nrOfTimesWeveAskedForReview = PlayerPrefs.GetInt("nrOfTimesWeveAskedForReview", nrOfTimesWeveAskedForReview);
-		totalPlayTimeMinutes = Mathf.Max(totalPlayTimeMinutes, PlayerPrefs.GetFloat("totalPlayTimeMinutes", 0));
-		highScore = PlayerPrefs.GetInt("highScore", highScore);
-		totalScoreEver = PlayerPrefs.GetInt("totalScoreEver", totalScoreEver);
-		overWorldGamesStarted = PlayerPrefs.GetInt("overWorldGamesStarted", overWorldGamesStarted);
+		totalPlayTimeMinutes += PlayerPrefs.GetFloat("totalPlayTimeMinutes", 0);
 		if (steamManager == null || !steamManager.m_bInitialized)
 		{
 			localPlayerName = PlayerPrefs.GetString("localPlayerName", localPlayerName);
@@ -496,52 +479,37 @@ public class General : MonoBehaviour
 			localizationManager.SwitchToLocalization(localization);
 		}
 
-		int aiId = PlayerPrefs.GetInt("aiDifficulty", defaultAIDifficulty);
-		if (aiId >= 0 && aiId < manageContent.aiDifficultyLevels.Count)
-		{
-			selectedAIDifficulty = manageContent.aiDifficultyLevels[aiId];
-		}
-
 		SavedProgress s = manageProgressSaving.LoadProgressFromFile();
 		if (s != null)
 		{
 			ApplySavedProgress(s);
 		}
-		// The unlock texts depend on the loaded lock states.
-		foreach (UnLockable u in ListUnLockables())
-		{
-			u.RefreshUnlockDescription();
-		}
+		settingsLoaded = 1;
+		SetAIDifficultyToNr(PlayerPrefs.GetInt("aiDifficulty", defaultAIDifficulty));
 	}
 
+	// The int settings and counters kept in PlayerPrefs under their field names.
+	static readonly string[] savedIntSettings = { "soundSetting", "ambientSoundSetting", "musicSetting", "fullScreenSetting",
+		"edgeScrollSetting", "screenShakeSetting", "showOwnerSprites", "advertiseMPMatchesOnDiscordSetting",
+		"showEveryonesMovesInActionPhase", "showGrid", "allyColors", "battleTurnEndConfirmation", "showCircleTokensBeforeAttack",
+		"autoSelectNextIdleCreature", "showFullGames", "showGamesInOtherRegions", "showPasswordGames",
+		"nrOfTimesWeveAskedForReview", "highScore", "totalScoreEver", "overWorldGamesStarted" };
+
+	// Nothing is written before GetSettings has read the stored values, so defaults never overwrite them.
 	void SaveSettings()
 	{
-		PlayerPrefs.SetInt("soundSetting", soundSetting);
-		PlayerPrefs.SetInt("ambientSoundSetting", ambientSoundSetting);
-		PlayerPrefs.SetInt("musicSetting", musicSetting);
-		PlayerPrefs.SetInt("fullScreenSetting", fullScreenSetting);
-		PlayerPrefs.SetInt("edgeScrollSetting", edgeScrollSetting);
-		PlayerPrefs.SetInt("screenShakeSetting", screenShakeSetting);
-		PlayerPrefs.SetInt("showOwnerSprites", showOwnerSprites);
-		PlayerPrefs.SetInt("advertiseMPMatchesOnDiscordSetting", advertiseMPMatchesOnDiscordSetting);
-		PlayerPrefs.SetInt("showEveryonesMovesInActionPhase", showEveryonesMovesInActionPhase);
-		PlayerPrefs.SetInt("showGrid", showGrid);
-		PlayerPrefs.SetInt("allyColors", allyColors);
-		PlayerPrefs.SetInt("battleTurnEndConfirmation", battleTurnEndConfirmation);
-		PlayerPrefs.SetInt("showCircleTokensBeforeAttack", showCircleTokensBeforeAttack);
-		PlayerPrefs.SetInt("autoSelectNextIdleCreature", autoSelectNextIdleCreature);
-		PlayerPrefs.SetInt("showFullGames", showFullGames);
-		PlayerPrefs.SetInt("showGamesInOtherRegions", showGamesInOtherRegions);
-		PlayerPrefs.SetInt("showPasswordGames", showPasswordGames);
-		PlayerPrefs.SetInt("gameSpeed", gameSpeed);
+		if (settingsLoaded <= 0)
+		{
+			return;
+		}
+		foreach (string f in savedIntSettings)
+		{
+			PlayerPrefs.SetInt(f, (int)GetType().GetField(f).GetValue(this));
+		}
 		PlayerPrefs.SetString("localPlayerName", localPlayerName);
 		PlayerPrefs.SetString("discordName", localPlayerDiscordName);
 		PlayerPrefs.SetString("discordTag", localPlayerDiscordTag);
-		PlayerPrefs.SetInt("nrOfTimesWeveAskedForReview", nrOfTimesWeveAskedForReview);
 		PlayerPrefs.SetFloat("totalPlayTimeMinutes", totalPlayTimeMinutes);
-		PlayerPrefs.SetInt("highScore", highScore);
-		PlayerPrefs.SetInt("totalScoreEver", totalScoreEver);
-		PlayerPrefs.SetInt("overWorldGamesStarted", overWorldGamesStarted);
 		if (selectedAIDifficulty != null)
 		{
 			PlayerPrefs.SetInt("aiDifficulty", selectedAIDifficulty.id);
@@ -622,9 +590,9 @@ public class General : MonoBehaviour
 	/// </summary>
 	public ulong TryGetLocalPlayerSteamId()
 	{
-		if (steamManager != null && steamManager.m_bInitialized)
+		if (SteamManager.Initialized)
 		{
-			return steamManager.mySteamIdUlong;
+			return Steamworks.SteamUser.GetSteamID().m_SteamID;
 		}
 		return 0;
 	}
@@ -646,18 +614,6 @@ public class General : MonoBehaviour
 	//*********************************
 	//UNLOCKS AND PROGRESS
 	//*********************************
-	List<UnLockable> ListUnLockables()
-	{
-		List<UnLockable> l = new List<UnLockable>();
-		foreach (Race r in manageContent.races) { l.Add(r.unLockable); }
-		foreach (AIDifficultyLevel a in manageContent.aiDifficultyLevels) { l.Add(a.unLockable); }
-		foreach (MonsterHuntType m in manageContent.monsterHuntTypes) { l.Add(m.unLockable); }
-		foreach (GameMode g in manageContent.gameModes) { l.Add(g.unLockable); }
-		foreach (MapSize m in manageContent.mapSizes) { l.Add(m.unLockable); }
-		l.RemoveAll(u => u == null);
-		return l;
-	}
-
 	// Progress keys: the content kind and its id, e.g. "race_1" or "mh_3".
 	void CollectProgressItems(List<string> keys, List<UnLockable> unLockables, List<VictoryCounts> counts)
 	{
@@ -1049,7 +1005,7 @@ public class General : MonoBehaviour
 	{
 		if (players.Count <= 0)
 		{
-			return;
+			CreatePlayers();
 		}
 		locallyControlledPlayer = null;
 		List<PlayerNet> pns = new List<PlayerNet>();
@@ -1269,12 +1225,18 @@ public class General : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a battle: the overworld battle b, or with b null a single battle on the selected map.
-	/// The players must exist (CreatePlayers, UpdateWhoControlsWhatPlayer, PostProcessPlayers).
+	/// Starts a battle: the overworld battle b, or with b null the game itself: a single battle on
+	/// the selected map, or on the overworld a new world. The players must exist (CreatePlayers,
+	/// UpdateWhoControlsWhatPlayer, PostProcessPlayers).
 	/// </summary>
 	public void StartBattle(WorldBattle b)
 	{
-		if (gameMode.hasOverWorld > 0)
+		if (b == null && gameMode.hasOverWorld > 0)
+		{
+			StartNewOverworldGame();
+			return;
+		}
+		if (b != null)
 		{
 			cameraMoves.SaveCameraPosBeforeBattle();
 		}
@@ -1284,10 +1246,6 @@ public class General : MonoBehaviour
 		manageUI.CleanLastBattle();
 		cameraMoves.CleanLastBattle();
 		GetComponent<DialogueManager>().NewLevel();
-		if (net.IsInNetworkMatch() <= 0)
-		{
-			net.ResetNetGame(0);
-		}
 		manageMatch.StartBattle(b);
 
 		if (b != null && b.worldCircle != null)
@@ -1437,10 +1395,17 @@ public class General : MonoBehaviour
 	{
 		if (gameMode.hasOverWorld > 0)
 		{
+			string path = saving.saveGameDirectory + "/" + saving.preBattleSaveSubFolder + "/" + saving.preBattleSaveFname;
+			if (!System.IO.File.Exists(path))
+			{
+				manageUI.ShowToast(localizationManager.dictionary["menus_invalid_savegame"], Vector3.zero);
+				return;
+			}
+			// Loading is only allowed from the world view.
 			battleIsOngoing = 0;
 			viewID = ViewID.world;
 			worldManager.isReloadingBecauseBattle = 1;
-			StartLoading(saving.saveGameDirectory + "/" + saving.preBattleSaveSubFolder + "/" + saving.preBattleSaveFname, 0);
+			StartLoading(path, 0);
 			return;
 		}
 		List<Player> old = new List<Player>(players);
@@ -1463,21 +1428,38 @@ public class General : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a new overworld game with the chosen race, difficulty and monster hunt: fresh players
-	/// and tokens, then the world is generated and shown. Also used after the last life is lost.
+	/// After the last life is lost: a new overworld game with the same race, difficulty and
+	/// monster hunt, with fresh players.
 	/// </summary>
 	public void RestartGameOverworld()
 	{
-		battleIsOngoing = 0;
 		CleanLastGame();
+		ResetSetSeed(overWorldGamesStarted + 1);
+		CreatePlayers();
+		UpdateWhoControlsWhatPlayer();
+		PostProcessPlayers();
+		StartNewOverworldGame();
+	}
+
+	/// <summary>
+	/// Per-game state of the tokens, markets, quests and tutorial starts over, then the world is
+	/// generated and shown. The local human starts with the multiplayer start gold.
+	/// </summary>
+	void StartNewOverworldGame()
+	{
+		battleIsOngoing = 0;
 		manageProgressSaving.unlockedNewRacesSinceLastGameStart = 0;
 		manageProgressSaving.unlockedNewMonsterHuntSinceLastGameStart = 0;
 		overWorldGamesStarted++;
 		SaveSettings();
-		ResetSetSeed(overWorldGamesStarted);
-		CreatePlayers();
-		UpdateWhoControlsWhatPlayer();
-		PostProcessPlayers();
+		if (locallyControlledPlayer != null)
+		{
+			locallyControlledPlayer.SetResources(0, startGoldMultiplayer + testResources);
+			if (oneOverWorldLifeMode > 0)
+			{
+				locallyControlledPlayer.overworldLives = 1;
+			}
+		}
 		randomTokenSource.NewGame();
 		defineBattleTypes.NewGame();
 		mapImporter.NewGame();
@@ -1487,11 +1469,11 @@ public class General : MonoBehaviour
 		allTokensShop.NewGame();
 		tokenAssigningUI.NewGame();
 		tutorialManager.StartNewGame();
+		viewID = ViewID.world;
+		isInMainMenu = 0;
 		worldManager.CreateNewWorld();
 		achievementManager.CheckOnOverworldGameStart();
 		manageAnalytics.GameStart();
-		viewID = ViewID.world;
-		isInMainMenu = 0;
 		manageUI.HideAllMenus();
 		manageUI.ShowWorldUI();
 	}
