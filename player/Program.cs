@@ -18,10 +18,28 @@ public static class Program
 {
 	// The components of the "Manager" object, in the order the engine's scene holds them.
 	public static readonly Type[] managerComponents = {
-		typeof(General), typeof(ManageContent), typeof(LocalizationManager), typeof(ManageUI), typeof(ManageMatch),
-		typeof(ManageMovement), typeof(ManageOrders), typeof(ManagePhases), typeof(ManageSelection), typeof(ManageSound),
-		typeof(ManageChat), typeof(ManageCursors), typeof(ManageHotkeys), typeof(ManageStatsRows), typeof(ManageTokenMarket),
-		typeof(GenerateMap), typeof(Net), typeof(TileMapManager), typeof(TokenAssigningUI), typeof(TutorialManager), typeof(Discord),
+		typeof(General), typeof(ManageUI), typeof(ManageContent), typeof(ManageMatch), typeof(ManageSound),
+		typeof(LocalizationManager), typeof(CSVManager), typeof(WorldManager), typeof(Saving), typeof(Net),
+		typeof(GenerateMap), typeof(ManageAI), typeof(ManageAnalytics), typeof(ManageChat),
+		typeof(ManageColorSchemes), typeof(ManageCursors), typeof(ManageHotkeys), typeof(ManageLobbyLines),
+		typeof(ManageMonsterHunts), typeof(ManageMovement), typeof(ManageOrders), typeof(ManagePhases),
+		typeof(ManagePopups), typeof(ManagePowers), typeof(ManageProgressSaving), typeof(ManageSelection),
+		typeof(ManageSeries), typeof(ManageStatsRows), typeof(ManageTestScripts), typeof(TestScript1),
+		typeof(ManageTimeLimit), typeof(ManageTokenMarket), typeof(ManageTokens), typeof(ManageVillages),
+		typeof(ManageWorldAI), typeof(ManageReplays), typeof(ManageDLCs), typeof(ManageResolutions),
+		typeof(ManageIngamePlayerInfos), typeof(ReferenceHolderManually), typeof(MapImporter), typeof(MatchDB),
+		typeof(NATTNetworkManager), typeof(PingManager), typeof(QuestManager), typeof(QuestUI),
+		typeof(RandomTokenSource), typeof(RegionManager), typeof(RewardsManager), typeof(SolraniaLogin),
+		typeof(SolraniaMatchMaking), typeof(SolraniaServerbrowser), typeof(StatsManager), typeof(SteamGameContent),
+		typeof(SteamLobbyManager), typeof(SteamLobbyChat), typeof(SteamLobbyData), typeof(TileMapManager),
+		typeof(TokenAssigningUI), typeof(Tokenopedia), typeof(TutorialManager), typeof(WorkshopItemUploader),
+		typeof(WorldSaving), typeof(WorldSelectionManager), typeof(WorldTurnsManager), typeof(WorldUI),
+		typeof(WorldBuying), typeof(AbilityStatsUI), typeof(AchievementManager), typeof(AllTokensShop),
+		typeof(AreaGenerator), typeof(AreaMapSaving), typeof(BattleLogManager), typeof(ChallengeManager),
+		typeof(DebugManager), typeof(DefineAbilities), typeof(DefineBattleTypes), typeof(DefineThingTypes),
+		typeof(Discord), typeof(EncryptionManager), typeof(FreeTokensManager), typeof(GraphicRaycastManager),
+		typeof(GridLineOverlap), typeof(AStar), typeof(DialogueManager), typeof(MatchMakingUI), typeof(AIService),
+		typeof(AIOverworldGeneric),
 	};
 
 	public static GameObject BuildScene()
@@ -32,6 +50,15 @@ public static class Program
 		manager.SetActive(false);
 		foreach (Type type in managerComponents)
 			manager.AddComponent(type);
+		// Scene data that the blank scene lacks: one blank material per colour list, and the
+		// networked player's prefab.
+		ManageColorSchemes colors = manager.GetComponent<ManageColorSchemes>();
+		colors.playerColorMaterials.Add(Resources.Load<Material>("PlayerColorMaterial"));
+		colors.playerColorMaterialsTransparent.Add(Resources.Load<Material>("PlayerColorMaterialTransparent"));
+		GameObject playerPrefab = new GameObject("PlayerNet");
+		playerPrefab.SetActive(false);
+		playerPrefab.AddComponent<PlayerNet>();
+		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		manager.SetActive(true);
 		return manager;
 	}

@@ -354,7 +354,10 @@ public class General : MonoBehaviour
 		graphicRaycastManager = GetComponent<GraphicRaycastManager>();
 		gridLineOverlap = GetComponent<GridLineOverlap>();
 		aStar = GetComponent<AStar>();
-		cameraMoves = Camera.main.GetComponent<CameraMoves>();
+		if (Camera.main != null)
+		{
+			cameraMoves = Camera.main.GetComponent<CameraMoves>();
+		}
 		GameObject steamManagerObject = GameObject.Find("SteamManager");
 		if (steamManagerObject != null)
 		{

@@ -160,7 +160,7 @@ namespace UnityEngine
 		static object MakeValue(Type ft, string name, int depth, HashSet<Type> path)
 		{
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+			if (ft.IsArray) return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
 			if (typeof(Object).IsAssignableFrom(ft)) return ft.Assembly == StubAsm ? Placeholder(ft, name) : null;
 			if (!ft.IsClass || ft.IsAbstract || ft.IsGenericType || typeof(Delegate).IsAssignableFrom(ft) || IsFramework(ft)
