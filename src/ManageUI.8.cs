@@ -681,6 +681,14 @@ public partial class ManageUI: MonoBehaviour {
 		return s;
 	}
 
+	/// <summary>
+	/// A workshop item's description made from the map itself: its size and number of players.
+	/// </summary>
+	public string GetMapAutoDescription (MapData map) {
+		int players = map.playerMDs == null ? 0 : map.playerMDs.Length;
+		return map.size + "x" + map.size + ", " + players + " players";
+	}
+
 	public void ShowMapPreview (Transform previewParent) {
 		if (previewParent == null) {
 			return;
