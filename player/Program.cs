@@ -39,7 +39,8 @@ public static class Program
 		typeof(DebugManager), typeof(DefineAbilities), typeof(DefineBattleTypes), typeof(DefineThingTypes),
 		typeof(Discord), typeof(EncryptionManager), typeof(FreeTokensManager), typeof(GraphicRaycastManager),
 		typeof(GridLineOverlap), typeof(AStar), typeof(DialogueManager), typeof(MatchMakingUI), typeof(AIService),
-		typeof(AIOverworldGeneric),
+		typeof(AIOverworldGeneric), typeof(DefineTerrainTypes), typeof(DefineRaces), typeof(DefineMineTypes), typeof(DefineTokenTypes),
+		typeof(DefinePowerTypes), typeof(DefineQuestGiverTypes), typeof(DefineRanks), typeof(DefineXPLevels),
 	};
 
 	public static GameObject BuildScene()

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application: data folders (GAME_DATA_DIR or a folder under the home), Quit ends the EngineLoop.
+// Stand-in for UnityEngine.Application: data folders (the shipped Data folder beside the program; saves under GAME_DATA_DIR
+// or a folder under the home), Quit ends the EngineLoop.
 using System;
 using System.IO;
 
@@ -16,7 +17,7 @@ namespace UnityEngine
 				return d;
 			}
 		}
-		public static string dataPath => Path.Combine(persistentDataPath, "Data");
+		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 		public static bool isEditor => false;
 		public static bool isFocused => true;
