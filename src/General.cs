@@ -1250,6 +1250,7 @@ public class General : MonoBehaviour
 		cameraMoves.CleanLastBattle();
 		GetComponent<DialogueManager>().NewLevel();
 		manageMatch.StartBattle(b);
+		manageTokens.PrepareForBattle(b);
 
 		if (b != null && b.worldCircle != null)
 		{
@@ -1282,9 +1283,10 @@ public class General : MonoBehaviour
 			}
 			if (b != null)
 			{
-				// Players without units in the contested circle sit this battle out.
+				// Players without units in the contested circle sit this battle out, but a help
+				// circle that joined fights.
 				p.isObserver = 0;
-				p.defeatedThisBattle = b.players.Contains(p) ? 0 : 1;
+				p.defeatedThisBattle = b.players.Contains(p) || (b.helpCircleJoined > 0 && p == worldManager.lastBattleHelpPlayer) ? 0 : 1;
 			}
 			else
 			{
