@@ -51,17 +51,41 @@ public static class Program
 		manager.SetActive(false);
 		foreach (Type type in managerComponents)
 			manager.AddComponent(type);
-		// Scene data that the blank scene lacks: one blank material per colour list, and the
-		// networked player's prefab.
-		ManageColorSchemes colors = manager.GetComponent<ManageColorSchemes>();
-		colors.playerColorMaterials.Add(Resources.Load<Material>("PlayerColorMaterial"));
-		colors.playerColorMaterialsTransparent.Add(Resources.Load<Material>("PlayerColorMaterialTransparent"));
+		// Scene data that the blank scene lacks: the lists of art the code indexes, with as many
+		// blank assets as its indexes need, and the networked player's prefab.
+		manager.tag = "Manager";
+		Art<ManageColorSchemes>(manager, "playerColorMaterials", 1);
+		Art<ManageColorSchemes>(manager, "playerColorMaterialsTransparent", 1);
+		Art<ManageCursors>(manager, "cursorsS", 7);
+		Art<MapImporter>(manager, "mapFolderSprites", 3);
+		Art<AllTokensShop>(manager, "categorySprites", 6);
+		Part(manager.GetComponent<WorldUI>(), "goldTooltip");
+		GameObject challengeItem = manager.GetComponent<ChallengeManager>().challengeItemPrefab;
+		Part(challengeItem.GetComponent<ChallengeItem>(), "barInUI", challengeItem);
 		GameObject playerPrefab = new GameObject("PlayerNet");
 		playerPrefab.SetActive(false);
 		playerPrefab.AddComponent<PlayerNet>();
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
-		manager.SetActive(true);
+		EngineLoop.LoadScene(manager);
 		return manager;
+	}
+
+	// A scene reference to one of the game's own components: the holder (by default an object
+	// named after the field) holds that component.
+	static void Part(Component owner, string field, GameObject holder = null)
+	{
+		FieldInfo f = owner.GetType().GetField(field);
+		f.SetValue(owner, (holder ?? GameObject.Find(field)).GetComponent(f.FieldType));
+	}
+
+	static void Art<T>(GameObject manager, string field, int n) where T : Component
+	{
+		FieldInfo f = typeof(T).GetField(field);
+		Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+		Array art = Array.CreateInstance(type, n);
+		for (int i = 0; i < n; i++)
+			art.SetValue(Resources.Load(field + "/" + i, type), i);
+		f.SetValue(manager.GetComponent<T>(), f.FieldType.IsArray ? art : Activator.CreateInstance(f.FieldType, art));
 	}
 
 	public static int Main(string[] args)

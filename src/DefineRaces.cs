@@ -14,6 +14,7 @@ public class DefineRaces : MonoBehaviour
 	/// <summary>
 	/// One race per playable RaceID, in that order, each led by one of the three king types. Needs
 	/// thing types; recruits also get their raceID set, which GetMeleeCompanionForRangedUnit reads.
+	/// Each recruitable type is in one list: DefineTokenTypes has one recruit token slot per type.
 	/// </summary>
 	public void Define()
 	{
@@ -23,10 +24,10 @@ public class DefineRaces : MonoBehaviour
 			ThingID.chariotHorse, ThingID.catapult, ThingID.trapper, ThingID.alchemist, ThingID.wall });
 		Add(RaceID.orc, "Orc", "Leads goblins, beasts and brutes.", ThingID.goblinKing, new ThingID[] {
 			ThingID.hugeGoblin3, ThingID.goblin, ThingID.wolfRider, ThingID.spider, ThingID.sandWitch,
-			ThingID.troll, ThingID.lizard, ThingID.golem, ThingID.dragon, ThingID.wall });
+			ThingID.troll, ThingID.lizard, ThingID.golem, ThingID.dragon });
 		Add(RaceID.wizard, "Wizard", "Leads spellcasters and summoned creatures.", ThingID.necromancer, new ThingID[] {
 			ThingID.wizardScholar, ThingID.warWitch, ThingID.ghost, ThingID.healingFairy, ThingID.seedling,
-			ThingID.snakeHead, ThingID.pumpkinNecromancer, ThingID.wall });
+			ThingID.snakeHead, ThingID.pumpkinNecromancer });
 	}
 
 	void Add(RaceID id, string name, string description, ThingID king, ThingID[] recruits)

@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+		static List<MonoBehaviour> sceneLoad;
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<(Object obj, double time)> timedDestroys = new List<(Object, double)>();
 		internal static int fixedSteps;
@@ -122,8 +123,29 @@ namespace UnityEngine
 			}
 		}
 
+		// Scene load: the engine wakes the scene object by object, each object's scripts together.
+		// Scene objects that the blank scene makes on first use while another object wakes come after it.
+		public static void LoadScene(GameObject root)
+		{
+			List<MonoBehaviour> l = sceneLoad = new List<MonoBehaviour>();
+			try
+			{
+				root.SetActive(true);
+				for (int i = 0; i < l.Count; i++)
+				{
+					MonoBehaviour b = l[i];
+					if (b.m_awoken || b.m_destroyed || !b.m_go.activeInHierarchy) continue;
+					b.m_awoken = true;
+					Call(b, Msg.Awake);
+					Activate(b);
+				}
+			}
+			finally { sceneLoad = null; }
+		}
+
 		internal static void Activate(MonoBehaviour b)
 		{
+			if (sceneLoad != null && !b.m_awoken && b.m_go.m_placeholder) { sceneLoad.Add(b); return; }
 			if (!b.m_awoken) { b.m_awoken = true; Call(b, Msg.Awake); }
 			if (b.m_destroyed || b.m_live || !b.m_enabled || !b.m_go.activeInHierarchy) return;
 			b.m_live = true;
