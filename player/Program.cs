@@ -45,20 +45,31 @@ public static class Program
 
 	public static GameObject BuildScene()
 	{
-		GameObject steam = new GameObject("SteamManager");
-		steam.AddComponent<SteamManager>();
+		GameObject manager = null;
+		EngineLoop.LoadScene(() => manager = MakeScene());
+		return manager;
+	}
+
+	static GameObject MakeScene()
+	{
+		new GameObject("SteamManager").AddComponent<SteamManager>();
 		GameObject manager = new GameObject("Manager");
-		manager.SetActive(false);
 		foreach (Type type in managerComponents)
 			manager.AddComponent(type);
 		// Scene data that the blank scene lacks: the lists of art the code indexes, with as many
-		// blank assets as its indexes need, and the networked player's prefab.
+		// blank assets as its indexes need, the game's own components that scene objects and
+		// prefabs hold, and the networked player's prefab.
 		manager.tag = "Manager";
 		Art<ManageColorSchemes>(manager, "playerColorMaterials", 1);
 		Art<ManageColorSchemes>(manager, "playerColorMaterialsTransparent", 1);
 		Art<ManageCursors>(manager, "cursorsS", 7);
 		Art<MapImporter>(manager, "mapFolderSprites", 3);
 		Art<AllTokensShop>(manager, "categorySprites", 6);
+		Art<DefineTokenTypes>(manager, "tokenSprites", 115);
+		Art<ReferenceHolderManually>(manager, "thingTypeBaseSprites", 44);
+		Art<DefineQuestGiverTypes>(manager, "portraits", 10);
+		Art<DefineQuestGiverTypes>(manager, "portraitsLarge", 10);
+		Art<DefineAbilities>(manager, "abilityEffectPrefabs", 66);
 		Part(manager.GetComponent<WorldUI>(), "goldTooltip");
 		GameObject challengeItem = manager.GetComponent<ChallengeManager>().challengeItemPrefab;
 		Part(challengeItem.GetComponent<ChallengeItem>(), "barInUI", challengeItem);
@@ -66,14 +77,50 @@ public static class Program
 		playerPrefab.SetActive(false);
 		playerPrefab.AddComponent<PlayerNet>();
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
-		EngineLoop.LoadScene(manager);
+		BattleParts(manager);
 		return manager;
 	}
 
-	// A scene reference to one of the game's own components: the holder (by default an object
-	// named after the field) holds that component.
+	// Parts of the scene and its prefabs that the battle and its setup menu use: a thing's wall
+	// look and splash range markers, a mine's pointer check, the tooltips and bar of the AI
+	// difficulty and monster hunt buttons and of a player's info line, the selected thing's owner
+	// tooltip, the end turn button's label.
+	static void BattleParts(GameObject manager)
+	{
+		GameObject thing = manager.GetComponent<GenerateMap>().prefThing;
+		Part(thing.GetComponent<Thing>(), "wallSpriteChooser", thing);
+		ChildParts(thing.GetComponent<Shooting>(), "splashRangeChoosing", "splashRangeDecided");
+		GameObject mine = manager.GetComponent<GenerateMap>().prefMine;
+		Part(mine.GetComponent<Mine>(), "mouseOverChecker", mine);
+		ChildParts(manager.GetComponent<ManageUI>().aiDifficultyButtonPref.GetComponent<ChooseThisAIDifficulty>(), "toolTipShower");
+		ChildParts(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab.GetComponent<ChooseThisMonsterHunt>(), "toolTipShower");
+		ChildParts(manager.GetComponent<ManageIngamePlayerInfos>().playerIngameInfoPref.GetComponent<PlayerInGameInfo>(), "barInUI", "rankToolTipShower", "toolTipShower");
+		Part(manager.GetComponent<ManageUI>(), "selectedThingOwnerToolTipShower");
+		// The end turn button's label gives the dictionary its phrase, as the scene's labels do.
+		GameObject label = new GameObject("EndTurnText");
+		label.transform.SetParent(GameObject.Find("EndTurnButton").transform);
+		label.AddComponent<Text>().text = "End turn";
+		label.AddComponent<LocalizedText>().technical_name = "button_end_turn";
+	}
+
+	// Parts that sit on a child of the owner's object, one child each, named after the field.
+	static void ChildParts(Component owner, params string[] fields)
+	{
+		foreach (string field in fields)
+		{
+			GameObject child = new GameObject(field);
+			child.transform.SetParent(owner.transform);
+			child.AddComponent(owner.GetType().GetField(field).FieldType);
+			Part(owner, field, child);
+		}
+	}
+
+	// A reference to one of the game's own components, held by the given part of a prefab (a
+	// prefab is an asset outside the scene), else by a scene object named after the field.
 	static void Part(Component owner, string field, GameObject holder = null)
 	{
+		if (holder != null)
+			EngineLoop.MakeAsset(holder.transform.root.gameObject);
 		FieldInfo f = owner.GetType().GetField(field);
 		f.SetValue(owner, (holder ?? GameObject.Find(field)).GetComponent(f.FieldType));
 	}

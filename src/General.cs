@@ -1261,8 +1261,9 @@ public class General : MonoBehaviour
 			}
 			mapImporter.LoadMapPart1FromFile();
 		}
-		else if (mapImporter.currentMapData == null)
+		else
 		{
+			// The serializer gives the importer a blank map, so the selected map is read for every battle.
 			mapImporter.LoadMapPart1FromFile();
 		}
 

@@ -22,9 +22,9 @@ public partial class ManageUI : MonoBehaviour
     public ThingType creatingThingType;
 
     /// <summary>
-    /// Keyed and valued by string; starts empty for each instance.
+    /// The localization dictionary; null until Update fetches it once initialization is done.
     /// </summary>
-    Dictionary<string, string> dict = new Dictionary<string, string>();
+    Dictionary<string, string> dict;
 
     public GameObject menus;
     public GameObject worldMenus;

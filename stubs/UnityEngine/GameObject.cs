@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_components = new List<Component>();
-		internal bool m_active = true, m_placeholder, m_dontDestroy;
+		internal bool m_active = true, m_placeholder, m_dontDestroy, m_asset;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -32,6 +32,7 @@ namespace UnityEngine
 		public bool activeSelf => m_active;
 		public bool activeInHierarchy { get { for (Transform t = transform; t != null; t = t.m_parent) if (!t.gameObject.m_active) return false; return !m_destroyed; } }
 		public bool active => activeInHierarchy;
+		internal bool isAsset => transform.root.gameObject.m_asset;
 		public bool CompareTag(string tag) => this.tag == tag;
 
 		public void SetActive(bool value)
@@ -100,7 +101,7 @@ namespace UnityEngine
 			string path = name.TrimStart('/');
 			foreach (GameObject g in EngineLoop.objects)
 			{
-				if (!g || !g.activeInHierarchy) continue;
+				if (!g || !g.activeInHierarchy || g.isAsset) continue;
 				if (g.name == name) return g;
 				int i = path.IndexOf('/');
 				if (i > 0 && g.transform.m_parent == null && g.name == path.Substring(0, i))
@@ -112,7 +113,7 @@ namespace UnityEngine
 			return NewPlaceholder(name);
 		}
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.objects.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.objects.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.objects.FirstOrDefault(g => g && g.activeInHierarchy && !g.isAsset && g.tag == tag);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.objects.Where(g => g && g.activeInHierarchy && !g.isAsset && g.tag == tag).ToArray();
 	}
 }

@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in EngineLoop.objects.ToArray())
 			{
-				if (!g || !g.activeInHierarchy) continue;
+				if (!g || !g.activeInHierarchy || g.isAsset) continue;
 				if (type.IsInstanceOfType(g)) yield return g;
 				foreach (Component c in g.m_components.ToArray()) if (c && type.IsInstanceOfType(c)) yield return c;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: there is no packed art, so each path gives a blank asset of the asked type named after the path.
+// Stand-in for UnityEngine.Resources: there is no packed art, so each path gives a blank asset of the asked type named after the path (a GameObject is a prefab, outside the scene).
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +11,9 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (loaded.TryGetValue((path, systemTypeInstance), out Object o) && o) return o;
-			return loaded[(path, systemTypeInstance)] = Object.Placeholder(systemTypeInstance, path);
+			o = loaded[(path, systemTypeInstance)] = Object.Placeholder(systemTypeInstance, path);
+			if (o is GameObject g) g.m_asset = true;
+			return o;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object => Load<T>(path) is T o ? new[] { o } : new T[0];
 		internal static void Reset() => loaded.Clear();

@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
 		static List<MonoBehaviour> sceneLoad;
+		static bool sceneBuilding;
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<(Object obj, double time)> timedDestroys = new List<(Object, double)>();
 		internal static int fixedSteps;
@@ -123,29 +124,37 @@ namespace UnityEngine
 			}
 		}
 
-		// Scene load: the engine wakes the scene object by object, each object's scripts together.
-		// Scene objects that the blank scene makes on first use while another object wakes come after it.
-		public static void LoadScene(GameObject root)
+		// Scene load: build makes the scene's objects, then the engine wakes them object by object,
+		// each object's scripts together. Scene objects that the blank scene makes on first use
+		// while another object wakes come after it.
+		public static void LoadScene(Action build)
 		{
 			List<MonoBehaviour> l = sceneLoad = new List<MonoBehaviour>();
 			try
 			{
-				root.SetActive(true);
+				sceneBuilding = true;
+				build();
+				sceneBuilding = false;
 				for (int i = 0; i < l.Count; i++)
 				{
 					MonoBehaviour b = l[i];
-					if (b.m_awoken || b.m_destroyed || !b.m_go.activeInHierarchy) continue;
+					if (b.m_awoken || b.m_destroyed || !b.m_go.activeInHierarchy || b.m_go.isAsset) continue;
 					b.m_awoken = true;
 					Call(b, Msg.Awake);
 					Activate(b);
 				}
 			}
-			finally { sceneLoad = null; }
+			finally { sceneLoad = null; sceneBuilding = false; }
 		}
+
+		// The blank scene's prefab: an asset outside the scene, whose scripts get no messages and
+		// which no Find finds; its clones are in the scene.
+		public static void MakeAsset(GameObject prefab) => prefab.m_asset = true;
 
 		internal static void Activate(MonoBehaviour b)
 		{
-			if (sceneLoad != null && !b.m_awoken && b.m_go.m_placeholder) { sceneLoad.Add(b); return; }
+			if (b.m_go.isAsset) return;
+			if (sceneLoad != null && !b.m_awoken && (sceneBuilding || b.m_go.m_placeholder)) { sceneLoad.Add(b); return; }
 			if (!b.m_awoken) { b.m_awoken = true; Call(b, Msg.Awake); }
 			if (b.m_destroyed || b.m_live || !b.m_enabled || !b.m_go.activeInHierarchy) return;
 			b.m_live = true;
