@@ -78,6 +78,7 @@ public static class Program
 		playerPrefab.AddComponent<PlayerNet>();
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		BattleParts(manager);
+		OverworldParts(manager);
 		return manager;
 	}
 
@@ -101,6 +102,23 @@ public static class Program
 		label.transform.SetParent(GameObject.Find("EndTurnButton").transform);
 		label.AddComponent<Text>().text = "End turn";
 		label.AddComponent<LocalizedText>().technical_name = "button_end_turn";
+	}
+
+	// Parts of the overworld's prefabs: a circle's pointer check, a world thing's orders, movement
+	// and its two movement lines.
+	static void OverworldParts(GameObject manager)
+	{
+		GameObject circle = manager.GetComponent<WorldManager>().worldCirclePref;
+		Part(circle.GetComponent<WorldCircle>(), "mouseOverChecker", circle);
+		GameObject worldThing = manager.GetComponent<WorldManager>().worldThingPref;
+		Part(worldThing.GetComponent<WorldThing>(), "worldThingOrders", worldThing);
+		Part(worldThing.GetComponent<WorldThing>(), "worldThingMovement", worldThing);
+		ChildParts(worldThing.GetComponent<WorldThingMovement>(), "choosingMovementLine", "decidedMovementLine");
+		foreach (WorldMovementLine line in worldThing.GetComponentsInChildren<WorldMovementLine>(true))
+		{
+			line.gameObject.AddComponent<LineRenderer>();
+			line.gameObject.AddComponent<BezierLine>();
+		}
 	}
 
 	// Parts that sit on a child of the owner's object, one child each, named after the field.

@@ -807,6 +807,24 @@ public class General : MonoBehaviour
 		SaveSettings();
 	}
 
+	/// <summary>
+	/// The match setup's game mode choice (the game mode dropdown's position is the mode's id):
+	/// World is the overworld campaign, Battle a single battle.
+	/// </summary>
+	public void SetGameModeToNr(int id)
+	{
+		if (net.CantInteractBecauseNotServerInMpGameOrGameStartedOrRanked() > 0 || id < 0 || id >= manageContent.gameModes.Count)
+		{
+			return;
+		}
+		ActivateGameMode(manageContent.gameModes[id]);
+		if (manageUI.multiStep1Menu.activeSelf)
+		{
+			manageUI.RefreshMPSetup(0, 0);
+		}
+		net.SendNewSettingsInMultiplayerIfNeeded();
+	}
+
 	public void SetMonsterHuntTo(MonsterHuntType m)
 	{
 		selectedMonsterHuntType = m;
