@@ -68,7 +68,7 @@ namespace UnityEngine.Networking
 			return true;
 		}
 
-		// Either side may end it; the server forgets the connection and the manager's callbacks are told.
+		// Either side may end it; the server forgets the connection, the client leaves this process's clients and the manager's callbacks are told.
 		public void Disconnect()
 		{
 			NetworkConnection p = peer;
@@ -76,6 +76,7 @@ namespace UnityEngine.Networking
 			peer = p.peer = null;
 			NetworkConnection s = client == null ? this : p, c = client == null ? p : this;
 			NetworkServer.connections.Remove(s);
+			NetworkClient.allClients.Remove(c.client);
 			if (NetworkServer.manager) NetworkServer.manager.OnServerDisconnect(s);
 			NetworkManager m = NetworkManager.singleton;
 			if (m && m.client != null && m.client == c.client) m.OnClientDisconnect(c);
