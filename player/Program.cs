@@ -1,8 +1,11 @@
 // The start: does the engine's part for the game's scripts. It builds the scene (the "Manager"
 // object with the manager components the code looks up on it, and "SteamManager"), runs frames,
 // and takes a person's actions from standard input, one command a line:
-//   click Component.Method [argument]   call that public method on that component of the manager
-//   key KeyCode                         that key goes down for one frame
+//   click Component.Method [argument]   call that public method on that component of the manager,
+//                                       else of the first active object holding one (an open
+//                                       menu's button outside the manager)
+//   key KeyCode                         that key goes down for one frame (Mouse0: a left click)
+//   mouse X Y                           the pointer moves to that screen position
 //   frames N                            run N frames
 //   show                                print the active objects that hold a Text, with their text
 //   quit
@@ -104,12 +107,15 @@ public static class Program
 		label.AddComponent<LocalizedText>().technical_name = "button_end_turn";
 	}
 
-	// Parts of the overworld's prefabs: a circle's pointer check, a world thing's orders, movement
-	// and its two movement lines.
+	// Parts of the overworld's prefabs: a circle's pointer check and the parent of its world things
+	// (each circle its own), a world thing's orders, movement and its two movement lines.
 	static void OverworldParts(GameObject manager)
 	{
 		GameObject circle = manager.GetComponent<WorldManager>().worldCirclePref;
 		Part(circle.GetComponent<WorldCircle>(), "mouseOverChecker", circle);
+		GameObject things = new GameObject("worldThingsParent");
+		things.transform.SetParent(circle.transform);
+		Part(circle.GetComponent<WorldCircle>(), "worldThingsParent", things);
 		GameObject worldThing = manager.GetComponent<WorldManager>().worldThingPref;
 		Part(worldThing.GetComponent<WorldThing>(), "worldThingOrders", worldThing);
 		Part(worldThing.GetComponent<WorldThing>(), "worldThingMovement", worldThing);
@@ -185,6 +191,7 @@ public static class Program
 			{
 				case "click": Click(manager, parts[1], parts.Length > 2 ? parts[2] : null); break;
 				case "key": Input.PressKey(Enum.Parse<KeyCode>(parts[1])); EngineLoop.RunFrame(); break;
+				case "mouse": Input.mousePosition = new Vector3((float)Convert(parts[1], typeof(float)), (float)Convert(parts[2], typeof(float))); break;
 				case "frames": EngineLoop.RunFrames(int.Parse(parts[1])); break;
 				case "show": Show(); break;
 				case "quit": Application.Quit(); break;
@@ -200,7 +207,8 @@ public static class Program
 	static void Click(GameObject manager, string target, string argument)
 	{
 		string[] names = target.Split('.');
-		Component component = manager.GetComponents<Component>().First(c => c.GetType().Name == names[0]);
+		Component component = manager.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == names[0])
+			?? (Component)UnityEngine.Object.FindObjectOfType(typeof(General).Assembly.GetType(names[0], true));
 		MethodInfo method = component.GetType().GetMethods().First(m => m.Name == names[1] && m.GetParameters().Length == (argument == null ? 0 : 1));
 		object[] values = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
 		method.Invoke(component, values);

@@ -1379,6 +1379,8 @@ public class General : MonoBehaviour
 		if (gameMode.hasOverWorld > 0)
 		{
 			generateMap.CleanLastBattle();
+			manageMatch.CleanLastBattle();
+			mapGenerationDone = 0;
 			manageUI.FromBattleToWorld();
 			worldManager.RespawnIfDeadLocalPlayer();
 		}
