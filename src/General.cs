@@ -133,7 +133,7 @@ public class General : MonoBehaviour
 
 	[Header("Tokens")]
 	public int tokenPriceMultiplier = 5;
-	public int minAnyTokenprice = 50;
+	public int minAnyTokenprice = 75;
 	public int tokenMaxPrice = 1000000;
 	public int tokenMaxLevelEver = 10;
 	public int tokensPerUpgrade = 3;
