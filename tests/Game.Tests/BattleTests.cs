@@ -1,26 +1,14 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 public class BattleTests
 {
-	static string RepositoryRoot([CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "..", "..");
-
 	[Fact]
 	public void SinglePlayerBattleAgainstTheAIRunsLockstepByLockstep()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
-		string cwd = Environment.CurrentDirectory, oldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		// The player starts where the README runs it, beside Game.sln and the shipped maps.
-		Environment.CurrentDirectory = RepositoryRoot();
-		try
+		PlayerScene.Run(manager =>
 		{
-			EngineLoop.Reset();
-			GameObject manager = Program.BuildScene();
 			foreach (string command in new[] { "frames 300", "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup",
 				"click General.SetGameModeToNr 1", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape",
 				"key Space", "frames 300", "key Space", "frames 300", "key Space", "frames 300" })
@@ -35,13 +23,6 @@ public class BattleTests
 			// The AIs bought units and sent them away from their start locations.
 			Assert.All(ais, a => Assert.True(a.player.thingsBattle.Count > 1));
 			Assert.Contains(ais.SelectMany(a => a.player.thingsBattle), t => V2Int.Distance(t.currentPos, t.player.startLocation) > 2000);
-		}
-		finally
-		{
-			EngineLoop.Reset();
-			Environment.CurrentDirectory = cwd;
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldData);
-			Directory.Delete(data, true);
-		}
+		});
 	}
 }

@@ -1,26 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 public class OverworldTests
 {
-	static string RepositoryRoot([CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "..", "..");
-
 	[Fact]
 	public void NewWorldPassesATurnFightsOnACircleAndReturnsWithTheResult()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "overworld-test-" + Guid.NewGuid().ToString("N"));
-		string cwd = Environment.CurrentDirectory, oldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		Environment.CurrentDirectory = RepositoryRoot();
-		try
+		PlayerScene.Run(manager =>
 		{
-			EngineLoop.Reset();
-			UnityEngine.Random.InitState(1);
-			GameObject manager = Program.BuildScene();
 			General general = manager.GetComponent<General>();
 			WorldManager world = manager.GetComponent<WorldManager>();
 			void Run(params string[] commands) { foreach (string c in commands) Program.Run(manager, c); }
@@ -51,13 +40,6 @@ public class OverworldTests
 			Assert.True(general.rewardsManager.tokenRewardMenu.activeSelf);
 			Run("click RewardsManager.TakeReward 0");
 			Assert.False(general.rewardsManager.tokenRewardMenu.activeSelf);
-		}
-		finally
-		{
-			EngineLoop.Reset();
-			Environment.CurrentDirectory = cwd;
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldData);
-			Directory.Delete(data, true);
-		}
+		}, 1);
 	}
 }

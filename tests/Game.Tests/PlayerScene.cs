@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+// Runs a test on the scene the player builds, started where the README runs it (the repository
+// root, beside the shipped maps) with a data folder of its own.
+public static class PlayerScene
+{
+	public static void Run(Action<GameObject> test, int seed = 0, [CallerFilePath] string source = "")
+	{
+		string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string cwd = Environment.CurrentDirectory, oldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+		Environment.CurrentDirectory = Path.Combine(Path.GetDirectoryName(source), "..", "..");
+		try
+		{
+			EngineLoop.Reset();
+			if (seed != 0)
+				UnityEngine.Random.InitState(seed);
+			test(Program.BuildScene());
+		}
+		finally
+		{
+			EngineLoop.Reset();
+			Environment.CurrentDirectory = cwd;
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldData);
+			Directory.Delete(data, true);
+		}
+	}
+}
