@@ -163,8 +163,7 @@ public static class Program
 	{
 		GameObject manager = BuildScene();
 		ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
-		bool inputEnded = false;
-		new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Enqueue(line); inputEnded = true; }) { IsBackground = true }.Start();
+		new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Enqueue(line); }) { IsBackground = true }.Start();
 		while (!EngineLoop.QuitRequested)
 		{
 			if (commands.TryDequeue(out string command))
@@ -173,8 +172,7 @@ public static class Program
 				continue;
 			}
 			EngineLoop.RunFrame();
-			if (!inputEnded || commands.IsEmpty)
-				Thread.Sleep((int)(EngineLoop.frameDeltaTime * 1000));
+			Thread.Sleep((int)(EngineLoop.frameDeltaTime * 1000));
 		}
 		EngineLoop.Shutdown();
 		return 0;
