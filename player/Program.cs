@@ -3,7 +3,10 @@
 // and takes a person's actions from standard input, one command a line:
 //   click Component.Method [argument]   call that public method on that component of the manager,
 //                                       else of the first active object holding one (an open
-//                                       menu's button outside the manager)
+//                                       menu's button outside the manager); optional parameters
+//                                       take their defaults, a text left out is empty
+//   click Component#N.Method [argument] the same on the Nth active object holding that component,
+//                                       in the order `show` lists objects
 //   key KeyCode                         that key goes down for one frame (Mouse0: a left click)
 //   mouse X Y                           the pointer moves to that screen position
 //   frames N                            run N frames
@@ -205,10 +208,15 @@ public static class Program
 	static void Click(GameObject manager, string target, string argument)
 	{
 		string[] names = target.Split('.');
-		Component component = manager.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == names[0])
-			?? (Component)UnityEngine.Object.FindObjectOfType(typeof(General).Assembly.GetType(names[0], true));
-		MethodInfo method = component.GetType().GetMethods().First(m => m.Name == names[1] && m.GetParameters().Length == (argument == null ? 0 : 1));
-		object[] values = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+		string[] pick = names[0].Split('#');
+		Type type = typeof(General).Assembly.GetType(pick[0], true);
+		Component component = pick.Length > 1 ? (Component)UnityEngine.Object.FindObjectsOfType(type)[int.Parse(pick[1]) - 1]
+			: manager.GetComponent(type) ?? (Component)UnityEngine.Object.FindObjectOfType(type);
+		int given = argument == null ? 0 : 1;
+		MethodInfo method = component.GetType().GetMethods().Where(m => m.Name == names[1] && m.GetParameters().Length >= given
+			&& m.GetParameters().Skip(given).All(p => p.IsOptional || p.ParameterType == typeof(string))).OrderBy(m => m.GetParameters().Length).First();
+		// Optional parameters take their defaults; a text parameter left out is an empty input field.
+		object[] values = method.GetParameters().Select((p, i) => i < given ? Convert(argument, p.ParameterType) : p.IsOptional ? p.DefaultValue : "").ToArray();
 		method.Invoke(component, values);
 	}
 
