@@ -77,6 +77,7 @@ public class ManageTokens : MonoBehaviour
     public void CreatePlayerThingTypes()
     {
         mg.defineThingTypes.RemoveNonBaseThingTypes();
+        mg.defineThingTypes.RefreshLocalPlayerLockedThingtypes();
         
         // Same scheme as abilities: snapshot the base types, then give each player's copies ids
         // that continue after the base count.
