@@ -142,12 +142,12 @@ public static class Program
 		}
 	}
 
-	// A reference to one of the game's own components, held by the given part of a prefab (a
-	// prefab is an asset outside the scene), else by a scene object named after the field.
+	// A reference to one of the game's own components, held by the given part of the owner's prefab
+	// (a prefab is an asset outside the scene), else by a scene object named after the field.
 	static void Part(Component owner, string field, GameObject holder = null)
 	{
 		if (holder != null)
-			EngineLoop.MakeAsset(holder.transform.root.gameObject);
+			EngineLoop.MakeAsset(owner.gameObject);
 		FieldInfo f = owner.GetType().GetField(field);
 		f.SetValue(owner, (holder ?? GameObject.Find(field)).GetComponent(f.FieldType));
 	}

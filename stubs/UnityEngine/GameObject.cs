@@ -24,7 +24,12 @@ namespace UnityEngine
 			Attach(rect ? new RectTransform() : new Transform());
 			EngineLoop.objects.Add(this);
 		}
-		internal static GameObject NewPlaceholder(string name) => new GameObject(name, true) { m_placeholder = true };
+		internal static GameObject NewPlaceholder(string name, GameObject parent = null)
+		{
+			var g = new GameObject(name, true) { m_placeholder = true };
+			if (parent != null) g.transform.Attach(parent.transform, false);
+			return g;
+		}
 		internal void Attach(Component c) { c.m_go = this; m_components.Add(c); if (c is MonoBehaviour b) EngineLoop.behaviours.Add(b); }
 
 		public Transform transform => (Transform)m_components[0];
@@ -32,7 +37,7 @@ namespace UnityEngine
 		public bool activeSelf => m_active;
 		public bool activeInHierarchy { get { for (Transform t = transform; t != null; t = t.m_parent) if (!t.gameObject.m_active) return false; return !m_destroyed; } }
 		public bool active => activeInHierarchy;
-		internal bool isAsset => transform.root.gameObject.m_asset;
+		internal bool isAsset { get { for (Transform t = transform; t != null; t = t.m_parent) if (t.gameObject.m_asset) return true; return false; } }
 		public bool CompareTag(string tag) => this.tag == tag;
 
 		public void SetActive(bool value)
@@ -56,7 +61,7 @@ namespace UnityEngine
 					if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (type.Assembly != typeof(Object).Assembly) FillSerialized(c, 0, new HashSet<Type>());
+			if (type.Assembly != typeof(Object).Assembly) FillSerialized(c, this, 0, new HashSet<Type>());
 			if (c is MonoBehaviour b && activeInHierarchy) EngineLoop.Activate(b);
 			return c;
 		}

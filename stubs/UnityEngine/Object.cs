@@ -145,41 +145,42 @@ namespace UnityEngine
 			r = o; return true;
 		}
 
-		// The blank scene: serialized fields of an added component are filled as the engine's loader would.
-		internal static void FillSerialized(object o, int depth, HashSet<Type> path)
+		// The blank scene: serialized fields of an added component are filled as the engine's loader would;
+		// the placeholder parts are children of the object that holds the component.
+		internal static void FillSerialized(object o, GameObject owner, int depth, HashSet<Type> path)
 		{
 			for (Type t = o.GetType(); t != null && t.Assembly != StubAsm && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
 					if (!IsSerialized(f) || f.FieldType.IsValueType || f.GetValue(o) != null) continue;
-					object v = MakeValue(f.FieldType, f.Name, depth, path);
+					object v = MakeValue(f.FieldType, f.Name, owner, depth, path);
 					if (v != null) f.SetValue(o, v);
 				}
 		}
 
-		static object MakeValue(Type ft, string name, int depth, HashSet<Type> path)
+		static object MakeValue(Type ft, string name, GameObject owner, int depth, HashSet<Type> path)
 		{
 			if (ft == typeof(string)) return "";
 			if (ft.IsArray) return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
-			if (typeof(Object).IsAssignableFrom(ft)) return ft.Assembly == StubAsm ? Placeholder(ft, name) : null;
+			if (typeof(Object).IsAssignableFrom(ft)) return ft.Assembly == StubAsm ? Placeholder(ft, name, owner) : null;
 			if (!ft.IsClass || ft.IsAbstract || ft.IsGenericType || typeof(Delegate).IsAssignableFrom(ft) || IsFramework(ft)
 				|| !(ft.Assembly == StubAsm || ft.IsDefined(typeof(SerializableAttribute), false)) || depth >= 7 || path.Contains(ft)
 				|| ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) return null;
 			object o = Activator.CreateInstance(ft, true);
 			path.Add(ft);
-			FillSerialized(o, depth + 1, path);
+			FillSerialized(o, owner, depth + 1, path);
 			path.Remove(ft);
 			return o;
 		}
 
-		internal static Object Placeholder(Type ft, string name)
+		internal static Object Placeholder(Type ft, string name, GameObject owner = null)
 		{
-			if (ft == typeof(GameObject)) return GameObject.NewPlaceholder(name);
+			if (ft == typeof(GameObject)) return GameObject.NewPlaceholder(name, owner);
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (ft.IsAbstract) return null;
-				GameObject g = GameObject.NewPlaceholder(name);
+				GameObject g = GameObject.NewPlaceholder(name, owner);
 				return typeof(Transform).IsAssignableFrom(ft) ? g.transform : g.AddComponent(ft);
 			}
 			return NewAsset(ft, name);
