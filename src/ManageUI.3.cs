@@ -875,6 +875,81 @@ public partial class ManageUI : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The load menu: one item for each save game, which loads it or deletes it.
+	/// </summary>
+	public void ShowLoadGameMenu()
+	{
+		loadGameMenu.SetActive(true);
+		foreach (Transform child in loadGameContent.transform)
+		{
+			Destroy(child.gameObject);
+		}
+		if (general.saving.GetListOfSaveGames() <= 0)
+		{
+			return;
+		}
+		foreach (System.IO.FileInfo f in general.saving.saveFileInfos)
+		{
+			GameObject obj = Instantiate(loadThisGamePrefab, loadGameContent.transform);
+			obj.GetComponent<LoadThisGame>().Init(f.FullName, f.Name, general);
+		}
+	}
+
+	/// <summary>
+	/// The save menu: one item for each save game, which saves the game over it.
+	/// </summary>
+	public void ShowSaveGameMenu()
+	{
+		saveGameMenu.SetActive(true);
+		foreach (Transform child in saveGameContent.transform)
+		{
+			Destroy(child.gameObject);
+		}
+		if (general.saving.GetListOfSaveGames() <= 0)
+		{
+			return;
+		}
+		foreach (System.IO.FileInfo f in general.saving.saveFileInfos)
+		{
+			GameObject obj = Instantiate(saveToThisFilePrefab, saveGameContent.transform);
+			obj.GetComponent<SaveToThisFile>().Init(f.Name, general);
+		}
+	}
+
+	// As the quick save and quick load: not while the world's units move.
+	int RefuseWhileWorldMoves()
+	{
+		if (general.viewID == ViewID.world && general.worldTurnsManager.worldPhase != WorldPhase.giveOrders)
+		{
+			ShowToast(localizationManager.dictionary["world_wait_until_moving_stops"], Vector3.zero);
+			return 1;
+		}
+		return 0;
+	}
+
+	public void LoadGame(string path)
+	{
+		if (RefuseWhileWorldMoves() <= 0)
+		{
+			general.StartLoading(path, 1);
+		}
+	}
+
+	public void DeleteSaveGame(string path)
+	{
+		general.saving.DeleteSaveGame(path);
+		ShowLoadGameMenu();
+	}
+
+	public void SaveGame(string fname)
+	{
+		if (RefuseWhileWorldMoves() <= 0 && general.saving.Save(fname, 1, 1) != null)
+		{
+			saveGameMenu.SetActive(false);
+		}
+	}
+
 
 
 	public void ShowHotkeyMeny()
