@@ -85,6 +85,9 @@ public static class Program
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		BattleParts(manager);
 		OverworldParts(manager);
+		// The lists of save games sit inside their menus, so a closed menu hides its list.
+		GameObject.Find("LoadGameContent").transform.SetParent(GameObject.Find("LoadGameMenu").transform);
+		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
 		return manager;
 	}
 
