@@ -411,6 +411,7 @@ public class General : MonoBehaviour
 		manageVillages.Init();
 		achievementManager.Init();
 		mapImporter.Init();
+		workshopItemUploader.Init();
 		challengeManager.Init();
 		GetComponent<MatchMakingUI>().Init();
 		GetComponent<SteamLobbyData>().Init();
