@@ -2,6 +2,7 @@ using UnityEngine;
 
 using System.IO;
 using System.Collections.Generic;
+using Steamworks;
 
 public class MapImporter : MonoBehaviour
 {
@@ -742,6 +743,22 @@ public class MapImporter : MonoBehaviour
         // Editor maps are listed with the multiplayer maps; the menu shows them under the special
         // PvP folder.
         AddListOfMapsFromDirectory(editorMapDirectory, ref multiMapStorages, MapFolderID.editor);
+        // Installed workshop items are listed as downloaded maps, as the downloader adds them.
+        if (SteamManager.Initialized)
+        {
+            PublishedFileId_t[] items = new PublishedFileId_t[SteamUGC.GetNumSubscribedItems()];
+            SteamUGC.GetSubscribedItems(items, (uint)items.Length);
+            foreach (PublishedFileId_t item in items)
+            {
+                ulong sizeOnDisk;
+                string folder;
+                uint timestamp;
+                if (SteamUGC.GetItemInstallInfo(item, out sizeOnDisk, out folder, 259, out timestamp))
+                {
+                    CreateMapStorageForOneDirectory(new DirectoryInfo(folder), ref multiMapStorages, MapFolderID.downloaded);
+                }
+            }
+        }
         DefineDefaultMapProperty();
         ListRankedPvpMapsBasedOnMultiMapStorages();
     }
@@ -1053,8 +1070,8 @@ public class MapImporter : MonoBehaviour
             MapStorage ms = multiMapStorages[i];
             if (ms != null)
             {
-                // A null folder shows all maps; the special PvP folder also shows editor maps.
-                if (selectedMapFolder == null || selectedMapFolder.id == (int)ms.mapFolderID || (selectedMapFolder.id == (int)(MapFolderID.pvpSpecial) && ms.mapFolderID == MapFolderID.editor))
+                // A null folder shows all maps; the special PvP folder also shows editor and downloaded maps.
+                if (selectedMapFolder == null || selectedMapFolder.id == (int)ms.mapFolderID || (selectedMapFolder.id == (int)(MapFolderID.pvpSpecial) && (ms.mapFolderID == MapFolderID.editor || ms.mapFolderID == MapFolderID.downloaded)))
                 {
                     GameObject obj = Instantiate(chooseThisMapPrefab, chooseMapContent.transform);
                     ChooseThisMap ta = obj.GetComponent<ChooseThisMap>();

@@ -1,4 +1,7 @@
-// Stand-in for Steamworks.NET's SteamUGC: workshop items are folders Application.persistentDataPath/workshop/<id>.
+// Stand-in for Steamworks.NET's SteamUGC: workshop items are folders <id> under the folder STEAM_WORKSHOP_DIR names (one
+// workshop that several data folders share), else under Application.persistentDataPath/workshop. An item's folder is
+// also where it is installed; each data folder keeps the ids it subscribed to in workshop_subscribed.txt.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,10 +14,11 @@ namespace Steamworks
 		class Update { public PublishedFileId_t item; public string content; public bool submitting; public ulong bytes; }
 
 		static readonly Dictionary<ulong, Update> updates = new Dictionary<ulong, Update>();
-		static readonly HashSet<ulong> subscribed = new HashSet<ulong>();
 		static ulong lastUpdate;
 
-		static string Root => Path.Combine(Application.persistentDataPath, "workshop");
+		static string Root => Environment.GetEnvironmentVariable("STEAM_WORKSHOP_DIR") is string dir && dir != "" ? dir : Path.Combine(Application.persistentDataPath, "workshop");
+		static string SubscribedFile => Path.Combine(Application.persistentDataPath, "workshop_subscribed.txt");
+		static List<ulong> Subscribed() => File.Exists(SubscribedFile) ? File.ReadAllLines(SubscribedFile).Select(ulong.Parse).ToList() : new List<ulong>();
 		static string Folder(PublishedFileId_t id) => Path.Combine(Root, id.m_PublishedFileId.ToString());
 		static bool Exists(PublishedFileId_t id) => id.m_PublishedFileId != 0 && Directory.Exists(Folder(id));
 		static ulong Size(string dir) => (ulong)new DirectoryInfo(dir).EnumerateFiles("*", SearchOption.AllDirectories).Sum(f => f.Length);
@@ -87,8 +91,22 @@ namespace Steamworks
 		public static SteamAPICall_t SubscribeItem(PublishedFileId_t nPublishedFileID)
 		{
 			bool ok = Exists(nPublishedFileID);
-			if (ok) subscribed.Add(nPublishedFileID.m_PublishedFileId);
+			if (ok && !Subscribed().Contains(nPublishedFileID.m_PublishedFileId))
+			{
+				Directory.CreateDirectory(Application.persistentDataPath);
+				File.AppendAllLines(SubscribedFile, new[] { nPublishedFileID.m_PublishedFileId.ToString() });
+			}
 			return SteamAPI.Post(new RemoteStorageSubscribePublishedFileResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultFileNotFound, m_nPublishedFileId = nPublishedFileID });
+		}
+
+		public static uint GetNumSubscribedItems() => (uint)Subscribed().Count;
+
+		public static uint GetSubscribedItems(PublishedFileId_t[] pvecPublishedFileID, uint cMaxEntries)
+		{
+			List<ulong> ids = Subscribed();
+			uint n = Math.Min(cMaxEntries, (uint)ids.Count);
+			for (int i = 0; i < n; i++) pvecPublishedFileID[i] = new PublishedFileId_t(ids[i]);
+			return n;
 		}
 
 		public static bool DownloadItem(PublishedFileId_t nPublishedFileID, bool bHighPriority)
@@ -100,7 +118,7 @@ namespace Steamworks
 
 		public static uint GetItemState(PublishedFileId_t nPublishedFileID)
 		{
-			uint s = subscribed.Contains(nPublishedFileID.m_PublishedFileId) ? (uint)EItemState.k_EItemStateSubscribed : 0;
+			uint s = Subscribed().Contains(nPublishedFileID.m_PublishedFileId) ? (uint)EItemState.k_EItemStateSubscribed : 0;
 			return Exists(nPublishedFileID) && Size(Folder(nPublishedFileID)) > 0 ? s | (uint)EItemState.k_EItemStateInstalled : s;
 		}
 
