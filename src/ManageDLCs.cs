@@ -25,6 +25,13 @@ public class ManageDLCs : MonoBehaviour
 
 	public void GainDLC(int tid)
 	{
+		foreach (DLCType d in dlcsAll)
+		{
+			if (d.id == tid && !dlcsInstalled.Contains(d))
+			{
+				dlcsInstalled.Add(d);
+			}
+		}
 	}
 
 	/// <summary>
