@@ -64,7 +64,7 @@ public class CreditsContent : MonoBehaviour
         str += "<color=#" + manageUI.colorYellowUIHex + ">" + dic["credits_sound_design"] + "</color> - Sam Doe, Robin Roe, Casey Poe\n\n";
         str += "<color=#" + manageUI.colorYellowUIHex + ">" + dic["credits_music_design"] + "</color> - Robin Roe\n\n";
         str += "<color=#" + manageUI.colorYellowUIHex + ">" + dic["credits_special_thanks"] + "</color> - Morgan Lee, Tester Alpha, Tester Beta, Tester Gamma, Drew Fox, Quinn Hale, Reese Lane, Avery Stone\n\n";
-        str += "<color=#" + manageUI.colorYellowUIHex + ">" + dic["credits_credits_pat_and_ks"] + "</color> - Harbor Promo Co(Pat Quill), Kestrel Studio (Lee Moss, Kim Vale)\n\n";
+        str += "<color=#" + manageUI.colorYellowUIHex + ">" + dic["credits_credits_jaldario_and_if"] + "</color> - Harbor Promo Co(Pat Quill), Kestrel Studio (Lee Moss, Kim Vale)\n\n";
         
         // Two extra newlines separate one section from the next.
         str += "\n" + "\n";
