@@ -7,6 +7,7 @@
 //                                       take their defaults, a text left out is empty
 //   click Component#N.Method [argument] the same on the Nth active object holding that component,
 //                                       in the order `show` lists objects
+//   click Component.field.Method [argument]  the same on the object that field of the component holds
 //   key KeyCode                         that key goes down for one frame (Mouse0: a left click)
 //   mouse X Y                           the pointer moves to that screen position
 //   frames N                            run N frames
@@ -47,6 +48,7 @@ public static class Program
 		typeof(GridLineOverlap), typeof(AStar), typeof(DialogueManager), typeof(MatchMakingUI), typeof(AIService),
 		typeof(AIOverworldGeneric), typeof(DefineTerrainTypes), typeof(DefineRaces), typeof(DefineMineTypes), typeof(DefineTokenTypes),
 		typeof(DefinePowerTypes), typeof(DefineQuestGiverTypes), typeof(DefineRanks), typeof(DefineXPLevels),
+		typeof(WorkshopItemDownloader),
 	};
 
 	public static GameObject BuildScene()
@@ -88,7 +90,19 @@ public static class Program
 		// The lists of save games sit inside their menus, so a closed menu hides its list.
 		GameObject.Find("LoadGameContent").transform.SetParent(GameObject.Find("LoadGameMenu").transform);
 		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
+		MenuParts(manager);
 		return manager;
+	}
+
+	// Parts of the menus: the map folder buttons' tooltips, and the credits menu's text, which
+	// the credits write when the menu opens.
+	static void MenuParts(GameObject manager)
+	{
+		ChildParts(manager.GetComponent<MapImporter>().chooseMapFolderPrefab.GetComponent<ChooseThisMapFolder>(), "toolTipShower");
+		GameObject credits = new GameObject("CreditsText");
+		credits.transform.SetParent(GameObject.Find("CreditsMenu").transform);
+		credits.AddComponent<Text>();
+		credits.AddComponent<CreditsContent>();
 	}
 
 	// Parts of the scene and its prefabs that the battle and its setup menu use: a thing's wall
@@ -215,12 +229,16 @@ public static class Program
 		Type type = typeof(General).Assembly.GetType(pick[0], true);
 		Component component = pick.Length > 1 ? (Component)UnityEngine.Object.FindObjectsOfType(type)[int.Parse(pick[1]) - 1]
 			: manager.GetComponent(type) ?? (Component)UnityEngine.Object.FindObjectOfType(type);
+		// A button can also act on an object that the component refers to (click ManageUI.creditsMenu.SetActive true).
+		object holder = component;
+		for (int i = 1; i < names.Length - 1; i++)
+			holder = holder.GetType().GetField(names[i]).GetValue(holder);
 		int given = argument == null ? 0 : 1;
-		MethodInfo method = component.GetType().GetMethods().Where(m => m.Name == names[1] && m.GetParameters().Length >= given
+		MethodInfo method = holder.GetType().GetMethods().Where(m => m.Name == names[^1] && m.GetParameters().Length >= given
 			&& m.GetParameters().Skip(given).All(p => p.IsOptional || p.ParameterType == typeof(string))).OrderBy(m => m.GetParameters().Length).First();
 		// Optional parameters take their defaults; a text parameter left out is an empty input field.
 		object[] values = method.GetParameters().Select((p, i) => i < given ? Convert(argument, p.ParameterType) : p.IsOptional ? p.DefaultValue : "").ToArray();
-		method.Invoke(component, values);
+		method.Invoke(holder, values);
 	}
 
 	static object Convert(string value, Type type)
