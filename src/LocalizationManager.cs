@@ -20,7 +20,7 @@ public class LocalizationManager : MonoBehaviour
     public LocalizationOption currentLocalization;
     /// <summary>
     /// Key to current text. It starts as the English defaults and is overwritten in place by
-    /// Import, which also registers the keys that only the language file holds.
+    /// Import, so it always holds exactly the keys that were registered, and only those.
     /// </summary>
     public Dictionary<string, string> dictionary = new Dictionary<string, string>();
     /// <summary>
@@ -1310,8 +1310,7 @@ public class LocalizationManager : MonoBehaviour
     /// <summary>
     /// Overlays the currently selected language file onto the dictionary. A row's key is in column
     /// 1 and its translation in column 3. Rows with four or fewer fields keep the current text.
-    /// A key that nothing registered is added with the file's text: phrases that the code reads but
-    /// does not define are shipped as rows of the English file.
+    /// Keys that were never registered are ignored, so a file cannot add new keys.
     /// </summary>
     void Import()
     {
@@ -1341,10 +1340,6 @@ public class LocalizationManager : MonoBehaviour
                 if (dictionary.ContainsKey(key))
                 {
                     dictionary[key] = value;
-                }
-                else
-                {
-                    AddPhrase(key, value);
                 }
 
             }
