@@ -1233,6 +1233,28 @@ public class LocalizationManager : MonoBehaviour
         AddPhrase(keyPostfix + "_bring_token_x_level_y", "Give me a #1 which is level #2 or higher", 60);
         AddPhrase(keyPostfix + "_bring_token_x_level_y_token", "Give me a #1 token which is level #2 or higher", 60);
 
+        // Phrases of the workshop upload, the pause menu, the local IP chat line and the series score.
+        AddPhrase("workshop_creating", "Creating the workshop item", 35);
+        AddPhrase("workshop_creating_failed", "Creating the workshop item failed", 40);
+        AddPhrase("workshop_saving_local", "Saving the map", 20);
+        AddPhrase("workshop_saving_local_failed", "Saving the map failed", 30);
+        AddPhrase("workshop_uploading", "Uploading the map to the workshop", 40);
+        AddPhrase("workshop_upload_progress", "Status: #1 (#2 bytes)", 30);
+        AddPhrase("workshop_upload_success", "The map was uploaded to the workshop", 45);
+        AddPhrase("workshop_upload_failed", "Uploading the map failed", 30);
+        AddPhrase("workshop_result", "Result: #1", 15);
+        AddPhrase("workshop_updating_existing", "Updating workshop item #1", 30);
+        AddPhrase("workshop_steam_not_initialized", "Steam is not running: the map can't be uploaded", 60);
+        AddPhrase("workshop_no_map", "There is no map to upload", 30);
+        AddPhrase("workshop_local_save_failed_cant_upload", "The map could not be saved so it can't be uploaded", 60);
+        AddPhrase("workshop_invalid_map_name", "Invalid map name: #1", 25);
+        AddPhrase("workshop_current_item_null", "No workshop item to upload", 35);
+        AddPhrase("workshop_map_folder_not_exist", "The map folder does not exist", 35);
+        AddPhrase("titlenarrow_pause", "Paused", 10);
+        AddPhrase("label_local_ip", "Local IP", 10);
+        AddPhrase("menus_series_title_score", "Score", 10);
+        AddPhrase("menus_series_title_points_to_win", "#1 points to win", 20);
+
         // Fills in derived limits for keys registered without one (-1). Only values in
         // charLimitDictionary change, so enumerating the separate phrase dictionary here is
         // allowed.
