@@ -195,7 +195,7 @@ public class Movement : MonoBehaviour
 
         UpdateChoosingPos();
 
-        if (thing.selectedStatus > 0 && thing.orderingMode == OrderingMode.none &&
+        if (thing.selectedStatus > 0 && thing.orderingMode == OrderingMode.movement &&
              managePhases.phase == Phase.giveOrders
              && thing.thingType.isMobile > 0
              && thing.player == general.locallyControlledPlayer
@@ -266,7 +266,7 @@ public class Movement : MonoBehaviour
     public void UpdateChoosingPos()
     {
 
-        if (thing.player.isHumanPlayer <= 0 || thing.selectedStatus <= 0 || thing.orderingMode != OrderingMode.none)
+        if (thing.player.isHumanPlayer <= 0 || thing.selectedStatus <= 0 || thing.orderingMode != OrderingMode.movement)
         {
             return;
         }
