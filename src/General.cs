@@ -809,6 +809,41 @@ public class General : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The AI number options' handler: nr of the free slots become AI players.
+	/// </summary>
+	public void SetNumberOfAIPlayersToNr(int nr)
+	{
+		if (nr < 0 || nr >= maxAllowedPlayersNumberEver - firstPlayerIdThatsHumanOrAI)
+		{
+			Debug.LogError("SetNumberOfAIPlayersToNr: out of range: " + nr);
+			return;
+		}
+		numberOfAIPlayers = nr;
+		manageUI.RefreshAiNumberButtonsActivity();
+		net.SendNewSettingsInMultiplayerIfNeeded();
+	}
+
+	/// <summary>
+	/// The map size options' handler. A locked size cannot be chosen.
+	/// </summary>
+	public void SetMapSizeToNr(int id)
+	{
+		if (id < 0 || id >= manageContent.mapSizes.Count)
+		{
+			Debug.LogError("SetMapSizeToNr: out of range: " + id);
+			return;
+		}
+		MapSize m = manageContent.mapSizes[id];
+		if (m.unLockable != null && m.unLockable.locked > 0)
+		{
+			return;
+		}
+		selectedMapSize = m;
+		manageUI.RefreshSizeButtonsActivity();
+		net.SendNewSettingsInMultiplayerIfNeeded();
+	}
+
+	/// <summary>
 	/// The match setup's game mode choice (the game mode dropdown's position is the mode's id):
 	/// World is the overworld campaign, Battle a single battle.
 	/// </summary>
