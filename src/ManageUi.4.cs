@@ -888,7 +888,8 @@ public partial class ManageUI : MonoBehaviour
         // the current tween fraction of the final score.
         int score = Mathf.RoundToInt((statsTween) * general.score);
         int helpscore = Mathf.Max(score, general.highScore);
-        int elhelpscore = general.totalScoreEver + score;
+        // Once the tween has ended, totalScoreEver already holds the battle's score.
+        int elhelpscore = general.totalScoreEver + (statsTween == 1 ? 0 : score);
 
         if(statsMenu.activeSelf == false)
 	    {
