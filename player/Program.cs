@@ -91,6 +91,7 @@ public static class Program
 		GameObject.Find("LoadGameContent").transform.SetParent(GameObject.Find("LoadGameMenu").transform);
 		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
 		MenuParts(manager);
+		OptionTags(manager);
 		return manager;
 	}
 
@@ -105,10 +106,29 @@ public static class Program
 		credits.AddComponent<CreditsContent>();
 	}
 
+	// The tags that the option prefabs' code finds their copies by.
+	static void OptionTags(GameObject manager)
+	{
+		ManageUI manageUI = manager.GetComponent<ManageUI>();
+		Tag(manageUI.raceButtonPref, "RaceOption");
+		Tag(manageUI.aiDifficultyButtonPref, "AiDifficultyOption");
+		Tag(manageUI.mapSizeButtonPref, "MapSizeOption");
+		Tag(manager.GetComponent<MapImporter>().chooseThisMapPrefab, "MapOption");
+		Tag(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab, "MonsterOption");
+		Tag(manager.GetComponent<AllTokensShop>().categoryPrefab, "TokenShopCategoryOption");
+		Tag(manager.GetComponent<ManageTokenMarket>().tokenMarketRowUIPrefab, "TokenMarketRowUI");
+	}
+
+	static void Tag(GameObject prefab, string tag)
+	{
+		prefab.tag = tag;
+		EngineLoop.MakeAsset(prefab);
+	}
+
 	// Parts of the scene and its prefabs that the battle and its setup menu use: a thing's wall
 	// look and splash range markers, a mine's pointer check, the tooltips and bar of the AI
 	// difficulty and monster hunt buttons and of a player's info line, the selected thing's owner
-	// tooltip, the end turn button's label.
+	// tooltip, the raycaster over the canvas, the end turn button's label.
 	static void BattleParts(GameObject manager)
 	{
 		GameObject thing = manager.GetComponent<GenerateMap>().prefThing;
@@ -120,6 +140,11 @@ public static class Program
 		ChildParts(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab.GetComponent<ChooseThisMonsterHunt>(), "toolTipShower");
 		ChildParts(manager.GetComponent<ManageIngamePlayerInfos>().playerIngameInfoPref.GetComponent<PlayerInGameInfo>(), "barInUI", "rankToolTipShower", "toolTipShower");
 		Part(manager.GetComponent<ManageUI>(), "selectedThingOwnerToolTipShower");
+		// The canvas's raycaster: the blank scene's UI parts have no real rectangles, so it holds none
+		// of them and no map area.
+		GraphicRaycastManager raycastManager = manager.GetComponent<GraphicRaycastManager>();
+		UnityEngine.Object.DestroyImmediate(raycastManager.gr.gameObject);
+		raycastManager.gr = new GameObject("Canvas").AddComponent<GraphicRaycaster>();
 		// The end turn button's label gives the dictionary its phrase, as the scene's labels do.
 		GameObject label = new GameObject("EndTurnText");
 		label.transform.SetParent(GameObject.Find("EndTurnButton").transform);
