@@ -4,25 +4,49 @@ using Xunit;
 
 public class BattleTests
 {
+	static void Run(GameObject manager, params string[] commands)
+	{
+		foreach (string command in commands)
+			Program.Run(manager, command);
+	}
+
 	[Fact]
-	public void SinglePlayerBattleAgainstTheAIRunsLockstepByLockstep()
+	public void PersonBuysAndMovesInASinglePlayerBattleAgainstTheAI()
 	{
 		PlayerScene.Run(manager =>
 		{
-			foreach (string command in new[] { "frames 300", "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup",
-				"click General.SetGameModeToNr 1", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape",
-				"key Space", "frames 300", "key Space", "frames 300", "key Space", "frames 300" })
-				Program.Run(manager, command);
+			Run(manager, "frames 300", "click ManageUI.OpenSinglePlayerMenu", "click RaceButton#2.Click", "click ManageUI.ShowSPMatchSetup",
+				"click General.SetGameModeToNr 1", "click General.SetNumberOfAIPlayersToNr 1",
+				"click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape");
+			General general = manager.GetComponent<General>();
+			ManageUI ui = manager.GetComponent<ManageUI>();
+			Player me = general.locallyControlledPlayer;
+			Assert.Equal(1, general.battleIsOngoing);
+			Assert.Same(manager.GetComponent<ManageContent>().races[1], me.race);
+			Assert.Equal(me.race.startThings[0].thingType.id, me.thingsBattle.Single().thingType.baseThingType.id);
+			Assert.Equal(2, general.players.Count(p => p.thingsBattle.Count > 0));
+			int gold = int.Parse(ui.goldText.text);
 
-			Net net = manager.GetComponent<Net>();
-			Assert.Equal(1, manager.GetComponent<General>().battleIsOngoing);
-			Assert.Equal(3, net.currentLockStepId);
-			Assert.True(net.gameStepId > 3, "game steps: " + net.gameStepId);
-			AI[] ais = manager.GetComponent<ManageAI>().ais.ToArray();
-			Assert.Equal(3, ais.Length);
-			// The AIs bought units and sent them away from their start locations.
-			Assert.All(ais, a => Assert.True(a.player.thingsBattle.Count > 1));
-			Assert.Contains(ais.SelectMany(a => a.player.thingsBattle), t => V2Int.Distance(t.currentPos, t.player.startLocation) > 2000);
+			// Two creatures bought beside the king (the buy mode ends with a right click), then the
+			// goblin is selected by clicking it and sent two tiles away.
+			Run(manager, "click ThingButton#1.Click", "mouse 16 2", "frames 2", "key Mouse0", "click ThingButton#2.Click", "mouse 18 2",
+				"frames 2", "key Mouse0", "key Mouse1", "frames 2");
+			ThingType[] bought = Object.FindObjectsOfType<ThingButton>().Take(2).Select(b => b.thingType).ToArray();
+			Assert.Equal(gold - bought[0].prices[0] - bought[1].prices[0], int.Parse(ui.goldText.text));
+			Run(manager, "key Space", "frames 300", "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2",
+				"key Mouse0", "key Space", "frames 300");
+			Thing first = me.thingsBattle.Single(t => t.thingType == bought[0]);
+			Assert.Contains(me.thingsBattle, t => t.thingType == bought[1]);
+			Assert.Equal(new[] { 14000, 7000 }, new[] { first.currentPos.x, first.currentPos.y });
+			// The AI bought units and sent them away from its start location.
+			Player ai = manager.GetComponent<ManageAI>().ais.Single().player;
+			Assert.True(ai.thingsBattle.Count > 1);
+			Assert.Contains(ai.thingsBattle, t => V2Int.Distance(t.currentPos, ai.startLocation) > 2000);
+
+			// After the battle the stats count its score once in the total.
+			Run(manager, "click General.QuitOrSurrenderBattle", "frames 400");
+			Assert.True(general.score > 0);
+			Assert.EndsWith(": " + general.score, ui.scoreSmallText.text);
 		});
 	}
 }
