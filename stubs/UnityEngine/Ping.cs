@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Ping: one ICMP echo to an address, through the system's ping; time is -1 until answered.
+// Stand-in for UnityEngine.Ping: one ICMP echo to an address, through the system's ping; not done, and time -1, until a reply comes.
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 
@@ -11,8 +11,8 @@ namespace UnityEngine
 
 		public Ping(string address) { reply = sender.SendPingAsync(address, 3000); }
 
-		public bool isDone => reply.IsCompleted;
-		public int time => reply.IsCompletedSuccessfully && reply.Result.Status == IPStatus.Success ? (int)reply.Result.RoundtripTime : -1;
+		public bool isDone => reply.IsCompletedSuccessfully && reply.Result.Status == IPStatus.Success;
+		public int time => isDone ? (int)reply.Result.RoundtripTime : -1;
 
 		public void DestroyPing() { sender.Dispose(); }
 	}
