@@ -92,6 +92,11 @@ public static class Program
 		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
 		MenuParts(manager);
 		OptionTags(manager);
+		QuestParts(manager);
+		// The lobby list's titles are made in the list with its first lines (the scene holds none).
+		ManageLobbyLines lobbyLines = manager.GetComponent<ManageLobbyLines>();
+		foreach (Text title in new[] { lobbyLines.titleLobbies, lobbyLines.titleServers, lobbyLines.titleHistory })
+			UnityEngine.Object.DestroyImmediate(title.gameObject);
 		return manager;
 	}
 
@@ -145,9 +150,14 @@ public static class Program
 		GraphicRaycastManager raycastManager = manager.GetComponent<GraphicRaycastManager>();
 		UnityEngine.Object.DestroyImmediate(raycastManager.gr.gameObject);
 		raycastManager.gr = new GameObject("Canvas").AddComponent<GraphicRaycaster>();
-		// The end turn button's label gives the dictionary its phrase, as the scene's labels do.
+		// The end turn button's label gives the dictionary its phrase, as the scene's labels do; the
+		// button is on the main canvas, the one whose labels take a new language.
+		GameObject canvas = GameObject.Find("MainCanvas");
+		manager.GetComponent<ManageUI>().canvas = canvas.GetComponent<Canvas>();
+		GameObject button = GameObject.Find("EndTurnButton");
+		button.transform.SetParent(canvas.transform);
 		GameObject label = new GameObject("EndTurnText");
-		label.transform.SetParent(GameObject.Find("EndTurnButton").transform);
+		label.transform.SetParent(button.transform);
 		label.AddComponent<Text>().text = "End turn";
 		label.AddComponent<LocalizedText>().technical_name = "button_end_turn";
 	}
@@ -170,6 +180,25 @@ public static class Program
 			line.gameObject.AddComponent<LineRenderer>();
 			line.gameObject.AddComponent<BezierLine>();
 		}
+	}
+
+	// Parts of the quest menus: the quest list and a quest's objectives sit in scroll views, whose
+	// height the lists set, in their menus; the prefabs of the quest giver options and quest rows
+	// carry the tags that the code finds their copies by.
+	static void QuestParts(GameObject manager)
+	{
+		QuestUI questUI = manager.GetComponent<QuestUI>();
+		ScrollView(questUI.questItemUIContent, questUI.questListMenu);
+		ScrollView(questUI.questObjectivesContent, questUI.oneQuestOverview);
+		Tag(questUI.questGiverPrefab, "QuestGiverOption");
+		Tag(questUI.questItemUIPrefab, "QuestListItem");
+	}
+
+	static void ScrollView(Transform content, GameObject menu)
+	{
+		GameObject view = new GameObject(content.name + "ScrollView", typeof(RectTransform));
+		view.transform.SetParent(menu.transform);
+		content.SetParent(view.transform);
 	}
 
 	// Parts that sit on a child of the owner's object, one child each, named after the field.

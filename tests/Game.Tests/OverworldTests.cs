@@ -6,7 +6,7 @@ using Xunit;
 public class OverworldTests
 {
 	[Fact]
-	public void NewWorldPassesATurnFightsOnACircleAndReturnsWithTheResult()
+	public void NewWorldPassesATurnFightsOnACircleReturnsWithTheResultAndAcceptsAQuest()
 	{
 		PlayerScene.Run(manager =>
 		{
@@ -16,14 +16,15 @@ public class OverworldTests
 
 			// The single-player setup with the World game mode starts a new overworld; a turn passes.
 			Run("frames 300", "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup", "click General.SetGameModeToNr 0",
-				"click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 60", "click WorldTurnsManager.EndTurn", "frames 120");
+				"click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 60", "click WorldTurnsManager.EndTurn", "frames 300");
 			Assert.Equal(ViewID.world, general.viewID);
 			Assert.Equal(2, manager.GetComponent<WorldTurnsManager>().worldTurn);
 
-			// The selected thing is sent to the weakest hostile circle beside it: a click on that circle,
-			// the tip about strong circles closed, a click again.
+			// The selected thing is sent to the weakest hostile circle beside it that borders another
+			// area: a click on that circle, the tip about strong circles closed, a click again.
 			Player me = general.locallyControlledPlayer;
-			WorldCircle target = world.FindMyWorldThing().worldCircle.adjecentCircles.Where(c => c.player != me).OrderBy(c => c.GetPlayerStrength(c.player)).First();
+			WorldCircle target = world.FindMyWorldThing().worldCircle.adjecentCircles.Where(c => c.player != me
+				&& c.adjecentCircles.Any(n => n.circleInArea.area != c.circleInArea.area)).OrderBy(c => c.GetPlayerStrength(c.player)).First();
 			Run(FormattableString.Invariant($"mouse {target.transform.position.x} {target.transform.position.y}"), "key Mouse0",
 				"click WorldFullScreenTipUI.Click", "frames 2", "key Mouse0", "frames 60");
 			Assert.Equal(1, general.battleIsOngoing);
@@ -40,6 +41,18 @@ public class OverworldTests
 			Assert.True(general.rewardsManager.tokenRewardMenu.activeSelf);
 			Run("click RewardsManager.TakeReward 0");
 			Assert.False(general.rewardsManager.tokenRewardMenu.activeSelf);
+
+			// The next turn the quest giver met beyond the border has quests: the quests button lists
+			// them, a second one is chosen and accepted; closing the menu hides its list.
+			QuestUI questUI = manager.GetComponent<QuestUI>();
+			Run("click WorldTurnsManager.EndTurn", "frames 120", "click QuestUI.ShowSelectedQuestGiver");
+			Assert.True(questUI.selectedQuestGiver.questList.quests.Count > 1);
+			Assert.Equal(questUI.selectedQuestGiver.questList.quests.Count, UnityEngine.Object.FindObjectsOfType<QuestItemUI>().Length);
+			Run("click QuestItemUI#2.Click", "click QuestUI.AcceptSelectedQuest");
+			Assert.Equal(1, questUI.selectedQuest.started);
+			Assert.Contains(questUI.selectedQuest, me.questList.quests);
+			Run("click QuestUI.HideQuestGiverView");
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<QuestItemUI>());
 		}, 1);
 	}
 }
