@@ -19,6 +19,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class Program
@@ -55,6 +56,7 @@ public static class Program
 	{
 		GameObject manager = null;
 		EngineLoop.LoadScene(() => manager = MakeScene());
+		SettingsListeners(manager);
 		return manager;
 	}
 
@@ -87,11 +89,16 @@ public static class Program
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		BattleParts(manager);
 		OverworldParts(manager);
-		// The lists of save games sit inside their menus, so a closed menu hides its list.
+		// The lists of save games, languages and hotkeys sit inside their menus, so a closed menu hides
+		// its list.
 		GameObject.Find("LoadGameContent").transform.SetParent(GameObject.Find("LoadGameMenu").transform);
 		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
+		GameObject.Find("LocalizationOptionsContent").transform.SetParent(GameObject.Find("LocalizationMenu").transform);
+		foreach (string part in new[] { "HotkeySelectCategoryContent", "HotkeyListTitle", "HotkeyListContent", "BindHotkey" })
+			GameObject.Find(part).transform.SetParent(GameObject.Find("HotkeysMenu").transform);
 		MenuParts(manager);
 		OptionTags(manager);
+		UIScaleOptions();
 		QuestParts(manager);
 		// The lobby list's titles are made in the list with its first lines (the scene holds none).
 		ManageLobbyLines lobbyLines = manager.GetComponent<ManageLobbyLines>();
@@ -122,6 +129,47 @@ public static class Program
 		Tag(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab, "MonsterOption");
 		Tag(manager.GetComponent<AllTokensShop>().categoryPrefab, "TokenShopCategoryOption");
 		Tag(manager.GetComponent<ManageTokenMarket>().tokenMarketRowUIPrefab, "TokenMarketRowUI");
+	}
+
+	// The settings menu's UI scale options (nr in percent), which the menu finds by their tag.
+	static void UIScaleOptions()
+	{
+		foreach (int percent in new[] { 100, 125, 150 })
+		{
+			GameObject option = new GameObject("UIScaleOption" + percent, typeof(Button));
+			option.transform.SetParent(GameObject.Find("SettingsMenu").transform);
+			option.tag = "UIScaleOption";
+			option.AddComponent<MainMenuButtons>().nr = percent;
+			option.GetComponent<MainMenuButtons>().text.text = percent + "%";
+		}
+	}
+
+	// The settings menu's controls (found in ManageUI's Awake) call General's handlers when they
+	// change, as the scene's listeners do; the sound sliders show the stored levels divided by 10.
+	static void SettingsListeners(GameObject manager)
+	{
+		General general = manager.GetComponent<General>();
+		ManageUI manageUI = manager.GetComponent<ManageUI>();
+		foreach ((Slider slider, float maxValue, UnityAction<float> handler) in new (Slider, float, UnityAction<float>)[] {
+			(manageUI.soundSlider, 100, general.SetSound), (manageUI.ambientSoundSlider, 100, general.SetAmbientSound),
+			(manageUI.musicSlider, 100, general.SetMusic), (manageUI.scrollSpeedSlider, 10, general.SetScrollSpeed),
+			(manageUI.zoomSpeedSlider, 10, general.SetZoomSpeed) })
+		{
+			slider.maxValue = maxValue;
+			slider.onValueChanged.AddListener(handler);
+		}
+		foreach ((Toggle toggle, Action<int> handler) in new (Toggle, Action<int>)[] {
+			(manageUI.fullScreenToggle, general.SetFullScreen), (manageUI.toggleShowGrid, general.SetShowGrid),
+			(manageUI.edgeScrollToggle, general.SetEdgeScroll), (manageUI.screenShakeToggle, general.SetScreenShake),
+			(manageUI.showOwnerSpritesToggle, general.SetShowOwnerSprites),
+			(manageUI.advertiseMPMatchesOnDiscordToggle, general.SetAdvertiseMPMatchesOnDiscord),
+			(manageUI.toggleShowEveryonesMovesInAction, general.SetShowEveryonesMovesInActionPhase),
+			(manageUI.toggleAllyColors, general.SetAllyColors), (manageUI.confirmBattleTurnEndToggle, general.SetBattleTurnEndConfirmation),
+			(manageUI.showWorldCircleTokensBeforeBattleToggle, general.SetShowCircleTokensBeforeAttack),
+			(manageUI.autoSelectNextIdleCreatureToggle, general.SetAutoSelectNextIdleCreature) })
+			toggle.onValueChanged.AddListener(on => handler(on ? 1 : 0));
+		manageUI.resolutionDropdown.onValueChanged.AddListener(general.SetResolution);
+		manageUI.leaderBoardDropdown.onValueChanged.AddListener(general.SetLeaderBoard);
 	}
 
 	static void Tag(GameObject prefab, string tag)

@@ -536,6 +536,156 @@ public class General : MonoBehaviour
 		SaveSettings();
 	}
 
+	// The settings menu's controls call these when they change. While ManageUI.ShowSettingsMenu
+	// fills the controls (ignoreToggleActions) they do nothing. The sound sliders show the stored
+	// level divided by 10.
+	public void SetSound(float newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		soundSetting = Mathf.RoundToInt(newValue * 10);
+		SaveSettings();
+	}
+
+	public void SetAmbientSound(float newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		ambientSoundSetting = Mathf.RoundToInt(newValue * 10);
+		SaveSettings();
+	}
+
+	public void SetMusic(float newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		musicSetting = Mathf.RoundToInt(newValue * 10);
+		SaveSettings();
+	}
+
+	public void SetScrollSpeed(float newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		cameraMoves.scrollSpeed = newValue;
+		SaveSettings();
+	}
+
+	public void SetZoomSpeed(float newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		cameraMoves.zoomSpeed = newValue;
+		SaveSettings();
+	}
+
+	public void SetEdgeScroll(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		edgeScrollSetting = newValue;
+		SaveSettings();
+	}
+
+	public void SetScreenShake(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		screenShakeSetting = newValue;
+		SaveSettings();
+	}
+
+	public void SetShowOwnerSprites(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		showOwnerSprites = newValue;
+		SaveSettings();
+	}
+
+	public void SetAdvertiseMPMatchesOnDiscord(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		advertiseMPMatchesOnDiscordSetting = newValue;
+		SaveSettings();
+	}
+
+	public void SetShowEveryonesMovesInActionPhase(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		showEveryonesMovesInActionPhase = newValue;
+		SaveSettings();
+	}
+
+	public void SetAllyColors(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		allyColors = newValue;
+		SaveSettings();
+	}
+
+	public void SetBattleTurnEndConfirmation(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		battleTurnEndConfirmation = newValue;
+		SaveSettings();
+	}
+
+	public void SetShowCircleTokensBeforeAttack(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		showCircleTokensBeforeAttack = newValue;
+		SaveSettings();
+	}
+
+	public void SetAutoSelectNextIdleCreature(int newValue)
+	{
+		if (ignoreToggleActions > 0)
+		{
+			return;
+		}
+		autoSelectNextIdleCreature = newValue;
+		SaveSettings();
+	}
+
+	// The resolution dropdown lists ManageResolutions.resolutionsV2.
+	public void SetResolution(int newValue)
+	{
+		Vector2 resolution = manageUI.manageResolutions.resolutionsV2[newValue];
+		Screen.SetResolution((int)resolution.x, (int)resolution.y, Screen.fullScreen);
+	}
+
 	public void SetDiscordName(string newName)
 	{
 		localPlayerDiscordName = newName;
@@ -1596,6 +1746,16 @@ public class General : MonoBehaviour
 	//*********************************
 	//LEADERBOARDS
 	//*********************************
+	/// <summary>
+	/// The leaderboard dropdown: its value is the board's id (ManageUI.UpdateLeaderBoardDropDown),
+	/// and the board's scores are shown when they arrive.
+	/// </summary>
+	public void SetLeaderBoard(int newValue)
+	{
+		manageUI.selectedLeaderBoard = steamManager.leaderboardCustoms[newValue];
+		manageUI.selectedLeaderBoard.DownloadScoresAroundCurrentUserOrTopScoresIfNoCurrentUserSore();
+	}
+
 	/// <summary>
 	/// The shown board downloads the scores around the local player, the rating boards the scores
 	/// of the players in the lobby (their ratings drive the Elo update), the others the local

@@ -415,7 +415,8 @@ public class ManageHotkeys : MonoBehaviour
 
 	/// <summary>
 	/// Order matters: the blocked list and profiles must exist before any save, and thing type
-	/// defaults need the entries already made; defaults then go to profile 0.
+	/// defaults need the entries already made; defaults then go to profile 0, and the accepted
+	/// profile 1 is loaded over them.
 	/// </summary>
 	public void CreateHotkeys()
 	{
@@ -425,6 +426,7 @@ public class ManageHotkeys : MonoBehaviour
 		CreateThingTypeHotkeys();
 		CreateTechTypeHotKeys();
 		SaveAllCurrentHotkeysToProfile(hotkeyProfiles[0]);
+		LoadHotkeysFromFile(hotkeyProfiles[1]);
 	}
 
 	private void PopulateKnownHotkeysWithWASD()

@@ -605,6 +605,7 @@ public partial class ManageUI : MonoBehaviour
             b.transform.SetParent(localizationOptionsContent.transform, false);
             MainMenuButtons m = b.GetComponent<MainMenuButtons>();
             m.associatedFname = general.localizationManager.localizationOptions[i].fname;
+            b.GetComponent<LoadThisLocalization>().Init(m.associatedFname, general.localizationManager.localizationOptions[i].name, general);
 
             if (m.text != null)
             {

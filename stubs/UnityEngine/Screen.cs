@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Screen, Resolution, Cursor, CursorMode and SystemInfo: a 1920x1080 display whose window
-// size and full-screen flag hold what was set.
+// size and full-screen flag hold what was set; the window size is kept in PlayerPrefs, as the engine's player keeps
+// it for the next run.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -15,11 +16,16 @@ namespace UnityEngine
 	{
 		static Resolution R(int w, int h) => new Resolution { width = w, height = h };
 		public static Resolution currentResolution => R(1920, 1080);
-		public static Resolution[] resolutions => new[] { R(1280, 720), R(1366, 768), R(1600, 900), R(1920, 1080) };
-		public static int width { get; private set; } = 1920;
-		public static int height { get; private set; } = 1080;
+		public static Resolution[] resolutions => new[] { R(1280, 720), R(1280, 800), R(1366, 768), R(1600, 900), R(1920, 1080) };
+		public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", currentResolution.width);
+		public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", currentResolution.height);
 		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+			PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+			fullScreen = fullscreen;
+		}
 	}
 
 	public enum CursorMode { Auto, ForceSoftware }

@@ -7,7 +7,9 @@ using UnityEngine;
 // root, beside the shipped maps) with a data folder of its own.
 public static class PlayerScene
 {
-	public static void Run(Action<GameObject> test, int seed = 0, [CallerFilePath] string source = "")
+	// afterRestart, when given, runs on the scene of a second start on the same data folder, after
+	// the first has quit as the player does.
+	public static void Run(Action<GameObject> test, int seed = 0, Action<GameObject> afterRestart = null, [CallerFilePath] string source = "")
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		string cwd = Environment.CurrentDirectory, oldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
@@ -19,6 +21,12 @@ public static class PlayerScene
 			if (seed != 0)
 				UnityEngine.Random.InitState(seed);
 			test(Program.BuildScene());
+			if (afterRestart != null)
+			{
+				EngineLoop.Shutdown();
+				EngineLoop.Reset();
+				afterRestart(Program.BuildScene());
+			}
 		}
 		finally
 		{

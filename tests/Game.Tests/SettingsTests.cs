@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests
+{
+	static void Run(GameObject manager, params string[] commands)
+	{
+		foreach (string command in commands)
+			Program.Run(manager, command);
+	}
+
+	// The language menu's button that shows that language's name.
+	static string LanguageButton(string name) => "click LoadThisLocalization#"
+		+ (Array.FindIndex(UnityEngine.Object.FindObjectsOfType<LoadThisLocalization>(), b => b.text.text == name) + 1) + ".Click";
+
+	static string EndTurnText() => GameObject.Find("EndTurnText").GetComponent<Text>().text;
+
+	[Fact]
+	public void SettingsHotkeyAndLanguageChosenInTheMenusHoldAfterARestart()
+	{
+		string german = Path.Combine(Application.streamingAssetsPath, "Localization", "deutsch.csv");
+		File.WriteAllLines(german, new[] { "language name, Deutsch", "\",button_end_turn\",\"10\",\"Zug beenden\"" });
+		try
+		{
+			PlayerScene.Run(manager =>
+			{
+				ManageUI ui = manager.GetComponent<ManageUI>();
+				Run(manager, "frames 300", "click ManageUI.ShowSettingsMenu", "click ManageUI.soundSlider.set_value 3", "click ManageUI.musicSlider.set_value 0",
+					"click ManageUI.fullScreenToggle.set_isOn false", "click ManageUI.ShowSettingsMenu", "click ManageUI.resolutionDropdown.set_value 1",
+					"click ManageUI.ShowLeaderBoardsMenu", "click ManageUI.leaderBoardDropdown.set_value 1", "frames 5");
+				Assert.Contains("Number of player vs player games won", ui.leaderboardResultsText.text);
+				// The menu's first hotkey, end turn, goes to F2 and the change is accepted; then the
+				// language changes.
+				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowHotkeyMeny", "click ManageUI.ShowHotkeyListForOneCategory mainMenu",
+					"click ManageUI.StartWaitingForHotkeyPress", "key F2", "click ManageUI.AcceptFromHotkeysMenu", "click ManageUI.UpdateLanguageMenu");
+				Run(manager, LanguageButton("Deutsch"), "quit");
+			}, afterRestart: manager =>
+			{
+				// Opening the settings menu fills its controls, which changes none of the settings.
+				Run(manager, "frames 300", "click ManageUI.ShowSettingsMenu");
+				Assert.Equal("Zug beenden", EndTurnText());
+				Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
+				Assert.Equal("1600x900", manager.GetComponent<ManageUI>().resolutionDropdown.captionText.text);
+				Run(manager, "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup", "click General.SetGameModeToNr 1",
+					"click General.SetNumberOfAIPlayersToNr 1", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30",
+					"key Escape", "click ThingButton#1.Click", "mouse 16 2", "frames 2", "key Mouse0");
+				// The bought creature's sound plays at the stored level (3 on the slider of 100).
+				Sound create = manager.GetComponent<ManageSound>().createSound;
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip == create.audioClip && Math.Abs(a.volume - create.volume * 0.03f) < 1e-6);
+				Net net = manager.GetComponent<Net>();
+				Run(manager, "key Mouse1", "key Space", "frames 60");
+				Assert.Equal(0, net.currentLockStepId);
+				Run(manager, "key F2", "frames 300");
+				Assert.Equal(1, net.currentLockStepId);
+				Assert.Null(manager.GetComponent<ManageSound>().musicAudioSource);
+
+				// English again; a language that has no file is refused and English stays.
+				Run(manager, "click ManageUI.UpdateLanguageMenu");
+				Run(manager, LanguageButton("English"), "click General.SetLocalization klingon");
+				Assert.Equal("End turn", EndTurnText());
+				Assert.Equal("english.csv", PlayerPrefs.GetString("localization"));
+			});
+		}
+		finally
+		{
+			File.Delete(german);
+		}
+	}
+}
