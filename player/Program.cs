@@ -231,13 +231,15 @@ public static class Program
 	}
 
 	// Parts of the quest menus: the quest list and a quest's objectives sit in scroll views, whose
-	// height the lists set, in their menus; the prefabs of the quest giver options and quest rows
-	// carry the tags that the code finds their copies by.
+	// height the lists set, in their menus; one quest's overview is in the quest menu, which closes
+	// alone; the prefabs of the quest giver options and quest rows carry the tags that the code
+	// finds their copies by.
 	static void QuestParts(GameObject manager)
 	{
 		QuestUI questUI = manager.GetComponent<QuestUI>();
 		ScrollView(questUI.questItemUIContent, questUI.questListMenu);
 		ScrollView(questUI.questObjectivesContent, questUI.oneQuestOverview);
+		questUI.oneQuestOverview.transform.SetParent(questUI.questListMenu.transform);
 		Tag(questUI.questGiverPrefab, "QuestGiverOption");
 		Tag(questUI.questItemUIPrefab, "QuestListItem");
 	}

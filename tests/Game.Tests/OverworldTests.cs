@@ -53,6 +53,7 @@ public class OverworldTests
 			Assert.Contains(questUI.selectedQuest, me.questList.quests);
 			Run("click QuestUI.HideQuestGiverView");
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<QuestItemUI>());
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<QuestObjectiveUIItem>());
 		}, 1);
 	}
 }
