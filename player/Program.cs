@@ -84,8 +84,8 @@ public static class Program
 		GameObject challengeItem = manager.GetComponent<ChallengeManager>().challengeItemPrefab;
 		Part(challengeItem.GetComponent<ChallengeItem>(), "barInUI", challengeItem);
 		GameObject playerPrefab = new GameObject("PlayerNet");
-		playerPrefab.SetActive(false);
 		playerPrefab.AddComponent<PlayerNet>();
+		EngineLoop.MakeAsset(playerPrefab);
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		BattleParts(manager);
 		OverworldParts(manager);
@@ -181,7 +181,8 @@ public static class Program
 	// Parts of the scene and its prefabs that the battle and its setup menu use: a thing's wall
 	// look and splash range markers, a mine's pointer check, the tooltips and bar of the AI
 	// difficulty and monster hunt buttons and of a player's info line, the selected thing's owner
-	// tooltip, the raycaster over the canvas, the end turn button's label.
+	// tooltip, the tooltips of a multiplayer setup's player slot, the raycaster over the canvas,
+	// the end turn button's label.
 	static void BattleParts(GameObject manager)
 	{
 		GameObject thing = manager.GetComponent<GenerateMap>().prefThing;
@@ -193,6 +194,7 @@ public static class Program
 		ChildParts(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab.GetComponent<ChooseThisMonsterHunt>(), "toolTipShower");
 		ChildParts(manager.GetComponent<ManageIngamePlayerInfos>().playerIngameInfoPref.GetComponent<PlayerInGameInfo>(), "barInUI", "rankToolTipShower", "toolTipShower");
 		Part(manager.GetComponent<ManageUI>(), "selectedThingOwnerToolTipShower");
+		ChildParts(manager.GetComponent<ManageUI>().playerSlotPrefab.GetComponent<PlayerSlot>(), "nameToolTipShower", "raceToolTipShower", "rankToolTipShower");
 		// The canvas's raycaster: the blank scene's UI parts have no real rectangles, so it holds none
 		// of them and no map area.
 		GraphicRaycastManager raycastManager = manager.GetComponent<GraphicRaycastManager>();

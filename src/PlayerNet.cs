@@ -5,9 +5,9 @@ using UnityEngine.Networking;
 using Unity;
 
 /// <summary>
-/// The network object of one connected player (spawned from the network manager's player prefab). A CallCmd sends a
-/// command from its client to the server and a CallRpc runs on every client; arguments of the game's own types travel
-/// through the readers and writers of GeneratedNetworkCode.
+/// The network object of one connected player (spawned from the network manager's player prefab on every peer, with
+/// the same netId). A CallCmd sends a command from its client to the server and a CallRpc runs on every client;
+/// arguments of the game's own types travel through the readers and writers of GeneratedNetworkCode.
 /// </summary>
 public class PlayerNet : NetworkBehaviour
 {
@@ -77,14 +77,17 @@ public class PlayerNet : NetworkBehaviour
 		Register();
 	}
 
+	// The local player's start: this peer is in a network match and its setup opens, on the host and on a joined client.
 	public override void OnStartLocalPlayer()
 	{
 		net.myPlayerNet = this;
+		general.isMP = 1;
 		SendOrApplyMyInfo(isServer ? 1 : 0);
 		if (isServer)
 		{
 			net.PlayerNetsChangedOnServer();
 		}
+		general.manageUI.ShowMPMatchSetup();
 	}
 
 	void OnDestroy()
@@ -109,18 +112,6 @@ public class PlayerNet : NetworkBehaviour
 			CallRpcPing(Time.realtimeSinceStartup);
 		}
 	}
-
-	static T Wire<T>(T value, Action<NetworkWriter, T> write, Func<NetworkReader, T> read)
-	{
-		NetworkWriter w = new NetworkWriter();
-		write(w, value);
-		return read(new NetworkReader(w.ToArray()));
-	}
-	static OrderList Wire(OrderList l) => Wire(l, GeneratedNetworkCode._WriteOrderList_None, GeneratedNetworkCode._ReadOrderList_None);
-	static Order Wire(Order o) => Wire(o, GeneratedNetworkCode._WriteOrder_None, GeneratedNetworkCode._ReadOrder_None);
-	static ChatMessage Wire(ChatMessage c) => Wire(c, GeneratedNetworkCode._WriteChatMessage_None, GeneratedNetworkCode._ReadChatMessage_None);
-	static CheckSum Wire(CheckSum c) => Wire(c, GeneratedNetworkCode._WriteCheckSum_None, GeneratedNetworkCode._ReadCheckSum_None);
-	static GameSettings Wire(GameSettings s) => Wire(s, GeneratedNetworkCode._WriteGameSettings_None, GeneratedNetworkCode._ReadGameSettings_None);
 
 	void ApplyPlayerInfo(string newName, int raceId, int team, int handicap, string discord, ulong steamId, string dlcs)
 	{
@@ -238,20 +229,36 @@ public class PlayerNet : NetworkBehaviour
 		networkTransmitter.serverTransmissionIds.Remove(id);
 	}
 
-	// Commands: run on the server.
-	public void CallCmdSendOrders(OrderList l) { if (NetworkServer.active) CmdSendOrders(Wire(l)); }
+	// Arguments travel as GeneratedNetworkCode writes the game's ints: as their packed uint bit pattern.
+	static void WriteInts(NetworkWriter w, params int[] values)
+	{
+		foreach (int v in values)
+		{
+			w.WritePackedUInt32((uint)v);
+		}
+	}
+	static int ReadInt(NetworkReader r) => (int)r.ReadPackedUInt32();
+
+	// Commands: sent by the owner's client, run on the server's copy (a host's at once). Each has its reader,
+	// Invoke<name>, as UNET's code generator writes it.
+	public void CallCmdSendOrders(OrderList l) => SendCommandInternal(nameof(CmdSendOrders), w => GeneratedNetworkCode._WriteOrderList_None(w, l));
+	static void InvokeCmdSendOrders(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendOrders(GeneratedNetworkCode._ReadOrderList_None(r));
 	[Command] void CmdSendOrders(OrderList l) => CallRpcReceiveOrders(l);
 
-	public void CallCmdSendMidTurnOrder(Order o, int mustClear) { if (NetworkServer.active) CmdSendMidTurnOrder(Wire(o), mustClear); }
+	public void CallCmdSendMidTurnOrder(Order o, int mustClear) => SendCommandInternal(nameof(CmdSendMidTurnOrder), w => { GeneratedNetworkCode._WriteOrder_None(w, o); WriteInts(w, mustClear); });
+	static void InvokeCmdSendMidTurnOrder(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendMidTurnOrder(GeneratedNetworkCode._ReadOrder_None(r), ReadInt(r));
 	[Command] void CmdSendMidTurnOrder(Order o, int mustClear) => CallRpcReceiveMidTurnOrder(o, mustClear);
 
-	public void CallCmdSendChatMessage(ChatMessage c) { if (NetworkServer.active) CmdSendChatMessage(Wire(c)); }
+	public void CallCmdSendChatMessage(ChatMessage c) => SendCommandInternal(nameof(CmdSendChatMessage), w => GeneratedNetworkCode._WriteChatMessage_None(w, c));
+	static void InvokeCmdSendChatMessage(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendChatMessage(GeneratedNetworkCode._ReadChatMessage_None(r));
 	[Command] void CmdSendChatMessage(ChatMessage c) => CallRpcReceiveChatMessage(c);
 
-	public void CallCmdSendCheckSum(CheckSum c) { if (NetworkServer.active) CmdSendCheckSum(Wire(c)); }
+	public void CallCmdSendCheckSum(CheckSum c) => SendCommandInternal(nameof(CmdSendCheckSum), w => GeneratedNetworkCode._WriteCheckSum_None(w, c));
+	static void InvokeCmdSendCheckSum(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendCheckSum(GeneratedNetworkCode._ReadCheckSum_None(r));
 	[Command] void CmdSendCheckSum(CheckSum c) => net.ReceiveCheckSum(c);
 
-	public void CallCmdSendSettings(GameSettings s) { if (NetworkServer.active) CmdSendSettings(Wire(s)); }
+	public void CallCmdSendSettings(GameSettings s) => SendCommandInternal(nameof(CmdSendSettings), w => GeneratedNetworkCode._WriteGameSettings_None(w, s));
+	static void InvokeCmdSendSettings(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendSettings(GeneratedNetworkCode._ReadGameSettings_None(r));
 	[Command] void CmdSendSettings(GameSettings s)
 	{
 		if (hasHostRights > 0)
@@ -262,8 +269,18 @@ public class PlayerNet : NetworkBehaviour
 
 	public void CallCmdSetPlayerInfo(string newName, int raceId, int team, int handicap, string discord, ulong steamId, string dlcs, int readyToStart)
 	{
-		if (NetworkServer.active) CmdSetPlayerInfo(newName, raceId, team, handicap, discord, steamId, dlcs, readyToStart);
+		SendCommandInternal(nameof(CmdSetPlayerInfo), w =>
+		{
+			w.Write(newName);
+			WriteInts(w, raceId, team, handicap);
+			w.Write(discord);
+			w.WritePackedUInt64(steamId);
+			w.Write(dlcs);
+			WriteInts(w, readyToStart);
+		});
 	}
+	static void InvokeCmdSetPlayerInfo(NetworkBehaviour b, NetworkReader r) =>
+		((PlayerNet)b).CmdSetPlayerInfo(r.ReadString(), ReadInt(r), ReadInt(r), ReadInt(r), r.ReadString(), r.ReadPackedUInt64(), r.ReadString(), ReadInt(r));
 	[Command] void CmdSetPlayerInfo(string newName, int raceId, int team, int handicap, string discord, ulong steamId, string dlcs, int readyToStart)
 	{
 		ApplyPlayerInfo(newName, raceId, team, handicap, discord, steamId, dlcs);
@@ -271,11 +288,13 @@ public class PlayerNet : NetworkBehaviour
 		CallRpcSetReadiness(readyToStart, isSettingsSynced, isMapGenerated, hasGameState);
 	}
 
-	public void CallCmdSetReadiness(int readyToStart, int settingsSynced, int mapGenerated) { if (NetworkServer.active) CmdSetReadiness(readyToStart, settingsSynced, mapGenerated); }
+	public void CallCmdSetReadiness(int readyToStart, int settingsSynced, int mapGenerated) => SendCommandInternal(nameof(CmdSetReadiness), w => WriteInts(w, readyToStart, settingsSynced, mapGenerated));
+	static void InvokeCmdSetReadiness(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSetReadiness(ReadInt(r), ReadInt(r), ReadInt(r));
 	[Command] void CmdSetReadiness(int readyToStart, int settingsSynced, int mapGenerated) => CallRpcSetReadiness(readyToStart, settingsSynced, mapGenerated, hasGameState);
 
 	// A player may kick only itself (leaving) unless it hosts or holds host rights.
-	public void CallCmdKickPlayer(NetworkInstanceId id) { if (NetworkServer.active) CmdKickPlayer(id); }
+	public void CallCmdKickPlayer(NetworkInstanceId id) => SendCommandInternal(nameof(CmdKickPlayer), w => w.Write(id));
+	static void InvokeCmdKickPlayer(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdKickPlayer(r.ReadNetworkId());
 	[Command] void CmdKickPlayer(NetworkInstanceId id)
 	{
 		if (id == netId || this == net.hostPlayerNet || hasHostRights > 0)
@@ -284,18 +303,23 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallCmdPause(NetworkInstanceId id) { if (NetworkServer.active) CmdPause(id); }
+	public void CallCmdPause(NetworkInstanceId id) => SendCommandInternal(nameof(CmdPause), w => w.Write(id));
+	static void InvokeCmdPause(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdPause(r.ReadNetworkId());
 	[Command] void CmdPause(NetworkInstanceId id) => CallRpcSetPaused(1);
-	public void CallCmdUnPause(NetworkInstanceId id) { if (NetworkServer.active) CmdUnPause(id); }
+	public void CallCmdUnPause(NetworkInstanceId id) => SendCommandInternal(nameof(CmdUnPause), w => w.Write(id));
+	static void InvokeCmdUnPause(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdUnPause(r.ReadNetworkId());
 	[Command] void CmdUnPause(NetworkInstanceId id) => CallRpcSetPaused(0);
 
-	public void CallCmdSendSurrender(NetworkInstanceId id) { if (NetworkServer.active) CmdSendSurrender(id); }
+	public void CallCmdSendSurrender(NetworkInstanceId id) => SendCommandInternal(nameof(CmdSendSurrender), w => w.Write(id));
+	static void InvokeCmdSendSurrender(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdSendSurrender(r.ReadNetworkId());
 	[Command] void CmdSendSurrender(NetworkInstanceId id) => CallRpcSurrender(id);
 
-	public void CallCmdReachedMatchEnd() { if (NetworkServer.active) CmdReachedMatchEnd(); }
+	public void CallCmdReachedMatchEnd() => SendCommandInternal(nameof(CmdReachedMatchEnd), w => { });
+	static void InvokeCmdReachedMatchEnd(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdReachedMatchEnd();
 	[Command] void CmdReachedMatchEnd() => CallRpcReachedMatchEnd();
 
-	public void CallCmdRequestStartGame(int skipReadinessCheck) { if (NetworkServer.active) CmdRequestStartGame(skipReadinessCheck); }
+	public void CallCmdRequestStartGame(int skipReadinessCheck) => SendCommandInternal(nameof(CmdRequestStartGame), w => WriteInts(w, skipReadinessCheck));
+	static void InvokeCmdRequestStartGame(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdRequestStartGame(ReadInt(r));
 	[Command] void CmdRequestStartGame(int skipReadinessCheck)
 	{
 		if (hasHostRights > 0)
@@ -304,14 +328,17 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallCmdPong(float sentTime) { if (NetworkServer.active) CmdPong(sentTime); }
+	public void CallCmdPong(float sentTime) => SendCommandInternal(nameof(CmdPong), w => w.Write(sentTime));
+	static void InvokeCmdPong(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).CmdPong(r.ReadSingle());
 	[Command] void CmdPong(float sentTime) => lastPingByRPCTime = (Time.realtimeSinceStartup - sentTime) * 1000f;
 
-	// Client RPCs: sent by the server, run on every client of the match.
-	public void CallRpcReceiveOrders(OrderList l) { if (isServer) RpcReceiveOrders(Wire(l)); }
+	// Client RPCs: sent by the server, run on every client's copy (a host's own included).
+	public void CallRpcReceiveOrders(OrderList l) => SendRPCInternal(nameof(RpcReceiveOrders), w => GeneratedNetworkCode._WriteOrderList_None(w, l));
+	static void InvokeRpcReceiveOrders(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReceiveOrders(GeneratedNetworkCode._ReadOrderList_None(r));
 	[ClientRpc] void RpcReceiveOrders(OrderList l) => net.ReceiveOrderList(this, l);
 
-	public void CallRpcReceiveMidTurnOrder(Order o, int mustClear) { if (isServer) RpcReceiveMidTurnOrder(Wire(o), mustClear); }
+	public void CallRpcReceiveMidTurnOrder(Order o, int mustClear) => SendRPCInternal(nameof(RpcReceiveMidTurnOrder), w => { GeneratedNetworkCode._WriteOrder_None(w, o); WriteInts(w, mustClear); });
+	static void InvokeRpcReceiveMidTurnOrder(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReceiveMidTurnOrder(GeneratedNetworkCode._ReadOrder_None(r), ReadInt(r));
 	[ClientRpc] void RpcReceiveMidTurnOrder(Order o, int mustClear)
 	{
 		Player p = net.PlayerFromPlayerNet(this);
@@ -321,7 +348,8 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallRpcReceiveChatMessage(ChatMessage c) { if (isServer) RpcReceiveChatMessage(Wire(c)); }
+	public void CallRpcReceiveChatMessage(ChatMessage c) => SendRPCInternal(nameof(RpcReceiveChatMessage), w => GeneratedNetworkCode._WriteChatMessage_None(w, c));
+	static void InvokeRpcReceiveChatMessage(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReceiveChatMessage(GeneratedNetworkCode._ReadChatMessage_None(r));
 	[ClientRpc] void RpcReceiveChatMessage(ChatMessage c)
 	{
 		if (chatIsMuted <= 0)
@@ -330,10 +358,20 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallRpcReceiveSettings(GameSettings s) { if (isServer) RpcReceiveSettings(Wire(s)); }
-	[ClientRpc] void RpcReceiveSettings(GameSettings s) => net.ReceiveSettings(s);
+	public void CallRpcReceiveSettings(GameSettings s) => SendRPCInternal(nameof(RpcReceiveSettings), w => GeneratedNetworkCode._WriteGameSettings_None(w, s));
+	static void InvokeRpcReceiveSettings(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReceiveSettings(GeneratedNetworkCode._ReadGameSettings_None(r));
+	// Every peer's open setup shows the new settings and players (the server's own were applied where they changed).
+	[ClientRpc] void RpcReceiveSettings(GameSettings s)
+	{
+		net.ReceiveSettings(s);
+		if (general.manageUI.multiStep1Menu.activeSelf)
+		{
+			general.manageUI.RefreshMPSetup(0, 0);
+		}
+	}
 
-	public void CallRpcSetReadiness(int readyToStart, int settingsSynced, int mapGenerated, int gameState) { if (isServer) RpcSetReadiness(readyToStart, settingsSynced, mapGenerated, gameState); }
+	public void CallRpcSetReadiness(int readyToStart, int settingsSynced, int mapGenerated, int gameState) => SendRPCInternal(nameof(RpcSetReadiness), w => WriteInts(w, readyToStart, settingsSynced, mapGenerated, gameState));
+	static void InvokeRpcSetReadiness(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcSetReadiness(ReadInt(r), ReadInt(r), ReadInt(r), ReadInt(r));
 	[ClientRpc] void RpcSetReadiness(int readyToStart, int settingsSynced, int mapGenerated, int gameState)
 	{
 		isReadyToStart = readyToStart;
@@ -342,7 +380,8 @@ public class PlayerNet : NetworkBehaviour
 		hasGameState = gameState;
 	}
 
-	public void CallRpcSetPaused(int paused) { if (isServer) RpcSetPaused(paused); }
+	public void CallRpcSetPaused(int paused) => SendRPCInternal(nameof(RpcSetPaused), w => WriteInts(w, paused));
+	static void InvokeRpcSetPaused(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcSetPaused(ReadInt(r));
 	[ClientRpc] void RpcSetPaused(int paused)
 	{
 		if (paused > 0)
@@ -355,33 +394,40 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallRpcSurrender(NetworkInstanceId id) { if (isServer) RpcSurrender(id); }
+	public void CallRpcSurrender(NetworkInstanceId id) => SendRPCInternal(nameof(RpcSurrender), w => w.Write(id));
+	static void InvokeRpcSurrender(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcSurrender(r.ReadNetworkId());
 	[ClientRpc] void RpcSurrender(NetworkInstanceId id) => net.ReceiveSurrender(id);
 
-	public void CallRpcReachedMatchEnd() { if (isServer) RpcReachedMatchEnd(); }
+	public void CallRpcReachedMatchEnd() => SendRPCInternal(nameof(RpcReachedMatchEnd), w => { });
+	static void InvokeRpcReachedMatchEnd(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReachedMatchEnd();
 	[ClientRpc] void RpcReachedMatchEnd()
 	{
 		hasReachedMatchEnd = 1;
 		general.manageMatch.CheckToApplyMatchEnd();
 	}
 
-	public void CallRpcStartGameCountDown(float seconds) { if (isServer) RpcStartGameCountDown(seconds); }
+	public void CallRpcStartGameCountDown(float seconds) => SendRPCInternal(nameof(RpcStartGameCountDown), w => w.Write(seconds));
+	static void InvokeRpcStartGameCountDown(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcStartGameCountDown(r.ReadSingle());
 	[ClientRpc] void RpcStartGameCountDown(float seconds) => net.startingGameCountDown = seconds;
 
-	public void CallRpcStartGame() { if (isServer) RpcStartGame(); }
+	public void CallRpcStartGame() => SendRPCInternal(nameof(RpcStartGame), w => { });
+	static void InvokeRpcStartGame(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcStartGame();
 	[ClientRpc] void RpcStartGame() => net.StartGameNow();
 
-	public void CallRpcCheckSumMissMatch(string differences) { if (isServer) RpcCheckSumMissMatch(differences); }
+	public void CallRpcCheckSumMissMatch(string differences) => SendRPCInternal(nameof(RpcCheckSumMissMatch), w => w.Write(differences));
+	static void InvokeRpcCheckSumMissMatch(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcCheckSumMissMatch(r.ReadString());
 	[ClientRpc] void RpcCheckSumMissMatch(string differences)
 	{
 		net.checkSumMissMatches++;
 		net.Log("Checksum missmatch: " + differences);
 	}
 
-	public void CallRpcDesyncRecovery(int lockStepId) { if (isServer) RpcDesyncRecovery(lockStepId); }
+	public void CallRpcDesyncRecovery(int lockStepId) => SendRPCInternal(nameof(RpcDesyncRecovery), w => WriteInts(w, lockStepId));
+	static void InvokeRpcDesyncRecovery(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcDesyncRecovery(ReadInt(r));
 	[ClientRpc] void RpcDesyncRecovery(int lockStepId) => net.SetDesyncRecovery(lockStepId);
 
-	public void CallRpcReceiveDataChunk(int id, int size, byte[] chunk) { if (isServer) RpcReceiveDataChunk(id, size, (byte[])chunk.Clone()); }
+	public void CallRpcReceiveDataChunk(int id, int size, byte[] chunk) => SendRPCInternal(nameof(RpcReceiveDataChunk), w => { WriteInts(w, id, size); w.WriteBytesFull(chunk); });
+	static void InvokeRpcReceiveDataChunk(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcReceiveDataChunk(ReadInt(r), ReadInt(r), r.ReadBytesAndSize());
 	[ClientRpc] void RpcReceiveDataChunk(int id, int size, byte[] chunk)
 	{
 		byte[] data = networkTransmitter.ReceiveChunk(id, size, chunk);
@@ -391,7 +437,8 @@ public class PlayerNet : NetworkBehaviour
 		}
 	}
 
-	public void CallRpcPing(float sentTime) { if (isServer) RpcPing(sentTime); }
+	public void CallRpcPing(float sentTime) => SendRPCInternal(nameof(RpcPing), w => w.Write(sentTime));
+	static void InvokeRpcPing(NetworkBehaviour b, NetworkReader r) => ((PlayerNet)b).RpcPing(r.ReadSingle());
 	[ClientRpc] void RpcPing(float sentTime)
 	{
 		if (isLocalPlayer && !isServer)

@@ -1,5 +1,5 @@
 // Stand-in for UNET's NetworkManager: starts the server and/or this process's client and raises the callbacks that
-// scripts override; a ready client gets a clone of playerPrefab as its player object.
+// scripts override; a ready client gets a clone of playerPrefab as its player object, spawned on every client.
 using UnityEngine.Networking.Match;
 
 namespace UnityEngine.Networking
@@ -30,21 +30,17 @@ namespace UnityEngine.Networking
 		{
 			if (!StartServer()) return null;
 			OnStartHost();
-			return ConnectClient("localhost");
+			client = new NetworkClient();
+			client.ConnectLocalServer();
+			OnClientConnect(client.connection);
+			return client;
 		}
 
 		public NetworkClient StartClient()
 		{
 			singleton = this;
-			return ConnectClient(networkAddress);
-		}
-
-		NetworkClient ConnectClient(string address)
-		{
 			client = new NetworkClient();
-			client.Connect(address, networkPort);
-			if (client.isConnected) OnClientConnect(client.connection);
-			else OnClientDisconnect(client.connection);
+			client.Connect(networkAddress, networkPort);
 			return client;
 		}
 
@@ -62,13 +58,14 @@ namespace UnityEngine.Networking
 			NetworkClient c = client;
 			client = null;
 			c?.Disconnect();
+			if (!NetworkServer.active) NetworkIdentity.DestroyAllClientObjects();
 		}
 
 		public void StartMatchMaker() { if (!matchMaker) matchMaker = gameObject.AddComponent<NetworkMatch>(); }
 
 		public virtual void OnServerConnect(NetworkConnection conn) { }
 		public virtual void OnServerDisconnect(NetworkConnection conn) => NetworkServer.DestroyPlayersForConnection(conn);
-		public virtual void OnServerReady(NetworkConnection conn) => conn.isReady = true;
+		public virtual void OnServerReady(NetworkConnection conn) => NetworkServer.SetClientReady(conn);
 
 		public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
 		{
@@ -76,17 +73,23 @@ namespace UnityEngine.Networking
 			NetworkServer.AddPlayerForConnection(conn, Instantiate(playerPrefab), playerControllerId);
 		}
 
-		// The client marks itself ready and asks for its player, which the server handles at once.
+		// The client tells the server that it is ready and asks for its player object.
 		public virtual void OnClientConnect(NetworkConnection conn)
 		{
 			conn.isReady = true;
-			NetworkManager s = NetworkServer.manager;
-			if (conn.peer == null || !s) return;
-			s.OnServerReady(conn.peer);
-			if (autoCreatePlayer) s.OnServerAddPlayer(conn.peer, 0);
+			conn.SendBytes(MsgType.Ready, new byte[0]);
+			if (!autoCreatePlayer) return;
+			var w = new NetworkWriter();
+			w.Write((ushort)0);
+			conn.SendBytes(MsgType.AddPlayer, w.ToArray());
 		}
 
-		public virtual void OnClientDisconnect(NetworkConnection conn) => StopClient();
+		// Also the end of a connection that failed or was refused.
+		public virtual void OnClientDisconnect(NetworkConnection conn)
+		{
+			StopClient();
+			if (conn.error != "") Debug.LogError("ClientDisconnected due to error: " + conn.error);
+		}
 		public virtual void OnStartHost() { }
 		public virtual void OnStopHost() { }
 		public virtual void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo) { }

@@ -15,6 +15,7 @@ namespace UnityEngine.Networking
 		public void Write(string value) => w.Write(value ?? "");
 		public void WritePackedUInt32(uint value) => w.Write7BitEncodedInt((int)value);
 		public void WritePackedUInt64(ulong value) => w.Write7BitEncodedInt64((long)value);
+		public void Write(NetworkInstanceId value) => WritePackedUInt32(value.Value);
 		public void WriteBytesFull(byte[] buffer)
 		{
 			if (buffer != null && buffer.Length > ushort.MaxValue) throw new IOException("NetworkWriter WriteBytesFull: " + buffer.Length + " bytes is too long");
@@ -32,6 +33,7 @@ namespace UnityEngine.Networking
 		public string ReadString() => r.ReadString();
 		public uint ReadPackedUInt32() => (uint)r.Read7BitEncodedInt();
 		public ulong ReadPackedUInt64() => (ulong)r.Read7BitEncodedInt64();
+		public NetworkInstanceId ReadNetworkId() => new NetworkInstanceId(ReadPackedUInt32());
 		public byte[] ReadBytesAndSize()
 		{
 			int n = r.ReadUInt16();

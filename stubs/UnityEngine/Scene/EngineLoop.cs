@@ -1,4 +1,4 @@
-// Stand-in for the engine's player loop: the scene's objects, script messages, coroutines, Invoke timers and frame-end destruction.
+// Stand-in for the engine's player loop: the scene's objects, script messages, coroutines, Invoke timers, frame-end destruction, network messages.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,6 +35,7 @@ namespace UnityEngine
 			Time.m_unscaledTime += frameDeltaTime;
 			Time.m_deltaTime = frameDeltaTime * Time.timeScale;
 			Time.m_time += Time.m_deltaTime;
+			Networking.NetworkIdentity.UNetStaticUpdate();
 			RunStarts();
 			while (Time.fixedDeltaTime > 0 && Time.m_fixedTime + Time.fixedDeltaTime <= Time.m_time)
 			{
