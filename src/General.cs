@@ -1547,8 +1547,8 @@ public class General : MonoBehaviour
 
 	/// <summary>
 	/// Leaves the running battle. reason below 0 means the connection was lost and is kept as the
-	/// match result. On the overworld the surviving units go back to the world map; otherwise the
-	/// end-of-game statistics are shown.
+	/// match result. A multiplayer match rewards its win or loss XP. On the overworld the surviving
+	/// units go back to the world map; otherwise the end-of-game statistics are shown.
 	/// </summary>
 	public void QuitBattle(int reason)
 	{
@@ -1560,6 +1560,7 @@ public class General : MonoBehaviour
 		{
 			manageMatch.matchFinishResult = reason;
 		}
+		challengeManager.CheckChallengesAtQuitGame();
 		battleIsOngoing = 0;
 		manageMatch.matchIsFinished = 1;
 		if (gameMode.hasOverWorld > 0)
