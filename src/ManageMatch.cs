@@ -1657,6 +1657,7 @@ public class ManageMatch : MonoBehaviour {
 					if (p != null) {
 						MarkPlayerDefeated (p);
 						playersToMarkDefeated.Remove(p);
+						CheckVictoryConsideringSurrendersAndDisconnecting();
 					}
 					if (p == general.locallyControlledPlayer) {
 						manageUI.ShowStatsMenu();
