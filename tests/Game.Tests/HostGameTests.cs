@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -18,10 +19,7 @@ public class HostGameTests
 		PlayerScene.Run(manager =>
 		{
 			Net net = manager.GetComponent<Net>();
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int port = FreePort();
 			manager.GetComponent<General>().defaultPort = port;
 			using var second = new SecondPlayer();
 			try
@@ -29,29 +27,45 @@ public class HostGameTests
 				foreach (string command in new[] { "frames 300", "click ManageUI.ShowRacesMenu 1", "click NATTNetworkManager.StartToAutoCreatingNatMatch", "frames 10" })
 					Program.Run(manager, command);
 				second.Send("frames 300", "click NATTNetworkManager.JoinByIPAndPortComboString 127.0.0.1:" + port);
-				// Both setups list both players.
+				// Both setups list both players; the host can't start before the second is ready, which it becomes by
+				// picking its race (the orcs).
 				Until(manager, () => Show(manager).Contains("nameText: Second"));
 				Assert.Contains("nameText: Player", Show(manager));
 				second.Shows(manager, "nameText: Player", "nameText: Second");
-				// The host starts, the battle opens on both, each ends its turn and the lockstep advances on both.
-				Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 1");
+				Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
+				Assert.Equal(net.startingGameCountDownOffValue, net.startingGameCountDown);
+				second.Send("click PlayerSlot#2.SelectRace", "click RaceButton#2.Click", "click ManageUI.ShowMPMatchSetup");
+				Until(manager, () => Show(manager).Contains("raceText: Orc"));
+				Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
+				// The battle opens on both; the second buys a goblin beside its king (tile 3, 3) and each ends its turn.
 				Until(manager, () => manager.GetComponent<General>().battleIsOngoing > 0);
 				second.Shows(manager, "victoryConditionsText: Defeat all hostile kings to win");
-				second.Send("key Escape", "key Space");
+				second.Send("key Escape", "click ThingButton#1.Click", "mouse 5 1.5", "frames 2", "key Mouse0", "key Mouse1", "frames 2", "key Space");
 				Program.Run(manager, "key Escape");
 				Program.Run(manager, "key Space");
 				Until(manager, () => net.currentLockStepId == 1 && Show(manager).Contains("phaseText: Give orders"));
-				second.Shows(manager, "phaseText: Give orders");
+				// The goblin stands on both maps: pointed at and clicked, both show its panel with the same health.
+				foreach (string command in new[] { "mouse 5 1.5", "frames 2", "key Mouse0", "frames 2" })
+					Program.Run(manager, command);
+				string health = Regex.Match(Show(manager), @"Name: Goblin\n(?s:.*?)\n(Text: \d+ / \d+)\n").Groups[1].Value;
+				Assert.NotEqual("", health);
+				second.Send("mouse 5 1.5", "frames 2", "key Mouse0", "frames 2");
+				second.Shows(manager, "phaseText: Give orders", "Name: Goblin", health);
+				// The next turn advances the lockstep on both, with the checksums of both rounds alike.
 				second.Send("key Space");
 				Program.Run(manager, "key Space");
 				Until(manager, () => net.currentLockStepId == 2 && Show(manager).Contains("phaseText: Give orders"));
 				Assert.Equal(0, net.checkSumMissMatches);
-				// The second player's chat shows on the host; its surrender is the host's victory and its defeat.
+				// The second player's chat shows on the host; its surrender is the host's victory and its defeat. Each
+				// leaving the battle gets the match's XP, the host at its victory, the second when it leaves the setup.
 				second.Send("click ManageChat.SendChatMessage Hello host");
 				Until(manager, () => Show(manager).Contains("Second: </color>Hello host"));
 				second.Send("click General.QuitOrSurrenderBattle");
 				Until(manager, () => Show(manager).Contains("ScoreBig: Victory!"));
+				Assert.Contains("Victory in multiplayer. +50 experience points rewarded!", Show(manager));
 				second.Shows(manager, "ScoreBig: Defeat!");
+				second.Send("click ManageUI.QuitThisLobbyAndMatchSetup");
+				second.Shows(manager, "Played a game in multiplayer.");
 				Assert.DoesNotContain("Checksum missmatch", second.Output);
 			}
 			finally
@@ -61,7 +75,37 @@ public class HostGameTests
 		});
 	}
 
-	// Runs the host's frames in real time, as the player does while no command comes, until done.
+	[Fact]
+	public void JoiningWhereNothingListensEndsInTheDisconnectWithItsError()
+	{
+		PlayerScene.Run(manager =>
+		{
+			int port = FreePort();
+			TextWriter errors = Console.Error;
+			var log = new StringWriter();
+			Console.SetError(log);
+			try
+			{
+				Program.Run(manager, "frames 300");
+				Program.Run(manager, "click NATTNetworkManager.JoinByIPAndPortComboString 127.0.0.1:" + port);
+				Until(manager, () => log.ToString().Contains("ClientDisconnected due to error"));
+			}
+			finally { Console.SetError(errors); }
+			Assert.Null(manager.GetComponent<NATTNetworkManager>().client);
+			Assert.Null(manager.GetComponent<Net>().myPlayerNet);
+		});
+	}
+
+	static int FreePort()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	// Runs this process's frames in real time, as the player does while no command comes, until done.
 	static void Until(GameObject manager, Func<bool> done, int seconds = 60)
 	{
 		for (Stopwatch w = Stopwatch.StartNew(); !done(); Thread.Sleep(15))
