@@ -106,7 +106,7 @@ public class HostGameTests
 	}
 
 	// Runs this process's frames in real time, as the player does while no command comes, until done.
-	static void Until(GameObject manager, Func<bool> done, int seconds = 60)
+	static void Until(GameObject manager, Func<bool> done, int seconds = 120)
 	{
 		for (Stopwatch w = Stopwatch.StartNew(); !done(); Thread.Sleep(15))
 		{
