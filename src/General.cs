@@ -1405,7 +1405,7 @@ public class General : MonoBehaviour
 
 	/// <summary>
 	/// Back to the menus after loading or after a game: the previous game is cleaned, the match is
-	/// paused and a fresh set of players waits for the next setup.
+	/// paused, a fresh set of players waits for the next setup and the menus' main theme plays.
 	/// </summary>
 	public void ResetBeforeNextGame()
 	{
@@ -1423,6 +1423,7 @@ public class General : MonoBehaviour
 		CreatePlayers();
 		UpdateWhoControlsWhatPlayer();
 		manageColorSchemes.RefreshAllPlayersColors();
+		manageSound.PlayMainThemeIfNotPlaying();
 	}
 
 	public void ResetSetSeed(int newSeed)

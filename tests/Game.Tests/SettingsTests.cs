@@ -28,7 +28,10 @@ public class SettingsTests
 			PlayerScene.Run(manager =>
 			{
 				ManageUI ui = manager.GetComponent<ManageUI>();
-				Run(manager, "frames 300", "click ManageUI.ShowSettingsMenu", "click ManageUI.soundSlider.set_value 3", "click ManageUI.musicSlider.set_value 0",
+				Run(manager, "frames 300");
+				// The menus play the main theme while music is on.
+				Assert.NotNull(manager.GetComponent<ManageSound>().mainThemeAudioSource);
+				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.soundSlider.set_value 3", "click ManageUI.musicSlider.set_value 0",
 					"click ManageUI.fullScreenToggle.set_isOn false", "click ManageUI.ShowSettingsMenu", "click ManageUI.resolutionDropdown.set_value 1",
 					"click ManageUI.ShowLeaderBoardsMenu", "click ManageUI.leaderBoardDropdown.set_value 1", "frames 5");
 				Assert.Contains("Number of player vs player games won", ui.leaderboardResultsText.text);
@@ -41,6 +44,7 @@ public class SettingsTests
 			{
 				// Opening the settings menu fills its controls, which changes none of the settings.
 				Run(manager, "frames 300", "click ManageUI.ShowSettingsMenu");
+				Assert.Null(manager.GetComponent<ManageSound>().mainThemeAudioSource);
 				Assert.Equal("Zug beenden", EndTurnText());
 				Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
 				Assert.Equal("1600x900", manager.GetComponent<ManageUI>().resolutionDropdown.captionText.text);
