@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -19,7 +17,7 @@ public class HostGameTests
 		PlayerScene.Run(manager =>
 		{
 			Net net = manager.GetComponent<Net>();
-			int port = FreePort();
+			int port = PlayerScene.FreePort();
 			manager.GetComponent<General>().defaultPort = port;
 			using var second = new SecondPlayer();
 			try
@@ -80,7 +78,7 @@ public class HostGameTests
 	{
 		PlayerScene.Run(manager =>
 		{
-			int port = FreePort();
+			int port = PlayerScene.FreePort();
 			TextWriter errors = Console.Error;
 			var log = new StringWriter();
 			Console.SetError(log);
@@ -96,14 +94,6 @@ public class HostGameTests
 		});
 	}
 
-	static int FreePort()
-	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
 
 	// Runs this process's frames in real time, as the player does while no command comes, until done.
 	static void Until(GameObject manager, Func<bool> done, int seconds = 120)

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -35,5 +37,15 @@ public static class PlayerScene
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldData);
 			Directory.Delete(data, true);
 		}
+	}
+
+	// A loopback port where nothing listens now.
+	public static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,19 +17,11 @@ public class SolraniaClientTests
 		while (!done() && watch.ElapsedMilliseconds < 10000) { EngineLoop.RunFrame(); Thread.Sleep(1); }
 	}
 
-	static int FreePort()
-	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
 
 	[Fact]
 	public void WrapperPostsInputAndDoneDecodesReply()
 	{
-		int port = FreePort();
+		int port = PlayerScene.FreePort();
 		HttpListener http = new HttpListener();
 		http.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		http.Start();
@@ -64,7 +55,7 @@ public class SolraniaClientTests
 	[Fact]
 	public void RefusedConnectionEndsInError()
 	{
-		Context ctx = new Context { Address = "http://127.0.0.1:" + FreePort() };
+		Context ctx = new Context { Address = "http://127.0.0.1:" + PlayerScene.FreePort() };
 		ApiLogsearch.AccountRequest rq = ApiLogsearch.Account(new LogsearchAccountIn(), ctx);
 		string error = null;
 		bool called = false;
