@@ -89,13 +89,8 @@ public static class Program
 		manager.GetComponent<NATTNetworkManager>().playerPrefab = playerPrefab;
 		BattleParts(manager);
 		OverworldParts(manager);
-		// The lists of save games, languages and hotkeys sit inside their menus, so a closed menu hides
-		// its list.
-		GameObject.Find("LoadGameContent").transform.SetParent(GameObject.Find("LoadGameMenu").transform);
-		GameObject.Find("SaveGameContent").transform.SetParent(GameObject.Find("SaveGameMenu").transform);
-		GameObject.Find("LocalizationOptionsContent").transform.SetParent(GameObject.Find("LocalizationMenu").transform);
-		foreach (string part in new[] { "HotkeySelectCategoryContent", "HotkeyListTitle", "HotkeyListContent", "BindHotkey" })
-			GameObject.Find(part).transform.SetParent(GameObject.Find("HotkeysMenu").transform);
+		for (int i = 0; i < menuParts.GetLength(0); i++)
+			SceneObject(manager, menuParts[i, 0]).SetParent(SceneObject(manager, menuParts[i, 1]));
 		MenuParts(manager);
 		OptionTags(manager);
 		UIScaleOptions();
@@ -105,6 +100,49 @@ public static class Program
 		foreach (Text title in new[] { lobbyLines.titleLobbies, lobbyLines.titleServers, lobbyLines.titleHistory })
 			UnityEngine.Object.DestroyImmediate(title.gameObject);
 		return manager;
+	}
+
+	// The lists and texts that sit inside a menu, so a closed menu hides them: part, menu. A part is
+	// in the menu whose Show/Open method (or the code that activates it) fills it, or whose state the
+	// code tests when it fills the part. The menu's code finds each part while the menu is open.
+	static readonly string[,] menuParts = {
+		{ "LoadGameContent", "LoadGameMenu" }, { "SaveGameContent", "SaveGameMenu" }, { "LocalizationOptionsContent", "LocalizationMenu" },
+		{ "HotkeySelectCategoryContent", "HotkeysMenu" }, { "HotkeyListTitle", "HotkeysMenu" }, { "HotkeyListContent", "HotkeysMenu" },
+		{ "BindHotkey", "HotkeysMenu" },
+		// The main menu with the lobby list (ShowLobbyList; the list refreshes while it is open).
+		{ "PlayerNameInStart", "StartMenu" }, { "SteamLobbiesListContent", "StartMenu" }, { "MPAutoRefreshLobbyListText", "StartMenu" },
+		{ "ManageLobbyLines.refreshingLobbyListText", "StartMenu" }, { "ChallengeManager.challengesParent", "StartMenu" },
+		{ "NetworkIssueText", "NetworkIssuePopup" }, { "MatchMakingProgressInfoText", "MatchMakingProgressShower" },
+		{ "RaceButtons", "NewGameRaces" }, { "RaceDescription", "NewGameRaces" },
+		{ "SPAIDifficultyButtons", "ManageUI.singlePlayerMatchSetup" }, { "ManageMonsterHunts.monsterHuntOptionsParent", "ManageUI.singlePlayerMatchSetup" },
+		// The multiplayer match setup (RefreshMPSetup).
+		{ "MPGameName", "MultiStep1Menu" }, { "GameModeDropDown", "MultiStep1Menu" }, { "PlayerSlotsContent", "MultiStep1Menu" },
+		{ "MPOptionsComputers", "MultiStep1Menu" }, { "MPOptionsWorld", "MultiStep1Menu" }, { "ManageSeries.seriesWinsOptionsParent", "MultiStep1Menu" },
+		{ "MapTitleText", "MultiStep1Menu" }, { "MapImporter.multiSetupMenuMapPreviewParent", "MultiStep1Menu" },
+		{ "MapImporter.chooseMapContent", "MapImporter.chooseMapMenu" }, { "MapImporter.chooseMapFolderContent", "MapImporter.chooseMapMenu" },
+		{ "MapImporter.chooseMapMapPrevieParent", "MapImporter.chooseMapMenu" },
+		{ "OpenRegionViewButton", "SettingsMenu" }, { "ResolutionDropdown", "SettingsMenu" }, { "WindowSizeLabel", "SettingsMenu" },
+		{ "LadderResultsText", "LeaderBoardsMenu" }, { "LeaderBoardDropdown", "LeaderBoardsMenu" },
+		// The battle's screen (ActivateUIAtStartOfBattle), its menu and the stats after it (ShowStatsMenu).
+		{ "Resources", "InGameUI" }, { "InGameMenuTitle", "InGameMenu" }, { "UnderTitleText", "InGameMenu" },
+		{ "pauseUnPauseButtonInMenu", "InGameMenu" }, { "ManageUI.ingameMenuQuitText", "InGameMenu" },
+		{ "ManageUI.ingameMenuQuitTextShadow", "InGameMenu" }, { "UnderTitleTextWorld", "ManageUI.worldIngameMenu" },
+		{ "FinishedStatsGeneral", "StatsMenu" }, { "FinishedStatsCreated", "StatsMenu" }, { "FinishedStatsDestroyed", "StatsMenu" },
+		{ "GameEndStatsContent", "StatsMenu" }, { "ScorePanel", "StatsMenu" }, { "RankName", "StatsMenu" }, { "RankImage", "StatsMenu" },
+		{ "StatsManager.gameEndStatsDropDown", "StatsMenu" },
+		// The sell buttons of the token menu (a sale there shows it again) and of the market.
+		{ "TokenAssigningUI.sellButtonText", "TokenAssigningUI.tokensMenu" }, { "ManageTokenMarket.sellButtonText", "ManageTokenMarket.tokenMarketMenu" },
+	};
+
+	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
+	static Transform SceneObject(GameObject manager, string name)
+	{
+		string[] path = name.Split('.');
+		if (path.Length < 2)
+			return GameObject.Find(name).transform;
+		Component owner = manager.GetComponent(typeof(General).Assembly.GetType(path[0], true));
+		object part = owner.GetType().GetField(path[1]).GetValue(owner);
+		return part is GameObject holder ? holder.transform : ((Component)part).transform;
 	}
 
 	// Parts of the menus: the map folder buttons' tooltips, and the credits menu's text, which
