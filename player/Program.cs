@@ -80,6 +80,7 @@ public static class Program
 		Art<DefineQuestGiverTypes>(manager, "portraits", 10);
 		Art<DefineQuestGiverTypes>(manager, "portraitsLarge", 10);
 		Art<DefineAbilities>(manager, "abilityEffectPrefabs", 66);
+		Art<MapPreview>(manager.GetComponent<MapImporter>().mapPreviewPref, "terrainSprites", 4);
 		Part(manager.GetComponent<WorldUI>(), "goldTooltip");
 		GameObject challengeItem = manager.GetComponent<ChallengeManager>().challengeItemPrefab;
 		Part(challengeItem.GetComponent<ChallengeItem>(), "barInUI", challengeItem);
@@ -313,14 +314,14 @@ public static class Program
 		f.SetValue(owner, (holder ?? GameObject.Find(field)).GetComponent(f.FieldType));
 	}
 
-	static void Art<T>(GameObject manager, string field, int n) where T : Component
+	static void Art<T>(GameObject holder, string field, int n) where T : Component
 	{
 		FieldInfo f = typeof(T).GetField(field);
 		Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
 		Array art = Array.CreateInstance(type, n);
 		for (int i = 0; i < n; i++)
 			art.SetValue(Resources.Load(field + "/" + i, type), i);
-		f.SetValue(manager.GetComponent<T>(), f.FieldType.IsArray ? art : Activator.CreateInstance(f.FieldType, art));
+		f.SetValue(holder.GetComponent<T>(), f.FieldType.IsArray ? art : Activator.CreateInstance(f.FieldType, art));
 	}
 
 	public static int Main(string[] args)
