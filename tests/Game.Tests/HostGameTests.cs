@@ -47,6 +47,7 @@ public class HostGameTests
 					Program.Run(manager, command);
 				string health = Regex.Match(Show(manager), @"Name: Goblin\n(?s:.*?)\n(Text: \d+ / \d+)\n").Groups[1].Value;
 				Assert.NotEqual("", health);
+				second.Shows(manager, "phaseText: Give orders");
 				second.Send("mouse 5 1.5", "frames 2", "key Mouse0", "frames 2");
 				second.Shows(manager, "phaseText: Give orders", "Name: Goblin", health);
 				// The next turn advances the lockstep on both, with the checksums of both rounds alike.
