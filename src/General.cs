@@ -1454,6 +1454,8 @@ public class General : MonoBehaviour
 		manageUI.CleanLastBattle();
 		cameraMoves.CleanLastBattle();
 		GetComponent<DialogueManager>().NewLevel();
+		battleLogManager.NewBattle();
+		statsManager.NewBattle();
 		manageMatch.StartBattle(b);
 		manageTokens.PrepareForBattle(b);
 

@@ -161,6 +161,8 @@ public class Net : MonoBehaviour
 	{
 		lockstepWaitingStopWatch.Reset();
 		currentLockStepId++;
+		general.statsManager.IncreaseRoundNumber();
+		general.battleLogManager.AddNewRoundEntry();
 		gameStepsWithNextLockstepHistory.Add(gameStepId);
 		gameStepIdInCurrentRound = 0;
 		manageOrders.ClearOldOrders();
