@@ -82,6 +82,8 @@ public static class Program
 		Art<DefineAbilities>(manager, "abilityEffectPrefabs", 66);
 		Art<MapPreview>(manager.GetComponent<MapImporter>().mapPreviewPref, "terrainSprites", 4);
 		Part(manager.GetComponent<WorldUI>(), "goldTooltip");
+		Part(manager.GetComponent<ChallengeManager>(), "levelBar");
+		Part(manager.GetComponent<TokenAssigningUI>(), "thingTypeLevelBar");
 		GameObject challengeItem = manager.GetComponent<ChallengeManager>().challengeItemPrefab;
 		Part(challengeItem.GetComponent<ChallengeItem>(), "barInUI", challengeItem);
 		GameObject playerPrefab = new GameObject("PlayerNet");
@@ -130,9 +132,21 @@ public static class Program
 		{ "ManageUI.ingameMenuQuitTextShadow", "InGameMenu" }, { "UnderTitleTextWorld", "ManageUI.worldIngameMenu" },
 		{ "FinishedStatsGeneral", "StatsMenu" }, { "FinishedStatsCreated", "StatsMenu" }, { "FinishedStatsDestroyed", "StatsMenu" },
 		{ "GameEndStatsContent", "StatsMenu" }, { "ScorePanel", "StatsMenu" }, { "RankName", "StatsMenu" }, { "RankImage", "StatsMenu" },
-		{ "StatsManager.gameEndStatsDropDown", "StatsMenu" },
+		{ "StatsManager.gameEndStatsDropDown", "StatsMenu" }, { "SendResourcesContent", "SendResources" },
 		// The sell buttons of the token menu (a sale there shows it again) and of the market.
 		{ "TokenAssigningUI.sellButtonText", "TokenAssigningUI.tokensMenu" }, { "ManageTokenMarket.sellButtonText", "ManageTokenMarket.tokenMarketMenu" },
+		// The token menus' lists; the token menu shows one thing type's tokens or the world and recruit tokens.
+		{ "Tokenopedia.tokensParent", "Tokenopedia.tokenOpediaMenu" }, { "AllTokensShop.tokensContent", "AllTokensShop.allTokensShopMenu" },
+		{ "AllTokensShop.categoriesContent", "AllTokensShop.allTokensShopMenu" }, { "ManageTokenMarket.playerInventoryContent", "ManageTokenMarket.tokenMarketMenu" },
+		{ "ManageTokenMarket.tokenMarketRowsContent", "ManageTokenMarket.tokenMarketMenu" }, { "FreeTokensManager.freeTokenOptionsContent", "FreeTokensManager.freeTokensMenu" },
+		{ "TokenAssigningUI.thingTypeTokensParent", "TokenAssigningUI.oneThingTypeMenu" }, { "TokenAssigningUI.abilitiesTokensParent", "TokenAssigningUI.oneThingTypeMenu" },
+		{ "TokenAssigningUI.thingTypeLevelBar", "TokenAssigningUI.oneThingTypeMenu" }, { "TokenAssigningUI.thingTypeLevelText", "TokenAssigningUI.oneThingTypeMenu" },
+		{ "TokenAssigningUI.worldTokensParent", "TokenAssigningUI.worldTokensMenu" }, { "TokenAssigningUI.recruitTokensParent", "TokenAssigningUI.worldTokensMenu" },
+		{ "TokenAssigningUI.oneThingTypeMenu", "TokenAssigningUI.tokensMenu" }, { "TokenAssigningUI.worldTokensMenu", "TokenAssigningUI.tokensMenu" },
+		{ "TokenAssigningUI.tokenThingTypesParent", "TokenAssigningUI.tokensMenu" }, { "TokenAssigningUI.playerInventoryParent", "TokenAssigningUI.tokensMenu" },
+		// The start menu's level, and the list of unlocked items in a scroll view of its menu (ShowUnlockedMenu).
+		{ "ChallengeManager.levelText", "StartMenu" }, { "ChallengeManager.levelBar", "StartMenu" },
+		{ "UnLockedItemsContent", "UnLockedItemsScrollView" }, { "UnLockedItemsScrollView", "UnlockedMenu" },
 	};
 
 	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
@@ -221,7 +235,7 @@ public static class Program
 	// look and splash range markers, a mine's pointer check, the tooltips and bar of the AI
 	// difficulty and monster hunt buttons and of a player's info line, the selected thing's owner
 	// tooltip, the tooltips of a multiplayer setup's player slot, the raycaster over the canvas,
-	// the end turn button's label.
+	// the end turn button's label, the buttons of a send resources row.
 	static void BattleParts(GameObject manager)
 	{
 		GameObject thing = manager.GetComponent<GenerateMap>().prefThing;
@@ -234,6 +248,7 @@ public static class Program
 		ChildParts(manager.GetComponent<ManageIngamePlayerInfos>().playerIngameInfoPref.GetComponent<PlayerInGameInfo>(), "barInUI", "rankToolTipShower", "toolTipShower");
 		Part(manager.GetComponent<ManageUI>(), "selectedThingOwnerToolTipShower");
 		ChildParts(manager.GetComponent<ManageUI>().playerSlotPrefab.GetComponent<PlayerSlot>(), "nameToolTipShower", "raceToolTipShower", "rankToolTipShower");
+		ChildParts(manager.GetComponent<ManageUI>().sendResourcesLinePrefab.GetComponent<SendResourceLine>(), "increaseGold", "decreaseGold", "sendButton");
 		// The canvas's raycaster: the blank scene's UI parts have no real rectangles, so it holds none
 		// of them and no map area.
 		GraphicRaycastManager raycastManager = manager.GetComponent<GraphicRaycastManager>();

@@ -52,4 +52,20 @@ public class BattleTests
 		});
 	}
 
+	[Fact]
+	public void AWinShowsWhatItUnlocked()
+	{
+		PlayerScene.Run(manager =>
+		{
+			Run(manager, "frames 300", "click ManageUI.OpenSinglePlayerMenu", "click RaceButton#2.Click", "click ManageUI.ShowSPMatchSetup",
+				"click General.SetGameModeToNr 1", "click General.SetNumberOfAIPlayersToNr 1", "click General.SetAIDifficultyToNr 3",
+				"click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape",
+				"click ManageMatch.DeleteAllHostilesInCurrentBattle", "key Space", "frames 300");
+			ManageUI ui = manager.GetComponent<ManageUI>();
+			Assert.StartsWith("Victory!", ui.scoreBigText.text);
+			// The unlocked menu lists the next AI difficulty, now unlocked.
+			string unlocked = ui.unlockedMenu.GetComponentInChildren<MainMenuButtons>().text.text;
+			Assert.Contains(manager.GetComponent<ManageContent>().aiDifficultyLevels, a => a.name == unlocked && a.unLockable.locked == 0);
+		});
+	}
 }
