@@ -163,9 +163,11 @@ public class PlayerNet : NetworkBehaviour
 
 	public void SetHostPlayersNameAndInfo() => SendOrApplyMyInfo(1);
 
+	// A client back in the setup after a match has a new player list until the server's settings come; the team the
+	// server gave it still tells that it plays.
 	public void IfIControlAPlayerThenSetMeReadyAndSendNewNameAndRaceInfo(int setMeReady)
 	{
-		if (net.PlayerFromPlayerNet(this) != null)
+		if (net.PlayerFromPlayerNet(this) != null || selectedTeam > 0)
 		{
 			SendOrApplyMyInfo(setMeReady > 0 ? 1 : isReadyToStart);
 		}

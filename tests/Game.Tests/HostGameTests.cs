@@ -56,13 +56,24 @@ public class HostGameTests
 				Until(manager, () => net.currentLockStepId == 2 && Show(manager).Contains("phaseText: Give orders"));
 				Assert.Equal(0, net.checkSumMissMatches);
 				// The second player's chat shows on the host; its surrender is the host's victory and its defeat. Each
-				// leaving the battle gets the match's XP, the host at its victory, the second when it leaves the setup.
+				// leaving the battle gets the match's XP, the host at its victory, the second when it leaves.
 				second.Send("click ManageChat.SendChatMessage Hello host");
 				Until(manager, () => Show(manager).Contains("Second: </color>Hello host"));
 				second.Send("click General.QuitOrSurrenderBattle");
 				Until(manager, () => Show(manager).Contains("ScoreBig: Victory!"));
 				Assert.Contains("Victory in multiplayer. +50 experience points rewarded!", Show(manager));
 				second.Shows(manager, "ScoreBig: Defeat!");
+				// Both go back to the setup, the host first; the second's lists both players and, as it is ready again,
+				// the host's start (pressed until it is taken) opens a second match.
+				Program.Run(manager, "click ManageUI.FromStatsToMPSetup");
+				second.Send("click ManageUI.FromStatsToMPSetup");
+				second.Shows(manager, "raceText: Human", "raceText: Orc");
+				Until(manager, () =>
+				{
+					Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
+					return manager.GetComponent<General>().battleIsOngoing > 0;
+				});
+				second.Shows(manager, "victoryConditionsText: Defeat all hostile kings to win");
 				second.Send("click ManageUI.QuitThisLobbyAndMatchSetup");
 				second.Shows(manager, "Played a game in multiplayer.");
 				Assert.DoesNotContain("Checksum missmatch", second.Output);
