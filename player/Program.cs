@@ -147,6 +147,12 @@ public static class Program
 		// The start menu's level, and the list of unlocked items in a scroll view of its menu (ShowUnlockedMenu).
 		{ "ChallengeManager.levelText", "StartMenu" }, { "ChallengeManager.levelBar", "StartMenu" },
 		{ "UnLockedItemsContent", "UnLockedItemsScrollView" }, { "UnLockedItemsScrollView", "UnlockedMenu" },
+		// The time limit's options in the advanced setup and its turn timer on the battle's screen; the world's
+		// lost life menu and reward menu with their texts and the offered tokens.
+		{ "ManageTimeLimit.baseTimeOptionsParent", "ManageTimeLimit.timeOptionsPanel" }, { "ManageTimeLimit.unitTimeOptionsParent", "ManageTimeLimit.timeOptionsPanel" },
+		{ "ManageTimeLimit.timeOptionsPanel", "AdvancedMatchSettings" }, { "ManageTimeLimit.timerText", "InGameUI" },
+		{ "WorldUI.lostLifeTitle", "WorldUI.lostLifeMenu" }, { "WorldUI.lostLifeText", "WorldUI.lostLifeMenu" },
+		{ "RewardsManager.rewardText", "RewardsManager.tokenRewardMenu" }, { "RewardsManager.rewardTokensContent", "RewardsManager.tokenRewardMenu" },
 	};
 
 	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
@@ -182,6 +188,8 @@ public static class Program
 		Tag(manager.GetComponent<ManageMonsterHunts>().monsterHuntOptionPrefab, "MonsterOption");
 		Tag(manager.GetComponent<AllTokensShop>().categoryPrefab, "TokenShopCategoryOption");
 		Tag(manager.GetComponent<ManageTokenMarket>().tokenMarketRowUIPrefab, "TokenMarketRowUI");
+		Tag(manager.GetComponent<ManagePowers>().chooseFavorTypePrefab, "AskFavorOption");
+		Tag(manager.GetComponent<WorldUI>().circleBadgePrefab, "CircleBadge");
 	}
 
 	// The settings menu's UI scale options (nr in percent), which the menu finds by their tag.
