@@ -147,10 +147,13 @@ public static class Program
 		// The start menu's level, and the list of unlocked items in a scroll view of its menu (ShowUnlockedMenu).
 		{ "ChallengeManager.levelText", "StartMenu" }, { "ChallengeManager.levelBar", "StartMenu" },
 		{ "UnLockedItemsContent", "UnLockedItemsScrollView" }, { "UnLockedItemsScrollView", "UnlockedMenu" },
-		// The time limit's options in the advanced setup and its turn timer on the battle's screen; the world's
+		// The time limit's options in the advanced setup; its turn timer, the phase, the game speed, the idle
+		// button and the selected unit's ability buttons on the battle's screen; the world's
 		// lost life menu and reward menu with their texts and the offered tokens.
 		{ "ManageTimeLimit.baseTimeOptionsParent", "ManageTimeLimit.timeOptionsPanel" }, { "ManageTimeLimit.unitTimeOptionsParent", "ManageTimeLimit.timeOptionsPanel" },
 		{ "ManageTimeLimit.timeOptionsPanel", "AdvancedMatchSettings" }, { "ManageTimeLimit.timerText", "InGameUI" },
+		{ "ManagePhases.phaseText", "InGameUI" }, { "GameSpeedTextIngame", "InGameUI" }, { "IdleWorkerButton", "InGameUI" },
+		{ "ThingCommandsContent", "ThingCommands" }, { "ThingCommands", "InGameUI" },
 		{ "WorldUI.lostLifeTitle", "WorldUI.lostLifeMenu" }, { "WorldUI.lostLifeText", "WorldUI.lostLifeMenu" },
 		{ "RewardsManager.rewardText", "RewardsManager.tokenRewardMenu" }, { "RewardsManager.rewardTokensContent", "RewardsManager.tokenRewardMenu" },
 	};
