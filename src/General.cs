@@ -1485,6 +1485,8 @@ public class General : MonoBehaviour
 			p.checkSums.Clear();
 			p.orderLists.Clear();
 			p.orderLists.Add(new OrderList());
+			// On the overworld the players stay: the units of their last battle are not in this one.
+			p.thingsBattle.Clear();
 			if (p.id < firstPlayerIdThatsHumanOrAI)
 			{
 				continue;
@@ -1507,6 +1509,12 @@ public class General : MonoBehaviour
 					p.SetResources(0, p.startGold);
 				}
 			}
+		}
+
+		if (b != null)
+		{
+			// The lands the local player owns produce their gold for every battle that it joins.
+			locallyControlledPlayer.resources[0] += manageVillages.GetTotalCircleProfit();
 		}
 
 		viewID = ViewID.battle;

@@ -6,7 +6,7 @@ using Xunit;
 public class OverworldTests
 {
 	[Fact]
-	public void NewWorldPassesATurnFightsOnACircleReturnsWithTheResultAndAcceptsAQuest()
+	public void NewWorldPassesATurnFightsOnACircleReturnsWithTheResultAcceptsAQuestAndFightsAgainWithItsFarmsGold()
 	{
 		PlayerScene.Run(manager =>
 		{
@@ -54,6 +54,18 @@ public class OverworldTests
 			Run("click QuestUI.HideQuestGiverView");
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<QuestItemUI>());
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<QuestObjectiveUIItem>());
+
+			// A farm bought on an owned circle pays its gold when the next battle starts; the leader
+			// that came back from the first battle is listed once in the second.
+			Run("click VillageUpgradeButton#1.Click");
+			int production = general.manageVillages.GetTotalCircleProfit();
+			Assert.True(production > 0);
+			gold = me.resources[0];
+			WorldCircle next = world.FindMyWorldThing().worldCircle.adjecentCircles.Where(c => c.player != me).OrderBy(c => c.GetPlayerStrength(c.player)).First();
+			Run(FormattableString.Invariant($"mouse {next.transform.position.x} {next.transform.position.y}"), "key Mouse0", "frames 60");
+			Assert.Equal(1, general.battleIsOngoing);
+			Assert.Equal(gold + production, me.resources[0]);
+			Assert.Equal(me.thingsBattle.Distinct().Count(), me.thingsBattle.Count);
 		}, 1);
 	}
 }
