@@ -880,16 +880,7 @@ public partial class ManageUI : MonoBehaviour
 	/// </summary>
 	public void ShowLoadGameMenu()
 	{
-		loadGameMenu.SetActive(true);
-		foreach (Transform child in loadGameContent.transform)
-		{
-			Destroy(child.gameObject);
-		}
-		if (general.saving.GetListOfSaveGames() <= 0)
-		{
-			return;
-		}
-		foreach (System.IO.FileInfo f in general.saving.saveFileInfos)
+		foreach (System.IO.FileInfo f in OpenSaveGameList(loadGameMenu, loadGameContent.transform))
 		{
 			GameObject obj = Instantiate(loadThisGamePrefab, loadGameContent.transform);
 			obj.GetComponent<LoadThisGame>().Init(f.FullName, f.Name, general);
@@ -901,20 +892,22 @@ public partial class ManageUI : MonoBehaviour
 	/// </summary>
 	public void ShowSaveGameMenu()
 	{
-		saveGameMenu.SetActive(true);
-		foreach (Transform child in saveGameContent.transform)
-		{
-			Destroy(child.gameObject);
-		}
-		if (general.saving.GetListOfSaveGames() <= 0)
-		{
-			return;
-		}
-		foreach (System.IO.FileInfo f in general.saving.saveFileInfos)
+		foreach (System.IO.FileInfo f in OpenSaveGameList(saveGameMenu, saveGameContent.transform))
 		{
 			GameObject obj = Instantiate(saveToThisFilePrefab, saveGameContent.transform);
 			obj.GetComponent<SaveToThisFile>().Init(f.Name, general);
 		}
+	}
+
+	// Opens a menu that lists the save games: its old items go, and the save games are read anew.
+	System.IO.FileInfo[] OpenSaveGameList(GameObject menu, Transform content)
+	{
+		menu.SetActive(true);
+		foreach (Transform child in content)
+		{
+			Destroy(child.gameObject);
+		}
+		return general.saving.GetListOfSaveGames() > 0 ? general.saving.saveFileInfos : new System.IO.FileInfo[0];
 	}
 
 	// As the quick save and quick load: not while the world's units move.
