@@ -18,7 +18,18 @@ namespace Steamworks
 
 		static string Root => Environment.GetEnvironmentVariable("STEAM_WORKSHOP_DIR") is string dir && dir != "" ? dir : Path.Combine(Application.persistentDataPath, "workshop");
 		static string SubscribedFile => Path.Combine(Application.persistentDataPath, "workshop_subscribed.txt");
-		static List<ulong> Subscribed() => File.Exists(SubscribedFile) ? File.ReadAllLines(SubscribedFile).Select(ulong.Parse).ToList() : new List<ulong>();
+		static string subscribedFrom;
+		static List<ulong> subscribed;
+		// The data folder's subscriptions, read from its file once (the item state is asked every frame).
+		static List<ulong> Subscribed()
+		{
+			if (subscribedFrom != SubscribedFile)
+			{
+				subscribedFrom = SubscribedFile;
+				subscribed = File.Exists(subscribedFrom) ? File.ReadAllLines(subscribedFrom).Select(ulong.Parse).ToList() : new List<ulong>();
+			}
+			return subscribed;
+		}
 		static string Folder(PublishedFileId_t id) => Path.Combine(Root, id.m_PublishedFileId.ToString());
 		static bool Exists(PublishedFileId_t id) => id.m_PublishedFileId != 0 && Directory.Exists(Folder(id));
 		static ulong Size(string dir) => (ulong)new DirectoryInfo(dir).EnumerateFiles("*", SearchOption.AllDirectories).Sum(f => f.Length);
@@ -95,6 +106,7 @@ namespace Steamworks
 			{
 				Directory.CreateDirectory(Application.persistentDataPath);
 				File.AppendAllLines(SubscribedFile, new[] { nPublishedFileID.m_PublishedFileId.ToString() });
+				Subscribed().Add(nPublishedFileID.m_PublishedFileId);
 			}
 			return SteamAPI.Post(new RemoteStorageSubscribePublishedFileResult_t { m_eResult = ok ? EResult.k_EResultOK : EResult.k_EResultFileNotFound, m_nPublishedFileId = nPublishedFileID });
 		}
