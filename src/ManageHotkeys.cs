@@ -416,7 +416,7 @@ public class ManageHotkeys : MonoBehaviour
 	/// <summary>
 	/// Order matters: the blocked list and profiles must exist before any save, and thing type
 	/// defaults need the entries already made; defaults then go to profile 0, and the accepted
-	/// profile 1 is loaded over them.
+	/// profile 1 is loaded over them and written, so Cancel has it before the first Accept.
 	/// </summary>
 	public void CreateHotkeys()
 	{
@@ -427,6 +427,7 @@ public class ManageHotkeys : MonoBehaviour
 		CreateTechTypeHotKeys();
 		SaveAllCurrentHotkeysToProfile(hotkeyProfiles[0]);
 		LoadHotkeysFromFile(hotkeyProfiles[1]);
+		SaveAllCurrentHotkeysToProfile(hotkeyProfiles[1]);
 	}
 
 	private void PopulateKnownHotkeysWithWASD()

@@ -35,6 +35,12 @@ public class SettingsTests
 					"click ManageUI.fullScreenToggle.set_isOn false", "click ManageUI.ShowSettingsMenu", "click ManageUI.resolutionDropdown.set_value 1",
 					"click ManageUI.ShowLeaderBoardsMenu", "click ManageUI.leaderBoardDropdown.set_value 1", "frames 5");
 				Assert.Contains("Number of player vs player games won", ui.leaderboardResultsText.text);
+				// End turn goes to T, which unbinds the tokenopedia's T, and Cancel gives both keys back.
+				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowHotkeyMeny", "click ManageUI.ShowHotkeyListForOneCategory mainMenu",
+					"click ManageUI.StartWaitingForHotkeyPress", "key T", "click ManageUI.CancelFromHotkeysMenu");
+				ManageHotkeys hotkeys = manager.GetComponent<ManageHotkeys>();
+				Assert.Equal(new[] { KeyCode.Space, KeyCode.T }, new[] { hotkeys.GetHotkey(ManageHotkeys.HotkeyCategory.mainMenu, "end_turn"),
+					hotkeys.GetHotkey(ManageHotkeys.HotkeyCategory.mainMenu, "show_tokenopedia") });
 				// The menu's first hotkey, end turn, goes to F2 and the change is accepted; then the
 				// language changes.
 				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowHotkeyMeny", "click ManageUI.ShowHotkeyListForOneCategory mainMenu",
