@@ -96,7 +96,7 @@ public static class Program
 			SceneObject(manager, menuParts[i, 0]).SetParent(SceneObject(manager, menuParts[i, 1]));
 		MenuParts(manager);
 		OptionTags(manager);
-		UIScaleOptions();
+		UIScaleOptions(manager.GetComponent<ManageUI>());
 		QuestParts(manager);
 		// The lobby list's titles are made in the list with its first lines (the scene holds none).
 		ManageLobbyLines lobbyLines = manager.GetComponent<ManageLobbyLines>();
@@ -195,8 +195,9 @@ public static class Program
 		Tag(manager.GetComponent<WorldUI>().circleBadgePrefab, "CircleBadge");
 	}
 
-	// The settings menu's UI scale options (nr in percent), which the menu finds by their tag.
-	static void UIScaleOptions()
+	// The settings menu's UI scale options (nr in percent), which the menu finds by their tag; a click
+	// sets that scale.
+	static void UIScaleOptions(ManageUI manageUI)
 	{
 		foreach (int percent in new[] { 100, 125, 150 })
 		{
@@ -205,11 +206,13 @@ public static class Program
 			option.tag = "UIScaleOption";
 			option.AddComponent<MainMenuButtons>().nr = percent;
 			option.GetComponent<MainMenuButtons>().text.text = percent + "%";
+			option.GetComponent<Button>().onClick.AddListener(() => manageUI.SetCanvasScalerToUIScale(percent / 100f));
 		}
 	}
 
 	// The settings menu's controls (found in ManageUI's Awake) call General's handlers when they
-	// change, as the scene's listeners do; the sound sliders show the stored levels divided by 10.
+	// change, as the scene's listeners do, and the advanced setup's time limit toggle its handler;
+	// the sound sliders show the stored levels divided by 10.
 	static void SettingsListeners(GameObject manager)
 	{
 		General general = manager.GetComponent<General>();
@@ -230,7 +233,8 @@ public static class Program
 			(manageUI.toggleShowEveryonesMovesInAction, general.SetShowEveryonesMovesInActionPhase),
 			(manageUI.toggleAllyColors, general.SetAllyColors), (manageUI.confirmBattleTurnEndToggle, general.SetBattleTurnEndConfirmation),
 			(manageUI.showWorldCircleTokensBeforeBattleToggle, general.SetShowCircleTokensBeforeAttack),
-			(manageUI.autoSelectNextIdleCreatureToggle, general.SetAutoSelectNextIdleCreature) })
+			(manageUI.autoSelectNextIdleCreatureToggle, general.SetAutoSelectNextIdleCreature),
+			(manageUI.useTimeLimitToggle, manager.GetComponent<ManageTimeLimit>().SetTimeLimitEnabled) })
 			toggle.onValueChanged.AddListener(on => handler(on ? 1 : 0));
 		manageUI.resolutionDropdown.onValueChanged.AddListener(general.SetResolution);
 		manageUI.leaderBoardDropdown.onValueChanged.AddListener(general.SetLeaderBoard);
