@@ -363,6 +363,7 @@ public class General : MonoBehaviour
 		{
 			steamManager = steamManagerObject.GetComponent<SteamManager>();
 		}
+		firstStartIntSettings = System.Array.ConvertAll(savedIntSettings, f => (int)GetType().GetField(f).GetValue(this));
 		rnd.SetSeed(seed);
 	}
 
@@ -498,6 +499,8 @@ public class General : MonoBehaviour
 		"showEveryonesMovesInActionPhase", "showGrid", "allyColors", "battleTurnEndConfirmation", "showCircleTokensBeforeAttack",
 		"autoSelectNextIdleCreature", "showFullGames", "showGamesInOtherRegions", "showPasswordGames",
 		"nrOfTimesWeveAskedForReview", "highScore", "totalScoreEver", "overWorldGamesStarted" };
+	// Their values at a first start, taken in Awake before GetSettings reads the stored ones.
+	int[] firstStartIntSettings;
 
 	// Nothing is written before GetSettings has read the stored values, so defaults never overwrite them.
 	void SaveSettings()
@@ -684,6 +687,26 @@ public class General : MonoBehaviour
 	{
 		Vector2 resolution = manageUI.manageResolutions.resolutionsV2[newValue];
 		Screen.SetResolution((int)resolution.x, (int)resolution.y, Screen.fullScreen);
+	}
+
+	// The settings menu's reset, once confirmed: the settings that the menu shows (savedIntSettings up to
+	// autoSelectNextIdleCreature, the camera's speeds, the UI scale and the region) take a first start's
+	// values and are saved, and the menu shows them.
+	public void ResetAppSettings()
+	{
+		for (int i = 0; i <= System.Array.IndexOf(savedIntSettings, "autoSelectNextIdleCreature"); i++)
+		{
+			GetType().GetField(savedIntSettings[i]).SetValue(this, firstStartIntSettings[i]);
+		}
+		cameraMoves.scrollSpeed = cameraMoves.defaultScrollSpeed;
+		cameraMoves.zoomSpeed = cameraMoves.defaultZoomSpeed;
+		manageUI.SetCanvasScalerToUIScale(1);
+		SetRegion(null);
+		SetShowGrid(showGrid);
+		SetFullScreen(fullScreenSetting);
+		manageUI.confirmResetAppSettingsMenu.SetActive(false);
+		manageUI.ShowSettingsMenu();
+		manageUI.ShowToast(localizationManager.dictionary["menus_settings_has_been_reset"]);
 	}
 
 	public void SetDiscordName(string newName)

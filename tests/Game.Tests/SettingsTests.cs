@@ -72,6 +72,13 @@ public class SettingsTests
 				Run(manager, LanguageButton("English"), "click General.SetLocalization klingon");
 				Assert.Equal("End turn", EndTurnText());
 				Assert.Equal("english.csv", PlayerPrefs.GetString("localization"));
+
+				// The confirmed reset gives the settings menu a first start's values, saved, and says so.
+				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowConfirmResetAppSettingsMenu", "click General.ResetAppSettings");
+				ManageUI ui = manager.GetComponent<ManageUI>();
+				Assert.Equal(new object[] { 80f, 60f, true, false, 800 }, new object[] { ui.soundSlider.value, ui.musicSlider.value,
+					ui.fullScreenToggle.isOn, ui.confirmResetAppSettingsMenu.activeSelf, PlayerPrefs.GetInt("soundSetting") });
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<Toast>(), t => t.text.text == "Settings have been reset to default");
 			});
 		}
 		finally
