@@ -1156,7 +1156,7 @@ public class Thing : MonoBehaviour
                     }
                 }
 
-                this.GainHealth(realRegen, 1);
+                this.GainHealth(Math.Min(realRegen, hpMax - hp), 1);
             }
         }
     }

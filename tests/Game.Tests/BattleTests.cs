@@ -35,8 +35,9 @@ public class BattleTests
 			Assert.Equal(gold - bought[0].prices[0] - bought[1].prices[0], int.Parse(ui.goldText.text));
 			Run(manager, "key Space", "frames 300", "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2",
 				"key Mouse0", "key Space", "frames 300", "click StatsManager.ShowBattleStats");
-			// Two turns ended: the stats count two rounds.
+			// Two turns ended: the stats count two rounds, and the rounds' regeneration left no unit above its maximum health.
 			Assert.Contains("Round: 2\n", manager.GetComponent<StatsManager>().battleStatsText.text);
+			Assert.All(general.players.SelectMany(p => p.thingsBattle), t => Assert.True(t.hp <= t.hpMax, t.hp + " / " + t.hpMax));
 			Thing first = me.thingsBattle.Single(t => t.thingType == bought[0]);
 			Assert.Contains(me.thingsBattle, t => t.thingType == bought[1]);
 			Assert.Equal(new[] { 14000, 7000 }, new[] { first.currentPos.x, first.currentPos.y });
