@@ -1525,6 +1525,7 @@ public class General : MonoBehaviour
 			{
 				p.isObserver = p.teamDuringSetup <= 0 ? 1 : 0;
 				p.defeatedThisBattle = p.isObserver;
+				p.spawnTurn = p.isObserver > 0 ? int.MaxValue : 0;
 				if (p.isObserver <= 0)
 				{
 					int gold = startGoldMultiplayer + testResources + (p.isAIPlayer > 0 ? selectedAIDifficulty.bonusResources : 0);

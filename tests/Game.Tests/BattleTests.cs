@@ -25,6 +25,8 @@ public class BattleTests
 			Assert.Same(manager.GetComponent<ManageContent>().races[1], me.race);
 			Assert.Equal(me.race.startThings[0].thingType.id, me.thingsBattle.Single().thingType.baseThingType.id);
 			Assert.Equal(2, general.players.Count(p => p.thingsBattle.Count > 0));
+			// The player list shows only the two players in the battle.
+			Assert.Equal(2, Object.FindObjectsOfType<PlayerInGameInfo>().Length);
 			int gold = int.Parse(ui.goldText.text);
 
 			// Two creatures bought beside the king (the buy mode ends with a right click), then the
