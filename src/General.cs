@@ -1506,6 +1506,7 @@ public class General : MonoBehaviour
 			p.spawnTurn = 0;
 			p.startLocation = null;
 			p.checkSums.Clear();
+			p.battleStats = new BattleStats(this, p);
 			p.orderLists.Clear();
 			p.orderLists.Add(new OrderList());
 			// On the overworld the players stay: the units of their last battle are not in this one.
@@ -1600,6 +1601,8 @@ public class General : MonoBehaviour
 		manageMatch.matchIsFinished = 1;
 		if (gameMode.hasOverWorld > 0)
 		{
+			locallyControlledPlayer.worldStats.battles++;
+			locallyControlledPlayer.worldStats.battleStatsSumTotal.AddNumbersFromOtherBattle(locallyControlledPlayer.battleStats);
 			generateMap.CleanLastBattle();
 			manageMatch.CleanLastBattle();
 			mapGenerationDone = 0;

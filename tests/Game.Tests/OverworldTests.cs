@@ -41,6 +41,12 @@ public class OverworldTests
 			Assert.True(general.rewardsManager.tokenRewardMenu.activeSelf);
 			Run("click RewardsManager.TakeReward 0");
 			Assert.False(general.rewardsManager.tokenRewardMenu.activeSelf);
+			// The world statistics count the battle and the gold it earned.
+			Run("key I");
+			string stats = manager.GetComponent<StatsManager>().battleStatsText.text;
+			Assert.Contains("Fought: 1\n", stats);
+			Assert.DoesNotContain("Total gold earned: 0\n", stats);
+			Run("click StatsManager.HideBattleStatsMenu");
 
 			// The next turn the quest giver met beyond the border has quests: the quests button lists
 			// them, a second one is chosen and accepted; closing the menu hides its list.
@@ -66,6 +72,8 @@ public class OverworldTests
 			Assert.Equal(1, general.battleIsOngoing);
 			Assert.Equal(gold + production, me.resources[0]);
 			Assert.Equal(me.thingsBattle.Distinct().Count(), me.thingsBattle.Count);
+			// Its stats start empty: the world's totals add each battle's own.
+			Assert.Equal(0, me.battleStats.killsPerThingType.Sum());
 		}, 1);
 	}
 }
