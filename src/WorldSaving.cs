@@ -160,6 +160,7 @@ public class WorldSaving : MonoBehaviour
 		}
 		// Runs before CreateNewWorld, so the world is built after the power tokens are recreated.
 		general.managePowers.RecreateOneOfEachToken ();
+		general.defineBattleTypes.NewGame ();
 
 		general.worldManager.CreateNewWorld();
 		general.worldTurnsManager.worldTurn = d.worldTurn;

@@ -40,6 +40,18 @@ public class SavedGameTests
 			Run("click ManageUI.ShowLoadGameMenu", "click LoadThisGame#1.Delete", "frames 2");
 			Assert.Single(Items());
 			Assert.Single(Directory.GetFiles(general.saving.saveGameDirectory));
-		}, 1);
+		}, 1, manager =>
+		{
+			// A new start loads the save and wins the battle beside the start circle: the circles
+			// discovered after it get battle types from the campaign's rotation, not all the first one.
+			WorldManager world = manager.GetComponent<WorldManager>();
+			void Run(params string[] commands) { foreach (string c in commands) Program.Run(manager, c); }
+			Run("frames 300", "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowLoadGameMenu", "frames 2", "click LoadThisGame#1.Click", "frames 60");
+			WorldCircle[] known = world.worldCircles.Where(c => c.discovered > 0).ToArray();
+			WorldCircle target = world.FindMyWorldThing().worldCircle.adjecentCircles.Where(c => c.player != manager.GetComponent<General>().locallyControlledPlayer).OrderBy(c => c.GetPlayerStrength(c.player)).First();
+			Run(FormattableString.Invariant($"mouse {target.transform.position.x} {target.transform.position.y}"), "key Mouse0", "click WorldFullScreenTipUI.Click",
+				"frames 2", "key Mouse0", "frames 60", "click ManageMatch.DeleteAllHostilesInCurrentBattle", "key Space", "frames 300");
+			Assert.Contains(world.worldCircles.Except(known), c => c.discovered > 0 && c.battleType.id > 0);
+		});
 	}
 }
