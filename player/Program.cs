@@ -156,6 +156,27 @@ public static class Program
 		{ "ThingCommandsContent", "ThingCommands" }, { "ThingCommands", "InGameUI" },
 		{ "WorldUI.lostLifeTitle", "WorldUI.lostLifeMenu" }, { "WorldUI.lostLifeText", "WorldUI.lostLifeMenu" },
 		{ "RewardsManager.rewardText", "RewardsManager.tokenRewardMenu" }, { "RewardsManager.rewardTokensContent", "RewardsManager.tokenRewardMenu" },
+		// The quest menu: the quest giver panel with its texts, the quest givers and the list's title; one quest's
+		// title, deadline and rewards, each in the part its code shows or hides; the quest giver's greeting.
+		{ "QuestUI.playerReputationText", "QuestUI.questGiverPanel" }, { "QuestUI.questGiverNameText", "QuestUI.questGiverPanel" },
+		{ "QuestUI.questGiverDescriptionText", "QuestUI.questGiverPanel" }, { "QuestUI.questGiverPanel", "QuestUI.questListMenu" },
+		{ "QuestUI.questGiversContent", "QuestUI.questListMenu" }, { "QuestUI.questListTitleText", "QuestUI.questListMenu" },
+		{ "QuestUI.questTitle", "QuestUI.oneQuestOverview" }, { "QuestUI.deadLineText", "QuestUI.deadLineObject" }, { "QuestUI.deadLineObject", "QuestUI.oneQuestOverview" },
+		{ "QuestUI.rewardGoldText", "QuestUI.rewardGoldObject" }, { "QuestUI.rewardLivesText", "QuestUI.rewardLivesObject" },
+		{ "QuestUI.rewardTokensContent", "QuestUI.rewardTokensObject" }, { "QuestUI.rewardGoldObject", "QuestUI.rewardContents" },
+		{ "QuestUI.rewardLivesObject", "QuestUI.rewardContents" }, { "QuestUI.rewardTokensObject", "QuestUI.rewardContents" },
+		{ "QuestUI.rewardReputationText", "QuestUI.rewardContents" }, { "QuestUI.rewardContents", "QuestUI.oneQuestOverview" },
+		{ "QuestUI.questGiverGreetingTitle", "QuestUI.questGiverGreetingMenu" }, { "QuestUI.questGiverGreetingText", "QuestUI.questGiverGreetingMenu" },
+		{ "QuestUI.questGiverGreetingNameText", "QuestUI.questGiverGreetingMenu" },
+		// The favour menus' texts and lists; the battle statistics (key I); the workshop's progress in the start menu.
+		{ "ManagePowers.askFavorQGName", "ManagePowers.askFavorMenu" }, { "ManagePowers.askFavorReputationText", "ManagePowers.askFavorMenu" },
+		{ "ManagePowers.chooseFavorTypeContent", "ManagePowers.askFavorMenu" }, { "ManagePowers.chooseTokenToUpgradeContent", "ManagePowers.chooseTokenToUpgradeMenu" },
+		{ "ManagePowers.chooseTokenToUpgradeReputationText", "ManagePowers.chooseTokenToUpgradeMenu" },
+		{ "ManagePowers.askForSpecificTokenContent", "ManagePowers.askForSpecificTokenMenu" },
+		{ "ManagePowers.askForSpecificTokenReputationText", "ManagePowers.askForSpecificTokenMenu" },
+		{ "StatsManager.statsTitle", "StatsManager.battleStatsMenu" }, { "StatsManager.battleStatsText", "StatsManager.battleStatsMenu" },
+		{ "StatsManager.battleStatsPlayerDropDown", "StatsManager.playerDropDownObject" }, { "StatsManager.playerDropDownObject", "StatsManager.battleStatsMenu" },
+		{ "WorkshopItemDownloader.progressText", "StartMenu" }, { "WorkshopItemUploader.progressText", "StartMenu" },
 	};
 
 	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
@@ -290,6 +311,13 @@ public static class Program
 		GameObject things = new GameObject("worldThingsParent");
 		things.transform.SetParent(circle.transform);
 		Part(circle.GetComponent<WorldCircle>(), "worldThingsParent", things);
+		// A circle badge's strength, boss and battle type texts sit in the parts that its code shows or hides,
+		// inside its visualGroup.
+		CircleBadge badge = manager.GetComponent<WorldUI>().circleBadgePrefab.GetComponent<CircleBadge>();
+		foreach ((Component part, GameObject group) in new (Component, GameObject)[] { (badge.strengthText, badge.hostileCircleGroup),
+			(badge.bossText, badge.bossGameObject), (badge.battleTypeText, badge.battleTypeTextObject), (badge.hostileCircleGroup.transform, badge.visualGroup),
+			(badge.bossGameObject.transform, badge.visualGroup), (badge.battleTypeTextObject.transform, badge.visualGroup) })
+			part.transform.SetParent(group.transform);
 		GameObject worldThing = manager.GetComponent<WorldManager>().worldThingPref;
 		Part(worldThing.GetComponent<WorldThing>(), "worldThingOrders", worldThing);
 		Part(worldThing.GetComponent<WorldThing>(), "worldThingMovement", worldThing);
