@@ -177,6 +177,14 @@ public static class Program
 		{ "StatsManager.statsTitle", "StatsManager.battleStatsMenu" }, { "StatsManager.battleStatsText", "StatsManager.battleStatsMenu" },
 		{ "StatsManager.battleStatsPlayerDropDown", "StatsManager.playerDropDownObject" }, { "StatsManager.playerDropDownObject", "StatsManager.battleStatsMenu" },
 		{ "WorkshopItemDownloader.progressText", "StartMenu" }, { "WorkshopItemUploader.progressText", "StartMenu" },
+		{ "QuestUI.titleLockedQuest", "QuestUI.buttonsLockedQuest" }, { "QuestUI.buttonsLockedQuest", "QuestUI.oneQuestOverview" },
+		{ "QuestUI.borrowGoldText", "QuestUI.borrowGoldObject" }, { "QuestUI.borrowGoldObject", "QuestUI.borrowContents" },
+		{ "QuestUI.borrowContents", "QuestUI.oneQuestOverview" }, { "QuestUI.reputationGainText", "QuestUI.reputationGainObject" },
+		{ "QuestUI.reputationLossText", "QuestUI.reputationLossObject" }, { "QuestUI.reputationGainObject", "QuestUI.oneQuestOverview" },
+		{ "QuestUI.reputationLossObject", "QuestUI.oneQuestOverview" },
+		{ "ManagePowers.selectCircleTitle", "ManagePowers.selectCircleWorldPanel" }, { "ManagePowers.selectCircleReputationText", "ManagePowers.selectCircleWorldPanel" },
+		{ "ManagePowers.confirmSelectCircleTitle", "ManagePowers.confirmSelectCircleMenu" }, { "ManagePowers.confirmSelectCircleDescription", "ManagePowers.confirmSelectCircleMenu" },
+		{ "ManagePowers.confirmSelectCircleRepCost", "ManagePowers.confirmSelectCircleMenu" }, { "ManagePowers.confirmSelectCircleYourRep", "ManagePowers.confirmSelectCircleMenu" },
 	};
 
 	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
@@ -311,12 +319,16 @@ public static class Program
 		GameObject things = new GameObject("worldThingsParent");
 		things.transform.SetParent(circle.transform);
 		Part(circle.GetComponent<WorldCircle>(), "worldThingsParent", things);
-		// A circle badge's strength, boss and battle type texts sit in the parts that its code shows or hides,
+		// A circle badge's texts and buttons sit in the parts that its code shows or hides,
 		// inside its visualGroup.
 		CircleBadge badge = manager.GetComponent<WorldUI>().circleBadgePrefab.GetComponent<CircleBadge>();
 		foreach ((Component part, GameObject group) in new (Component, GameObject)[] { (badge.strengthText, badge.hostileCircleGroup),
 			(badge.bossText, badge.bossGameObject), (badge.battleTypeText, badge.battleTypeTextObject), (badge.hostileCircleGroup.transform, badge.visualGroup),
-			(badge.bossGameObject.transform, badge.visualGroup), (badge.battleTypeTextObject.transform, badge.visualGroup) })
+			(badge.bossGameObject.transform, badge.visualGroup), (badge.battleTypeTextObject.transform, badge.visualGroup),
+			(badge.villageUpgradeButtonContent, badge.yourCircleGroup), (badge.yourCircleGroup.transform, badge.visualGroup),
+			(badge.showTokensButtonText, badge.showTokensButtonObject), (badge.showTokensButtonObject.transform, badge.visualGroup),
+			(badge.selectCircleText, badge.selectCircleObject), (badge.selectCircleReputationCostText, badge.selectCircleObject),
+			(badge.selectCircleObject.transform, badge.visualGroup), (badge.questGiverObject.transform, badge.visualGroup) })
 			part.transform.SetParent(group.transform);
 		GameObject worldThing = manager.GetComponent<WorldManager>().worldThingPref;
 		Part(worldThing.GetComponent<WorldThing>(), "worldThingOrders", worldThing);
