@@ -1660,7 +1660,7 @@ public class ManageMatch : MonoBehaviour {
 						CheckVictoryConsideringSurrendersAndDisconnecting();
 					}
 					if (p == general.locallyControlledPlayer) {
-						manageUI.ShowStatsMenu();
+						general.QuitBattle(2);
 					}
 				}
 			}

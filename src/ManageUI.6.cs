@@ -560,6 +560,7 @@ public partial class ManageUI : MonoBehaviour
             general.QuitGame(0);
         }
         general.CleanLastGame();
+        net.ResetNetGame();
         general.worldUI.demoEndMenu.SetActive(false);
         newGameRacesMenu.SetActive(false);
         advancedSetupMenu.SetActive(false);

@@ -567,7 +567,7 @@ public class Net : MonoBehaviour
 		return 1;
 	}
 
-	// Every peer of the match starts the battle: the playerNets present take part in it.
+	// Every peer of the match starts the battle: the playerNets present take part in it and are ready no more.
 	public void StartGameNow()
 	{
 		ResetNetGame(0);
@@ -575,6 +575,7 @@ public class Net : MonoBehaviour
 		lastLockStepOfStartingDesyncRecoveryFileTransfer = -1;
 		foreach (PlayerNet pn in playerNets)
 		{
+			pn.isReadyToStart = 0;
 			pn.hasGameState = 1;
 		}
 		// Peers of a network match draw the same random numbers from here on.
@@ -637,7 +638,6 @@ public class Net : MonoBehaviour
 		}
 		foreach (PlayerNet pn in playerNets)
 		{
-			pn.isReadyToStart = 0;
 			pn.isMapGenerated = 0;
 			pn.hasReachedMatchEnd = 0;
 		}

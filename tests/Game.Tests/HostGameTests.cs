@@ -56,26 +56,28 @@ public class HostGameTests
 				Until(manager, () => net.currentLockStepId == 2 && Show(manager).Contains("phaseText: Give orders"));
 				Assert.Equal(0, net.checkSumMissMatches);
 				// The second player's chat shows on the host; its surrender is the host's victory and its defeat. Each
-				// leaving the battle gets the match's XP, the host at its victory, the second when it leaves.
+				// leaving the battle gets the match's XP, the host at its victory, the second at its surrender.
 				second.Send("click ManageChat.SendChatMessage Hello host");
 				Until(manager, () => Show(manager).Contains("Second: </color>Hello host"));
 				second.Send("click General.QuitOrSurrenderBattle");
 				Until(manager, () => Show(manager).Contains("ScoreBig: Victory!"));
 				Assert.Contains("Victory in multiplayer. +50 experience points rewarded!", Show(manager));
 				second.Shows(manager, "ScoreBig: Defeat!");
-				// Both go back to the setup, the host first; the second's lists both players and, as it is ready again,
-				// the host's start (pressed until it is taken) opens a second match.
-				Program.Run(manager, "click ManageUI.FromStatsToMPSetup");
+				// Both go back to the setup, the second first (which marks it ready again), then the host, whose start
+				// opens a second match.
 				second.Send("click ManageUI.FromStatsToMPSetup");
-				second.Shows(manager, "raceText: Human", "raceText: Orc");
-				Until(manager, () =>
-				{
-					Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
-					return manager.GetComponent<General>().battleIsOngoing > 0;
-				});
+				Until(manager, () => net.playerNets.Exists(pn => pn != net.myPlayerNet && pn.isReadyToStart > 0));
+				Program.Run(manager, "click ManageUI.FromStatsToMPSetup");
+				Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
+				Until(manager, () => manager.GetComponent<General>().battleIsOngoing > 0);
 				second.Shows(manager, "victoryConditionsText: Defeat all hostile kings to win");
+				// The second leaves the running match: its start menu's level bar holds the XP of both matches it lost.
+				// The host leaves its lobby and hosts no more, so the second's join is refused.
 				second.Send("click ManageUI.QuitThisLobbyAndMatchSetup");
-				second.Shows(manager, "Played a game in multiplayer.");
+				second.Shows(manager, "text: 40 / 100");
+				Program.Run(manager, "click ManageUI.QuitThisLobbyAndMatchSetup");
+				second.Send("click NATTNetworkManager.JoinByIPAndPortComboString 127.0.0.1:" + port);
+				Until(manager, () => second.Output.Contains("ClientDisconnected due to error: Connection refused"));
 				Assert.DoesNotContain("Checksum missmatch", second.Output);
 			}
 			finally
@@ -97,8 +99,11 @@ public class HostGameTests
 			try
 			{
 				Program.Run(manager, "frames 300");
-				Program.Run(manager, "click NATTNetworkManager.JoinByIPAndPortComboString 127.0.0.1:" + port);
+				// An empty address, like a refused connection, ends in the disconnect with its error.
+				Program.Run(manager, "click NATTNetworkManager.JoinByIPAndPortComboString");
 				Until(manager, () => log.ToString().Contains("ClientDisconnected due to error"));
+				Program.Run(manager, "click NATTNetworkManager.JoinByIPAndPortComboString 127.0.0.1:" + port);
+				Until(manager, () => log.ToString().Contains("ClientDisconnected due to error: Connection refused"));
 			}
 			finally { Console.SetError(errors); }
 			Assert.Null(manager.GetComponent<NATTNetworkManager>().client);

@@ -287,7 +287,8 @@ namespace UnityEngine.Networking
 			Disconnect();
 			connection = new NetworkConnection(serverIp, this);
 			tcp = new TcpClient();
-			connecting = tcp.ConnectAsync(serverIp, serverPort);
+			try { connecting = tcp.ConnectAsync(serverIp, serverPort); }
+			catch (Exception e) { connecting = Task.FromException(e); }
 			allClients.Add(this);
 		}
 
