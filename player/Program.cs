@@ -157,7 +157,7 @@ public static class Program
 		{ "WorldUI.lostLifeTitle", "WorldUI.lostLifeMenu" }, { "WorldUI.lostLifeText", "WorldUI.lostLifeMenu" },
 		{ "RewardsManager.rewardText", "RewardsManager.tokenRewardMenu" }, { "RewardsManager.rewardTokensContent", "RewardsManager.tokenRewardMenu" },
 		// The quest menu: the quest giver panel with its texts, the quest givers and the list's title; one quest's
-		// title, deadline and rewards, each in the part its code shows or hides; the quest giver's greeting.
+		// title, deadline, rewards, loan, lock and reputation, each in the part its code shows or hides; the quest giver's greeting.
 		{ "QuestUI.playerReputationText", "QuestUI.questGiverPanel" }, { "QuestUI.questGiverNameText", "QuestUI.questGiverPanel" },
 		{ "QuestUI.questGiverDescriptionText", "QuestUI.questGiverPanel" }, { "QuestUI.questGiverPanel", "QuestUI.questListMenu" },
 		{ "QuestUI.questGiversContent", "QuestUI.questListMenu" }, { "QuestUI.questListTitleText", "QuestUI.questListMenu" },
@@ -168,23 +168,23 @@ public static class Program
 		{ "QuestUI.rewardReputationText", "QuestUI.rewardContents" }, { "QuestUI.rewardContents", "QuestUI.oneQuestOverview" },
 		{ "QuestUI.questGiverGreetingTitle", "QuestUI.questGiverGreetingMenu" }, { "QuestUI.questGiverGreetingText", "QuestUI.questGiverGreetingMenu" },
 		{ "QuestUI.questGiverGreetingNameText", "QuestUI.questGiverGreetingMenu" },
-		// The favour menus' texts and lists; the battle statistics (key I); the workshop's progress in the start menu.
-		{ "ManagePowers.askFavorQGName", "ManagePowers.askFavorMenu" }, { "ManagePowers.askFavorReputationText", "ManagePowers.askFavorMenu" },
-		{ "ManagePowers.chooseFavorTypeContent", "ManagePowers.askFavorMenu" }, { "ManagePowers.chooseTokenToUpgradeContent", "ManagePowers.chooseTokenToUpgradeMenu" },
-		{ "ManagePowers.chooseTokenToUpgradeReputationText", "ManagePowers.chooseTokenToUpgradeMenu" },
-		{ "ManagePowers.askForSpecificTokenContent", "ManagePowers.askForSpecificTokenMenu" },
-		{ "ManagePowers.askForSpecificTokenReputationText", "ManagePowers.askForSpecificTokenMenu" },
-		{ "StatsManager.statsTitle", "StatsManager.battleStatsMenu" }, { "StatsManager.battleStatsText", "StatsManager.battleStatsMenu" },
-		{ "StatsManager.battleStatsPlayerDropDown", "StatsManager.playerDropDownObject" }, { "StatsManager.playerDropDownObject", "StatsManager.battleStatsMenu" },
-		{ "WorkshopItemDownloader.progressText", "StartMenu" }, { "WorkshopItemUploader.progressText", "StartMenu" },
 		{ "QuestUI.titleLockedQuest", "QuestUI.buttonsLockedQuest" }, { "QuestUI.buttonsLockedQuest", "QuestUI.oneQuestOverview" },
 		{ "QuestUI.borrowGoldText", "QuestUI.borrowGoldObject" }, { "QuestUI.borrowGoldObject", "QuestUI.borrowContents" },
 		{ "QuestUI.borrowContents", "QuestUI.oneQuestOverview" }, { "QuestUI.reputationGainText", "QuestUI.reputationGainObject" },
 		{ "QuestUI.reputationLossText", "QuestUI.reputationLossObject" }, { "QuestUI.reputationGainObject", "QuestUI.oneQuestOverview" },
 		{ "QuestUI.reputationLossObject", "QuestUI.oneQuestOverview" },
+		// The favour menus' texts and lists and the circle selection's; the battle statistics (key I); the workshop's progress in the start menu.
+		{ "ManagePowers.askFavorQGName", "ManagePowers.askFavorMenu" }, { "ManagePowers.askFavorReputationText", "ManagePowers.askFavorMenu" },
+		{ "ManagePowers.chooseFavorTypeContent", "ManagePowers.askFavorMenu" }, { "ManagePowers.chooseTokenToUpgradeContent", "ManagePowers.chooseTokenToUpgradeMenu" },
+		{ "ManagePowers.chooseTokenToUpgradeReputationText", "ManagePowers.chooseTokenToUpgradeMenu" },
+		{ "ManagePowers.askForSpecificTokenContent", "ManagePowers.askForSpecificTokenMenu" },
+		{ "ManagePowers.askForSpecificTokenReputationText", "ManagePowers.askForSpecificTokenMenu" },
 		{ "ManagePowers.selectCircleTitle", "ManagePowers.selectCircleWorldPanel" }, { "ManagePowers.selectCircleReputationText", "ManagePowers.selectCircleWorldPanel" },
 		{ "ManagePowers.confirmSelectCircleTitle", "ManagePowers.confirmSelectCircleMenu" }, { "ManagePowers.confirmSelectCircleDescription", "ManagePowers.confirmSelectCircleMenu" },
 		{ "ManagePowers.confirmSelectCircleRepCost", "ManagePowers.confirmSelectCircleMenu" }, { "ManagePowers.confirmSelectCircleYourRep", "ManagePowers.confirmSelectCircleMenu" },
+		{ "StatsManager.statsTitle", "StatsManager.battleStatsMenu" }, { "StatsManager.battleStatsText", "StatsManager.battleStatsMenu" },
+		{ "StatsManager.battleStatsPlayerDropDown", "StatsManager.playerDropDownObject" }, { "StatsManager.playerDropDownObject", "StatsManager.battleStatsMenu" },
+		{ "WorkshopItemDownloader.progressText", "StartMenu" }, { "WorkshopItemUploader.progressText", "StartMenu" },
 	};
 
 	// A scene object by its name, or (Component.field) the part that field of a manager component holds.
