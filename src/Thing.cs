@@ -2085,7 +2085,7 @@ public class Thing : MonoBehaviour
             {
                 if (ae.ability.targetHpGainPerTurn > 0)
                 {
-                    GainHealth(ae.ability.targetHpGainPerTurn, 1);
+                    GainHealth(Math.Min(ae.ability.targetHpGainPerTurn, hpMax - hp), 1);
                 }
 
                 if (ae.ability.targetDamagePerTurn > 0)
