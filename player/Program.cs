@@ -125,9 +125,11 @@ public static class Program
 		{ "MapImporter.chooseMapContent", "MapImporter.chooseMapMenu" }, { "MapImporter.chooseMapFolderContent", "MapImporter.chooseMapMenu" },
 		{ "MapImporter.chooseMapMapPrevieParent", "MapImporter.chooseMapMenu" },
 		{ "OpenRegionViewButton", "SettingsMenu" }, { "ResolutionDropdown", "SettingsMenu" }, { "WindowSizeLabel", "SettingsMenu" },
+		{ "RegionContent", "RegionMenu" },
 		{ "LadderResultsText", "LeaderBoardsMenu" }, { "LeaderBoardDropdown", "LeaderBoardsMenu" },
 		// The battle's screen (ActivateUIAtStartOfBattle), its menu and the stats after it (ShowStatsMenu).
-		{ "Resources", "InGameUI" }, { "InGameMenuTitle", "InGameMenu" }, { "UnderTitleText", "InGameMenu" },
+		{ "Resources", "InGameUI" }, { "VictoryConditionText", "VictoryConditionPanel" }, { "VictoryConditionPanel", "InGameUI" },
+		{ "InGameMenuTitle", "InGameMenu" }, { "UnderTitleText", "InGameMenu" },
 		{ "pauseUnPauseButtonInMenu", "InGameMenu" }, { "ManageUI.ingameMenuQuitText", "InGameMenu" },
 		{ "ManageUI.ingameMenuQuitTextShadow", "InGameMenu" }, { "UnderTitleTextWorld", "ManageUI.worldIngameMenu" },
 		{ "FinishedStatsGeneral", "StatsMenu" }, { "FinishedStatsCreated", "StatsMenu" }, { "FinishedStatsDestroyed", "StatsMenu" },
@@ -155,6 +157,10 @@ public static class Program
 		{ "ManagePhases.phaseText", "InGameUI" }, { "GameSpeedTextIngame", "InGameUI" }, { "IdleWorkerButton", "InGameUI" },
 		{ "ThingCommandsContent", "ThingCommands" }, { "ThingCommands", "InGameUI" },
 		{ "WorldUI.lostLifeTitle", "WorldUI.lostLifeMenu" }, { "WorldUI.lostLifeText", "WorldUI.lostLifeMenu" },
+		// The world map's top bar and its token notification and free token progress, which WorldUI shows in the world view only.
+		{ "WorldUI.goldText", "WorldUI.topLeftWorldPanel" }, { "WorldUI.livesText", "WorldUI.topLeftWorldPanel" },
+		{ "WorldUI.dayText", "WorldUI.topLeftWorldPanel" }, { "WorldUI.goldProductionText", "WorldUI.topLeftWorldPanel" },
+		{ "WorldUI.tokenNotificationText", "WorldUI.worldUIObject" }, { "FreeTokensManager.freeTokensProgressText", "WorldUI.worldUIObject" },
 		{ "RewardsManager.rewardText", "RewardsManager.tokenRewardMenu" }, { "RewardsManager.rewardTokensContent", "RewardsManager.tokenRewardMenu" },
 		// The quest menu: the quest giver panel with its texts, the quest givers and the list's title; one quest's
 		// title, deadline, rewards, loan, lock and reputation, each in the part its code shows or hides; the quest giver's greeting.
@@ -225,7 +231,7 @@ public static class Program
 	}
 
 	// The settings menu's UI scale options (nr in percent), which the menu finds by their tag; a click
-	// sets that scale.
+	// sets that scale and shows it as the chosen option.
 	static void UIScaleOptions(ManageUI manageUI)
 	{
 		foreach (int percent in new[] { 100, 125, 150 })
@@ -236,6 +242,7 @@ public static class Program
 			option.AddComponent<MainMenuButtons>().nr = percent;
 			option.GetComponent<MainMenuButtons>().text.text = percent + "%";
 			option.GetComponent<Button>().onClick.AddListener(() => manageUI.SetCanvasScalerToUIScale(percent / 100f));
+			option.GetComponent<Button>().onClick.AddListener(manageUI.RefreshUIScaleButtonsActivity);
 		}
 	}
 
@@ -299,11 +306,12 @@ public static class Program
 		UnityEngine.Object.DestroyImmediate(raycastManager.gr.gameObject);
 		raycastManager.gr = new GameObject("Canvas").AddComponent<GraphicRaycaster>();
 		// The end turn button's label gives the dictionary its phrase, as the scene's labels do; the
-		// button is on the main canvas, the one whose labels take a new language.
+		// button is in the battle's UI, which is on the main canvas, the one whose labels take a new language.
 		GameObject canvas = GameObject.Find("MainCanvas");
 		manager.GetComponent<ManageUI>().canvas = canvas.GetComponent<Canvas>();
+		GameObject.Find("InGameUI").transform.SetParent(canvas.transform);
 		GameObject button = GameObject.Find("EndTurnButton");
-		button.transform.SetParent(canvas.transform);
+		button.transform.SetParent(GameObject.Find("InGameUI").transform);
 		GameObject label = new GameObject("EndTurnText");
 		label.transform.SetParent(button.transform);
 		label.AddComponent<Text>().text = "End turn";

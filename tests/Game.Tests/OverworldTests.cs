@@ -29,6 +29,8 @@ public class OverworldTests
 				"click WorldFullScreenTipUI.Click", "frames 2", "key Mouse0", "frames 60");
 			Assert.Equal(1, general.battleIsOngoing);
 			Assert.Same(target, world.lastBattle.worldCircle);
+			// The battle's screen shows the battle's gold, not the world's top bar.
+			Assert.DoesNotContain(manager.GetComponent<WorldUI>().goldText, UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>());
 
 			int gold = me.resources[0];
 			for (int turn = 0; turn < 30 && general.battleIsOngoing > 0; turn++)
@@ -39,6 +41,7 @@ public class OverworldTests
 			Assert.Same(target, world.FindMyWorldThing().worldCircle);
 			Assert.True(me.resources[0] > gold);
 			Assert.True(general.rewardsManager.tokenRewardMenu.activeSelf);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "VictoryConditionText");
 			Run("click RewardsManager.TakeReward 0");
 			Assert.False(general.rewardsManager.tokenRewardMenu.activeSelf);
 			// The world statistics count the battle and the gold it earned.
