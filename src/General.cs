@@ -694,13 +694,22 @@ public class General : MonoBehaviour
 	// values and are saved, and the menu shows them.
 	public void ResetAppSettings()
 	{
+		int fullScreenInMatch = fullScreenSetting;
 		for (int i = 0; i <= System.Array.IndexOf(savedIntSettings, "autoSelectNextIdleCreature"); i++)
 		{
 			GetType().GetField(savedIntSettings[i]).SetValue(this, firstStartIntSettings[i]);
 		}
 		cameraMoves.scrollSpeed = cameraMoves.defaultScrollSpeed;
 		cameraMoves.zoomSpeed = cameraMoves.defaultZoomSpeed;
-		manageUI.SetCanvasScalerToUIScale(1);
+		// In a match the settings menu locks full screen and the UI scale, so they stay as they are.
+		if (isInMainMenu > 0)
+		{
+			manageUI.SetCanvasScalerToUIScale(1);
+		}
+		else
+		{
+			fullScreenSetting = fullScreenInMatch;
+		}
 		SetRegion(null);
 		SetShowGrid(showGrid);
 		SetFullScreen(fullScreenSetting);

@@ -16,7 +16,14 @@ public class SettingsTests
 	static string LanguageButton(string name) => "click LoadThisLocalization#"
 		+ (Array.FindIndex(UnityEngine.Object.FindObjectsOfType<LoadThisLocalization>(), b => b.text.text == name) + 1) + ".Click";
 
+	// The battle's end turn label (its UI is shown in a battle only).
 	static string EndTurnText() => GameObject.Find("EndTurnText").GetComponent<Text>().text;
+
+	// A click on the settings menu's UI scale option of that percentage.
+	static string UIScaleOption(int percent) => "click MainMenuButtons#"
+		+ (Array.FindIndex(UnityEngine.Object.FindObjectsOfType<MainMenuButtons>(), b => b.nr == percent && b.CompareTag("UIScaleOption")) + 1) + ".button.Press";
+
+	static bool ShownAsChosen(int percent) => GameObject.Find("UIScaleOption" + percent).GetComponent<MainMenuButtons>().activeVisual.activeSelf;
 
 	[Fact]
 	public void SettingsHotkeyAndLanguageChosenInTheMenusHoldAfterARestart()
@@ -48,15 +55,19 @@ public class SettingsTests
 				Run(manager, LanguageButton("Deutsch"), "quit");
 			}, afterRestart: manager =>
 			{
-				// Opening the settings menu fills its controls, which changes none of the settings.
+				// Opening the settings menu fills its controls, which changes none of the settings; the
+				// battle's end turn label is not in the menus; the chosen UI scale shows as chosen.
 				Run(manager, "frames 300", "click ManageUI.ShowSettingsMenu");
 				Assert.Null(manager.GetComponent<ManageSound>().mainThemeAudioSource);
-				Assert.Equal("Zug beenden", EndTurnText());
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.name == "EndTurnText");
+				Run(manager, UIScaleOption(125));
+				Assert.Equal(new[] { false, true }, new[] { ShownAsChosen(100), ShownAsChosen(125) });
 				Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
 				Assert.Equal("1600x900", manager.GetComponent<ManageUI>().resolutionDropdown.captionText.text);
 				Run(manager, "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup", "click General.SetGameModeToNr 1",
 					"click General.SetNumberOfAIPlayersToNr 1", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30",
 					"key Escape", "click ThingButton#1.Click", "mouse 16 2", "frames 2", "key Mouse0");
+				Assert.Equal("Zug beenden", EndTurnText());
 				// The bought creature's sound plays at the stored level (3 on the slider of 100).
 				Sound create = manager.GetComponent<ManageSound>().createSound;
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip == create.audioClip && Math.Abs(a.volume - create.volume * 0.03f) < 1e-6);
@@ -73,12 +84,17 @@ public class SettingsTests
 				Assert.Equal("End turn", EndTurnText());
 				Assert.Equal("english.csv", PlayerPrefs.GetString("localization"));
 
-				// The confirmed reset gives the settings menu a first start's values, saved, and says so.
+				// The confirmed reset gives the settings menu a first start's values, saved, and says so;
+				// in a match full screen and the UI scale, which the menu locks there, stay as they are.
 				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowConfirmResetAppSettingsMenu", "click General.ResetAppSettings");
 				ManageUI ui = manager.GetComponent<ManageUI>();
-				Assert.Equal(new object[] { 80f, 60f, true, false, 800 }, new object[] { ui.soundSlider.value, ui.musicSlider.value,
-					ui.fullScreenToggle.isOn, ui.confirmResetAppSettingsMenu.activeSelf, PlayerPrefs.GetInt("soundSetting") });
+				Assert.Equal(new object[] { 80f, 60f, false, 1.25f, false, 800 }, new object[] { ui.soundSlider.value, ui.musicSlider.value,
+					ui.fullScreenToggle.isOn, ui.canvasScaler.scaleFactor, ui.confirmResetAppSettingsMenu.activeSelf, PlayerPrefs.GetInt("soundSetting") });
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<Toast>(), t => t.text.text == "Settings have been reset to default");
+				// In the main menu it resets them too.
+				Run(manager, "click General.QuitOrSurrenderBattle", "frames 400", "click ManageUI.QuitFromStatsMenuToLobbyList", "click ManageUI.ShowSettingsMenu",
+					"click ManageUI.ShowConfirmResetAppSettingsMenu", "click General.ResetAppSettings");
+				Assert.Equal(new object[] { true, 1f }, new object[] { ui.fullScreenToggle.isOn, ui.canvasScaler.scaleFactor });
 			});
 		}
 		finally
