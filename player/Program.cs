@@ -309,9 +309,10 @@ public static class Program
 		// button is in the battle's UI, which is on the main canvas, the one whose labels take a new language.
 		GameObject canvas = GameObject.Find("MainCanvas");
 		manager.GetComponent<ManageUI>().canvas = canvas.GetComponent<Canvas>();
-		GameObject.Find("InGameUI").transform.SetParent(canvas.transform);
+		Transform inGameUI = GameObject.Find("InGameUI").transform;
+		inGameUI.SetParent(canvas.transform);
 		GameObject button = GameObject.Find("EndTurnButton");
-		button.transform.SetParent(GameObject.Find("InGameUI").transform);
+		button.transform.SetParent(inGameUI);
 		GameObject label = new GameObject("EndTurnText");
 		label.transform.SetParent(button.transform);
 		label.AddComponent<Text>().text = "End turn";
