@@ -248,7 +248,9 @@ public static class Program
 
 	// The settings menu's controls (found in ManageUI's Awake) call General's handlers when they
 	// change, as the scene's listeners do, and the advanced setup's time limit toggle its handler;
-	// the sound sliders show the stored levels divided by 10.
+	// the sound sliders show the stored levels divided by 10. The match setup's toggles and the lobby
+	// list's filters set their values (a setup's change goes to the other players, a filter is
+	// stored), the statistics' player choices show that player.
 	static void SettingsListeners(GameObject manager)
 	{
 		General general = manager.GetComponent<General>();
@@ -270,10 +272,26 @@ public static class Program
 			(manageUI.toggleAllyColors, general.SetAllyColors), (manageUI.confirmBattleTurnEndToggle, general.SetBattleTurnEndConfirmation),
 			(manageUI.showWorldCircleTokensBeforeBattleToggle, general.SetShowCircleTokensBeforeAttack),
 			(manageUI.autoSelectNextIdleCreatureToggle, general.SetAutoSelectNextIdleCreature),
-			(manageUI.useTimeLimitToggle, manager.GetComponent<ManageTimeLimit>().SetTimeLimitEnabled) })
+			(manageUI.useTimeLimitToggle, manager.GetComponent<ManageTimeLimit>().SetTimeLimitEnabled),
+			(manageUI.seeAIMovesToggle, on => { general.seeAIMoves = on; general.net.SendNewSettingsToEveryoneOrToServer(); }),
+			(manageUI.coopToggle, on => { general.SetCoopMode(on, 1); general.net.SendNewSettingsToEveryoneOrToServer(); }),
+			(manageUI.showGamesThatAreFullToggle, on => { general.showFullGames = on; general.SaveSettings(); }),
+			(manageUI.showGamesInOtherRegionsToggle, on => { general.showGamesInOtherRegions = on; general.SaveSettings(); }),
+			(manageUI.showPasswordProtectedToggle, on => { general.showPasswordGames = on; general.SaveSettings(); }) })
 			toggle.onValueChanged.AddListener(on => handler(on ? 1 : 0));
 		manageUI.resolutionDropdown.onValueChanged.AddListener(general.SetResolution);
 		manageUI.leaderBoardDropdown.onValueChanged.AddListener(general.SetLeaderBoard);
+		StatsManager stats = manager.GetComponent<StatsManager>();
+		foreach (Dropdown dropdown in new[] { stats.battleStatsPlayerDropDown, stats.gameEndStatsDropDown })
+			dropdown.onValueChanged.AddListener(value => stats.ChangePlayerFromDropdown(dropdown));
+		// A player slot's team and handicap (factor 1000 down to 200 in steps of 200) in each slot made from the
+		// prefab, and its label in co-op.
+		PlayerSlot slot = manageUI.playerSlotPrefab.GetComponent<PlayerSlot>();
+		slot.teamCoopText.text = "Co-op";
+		slot.teamCoopText.gameObject.AddComponent<LocalizedText>().technical_name = "menus_coop";
+		slot.handicapDD.AddOptions(new System.Collections.Generic.List<string> { "100%", "80%", "60%", "40%", "20%" });
+		slot.teamDD.onValueChanged.AddListener(value => slot.ChangeTeamFromDropDown(slot.teamDD));
+		slot.handicapDD.onValueChanged.AddListener(value => slot.ChangeHandiCapFromDropDown());
 	}
 
 	static void Tag(GameObject prefab, string tag)

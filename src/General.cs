@@ -503,7 +503,7 @@ public class General : MonoBehaviour
 	int[] firstStartIntSettings;
 
 	// Nothing is written before GetSettings has read the stored values, so defaults never overwrite them.
-	void SaveSettings()
+	public void SaveSettings()
 	{
 		if (settingsLoaded <= 0)
 		{

@@ -124,7 +124,13 @@ namespace UnityEngine
 			r = v;
 			if (v == null || v is string || v.GetType().IsValueType) return true;
 			if (v is Object u) { if (map.TryGetValue(u, out object m)) r = m; return true; }
-			if (v is Delegate || depth > 10) return false;
+			// A listener the scene gave a prefab's control (a UnityAction) calls the clone's parts.
+			if (v is Delegate d)
+			{
+				if (d.GetType().Namespace != "UnityEngine.Events" || d.Target == null || !CopyValue(d.Target, map, depth + 1, out object target)) return false;
+				r = Delegate.CreateDelegate(d.GetType(), target, d.Method); return true;
+			}
+			if (depth > 10) return false;
 			Type t = v.GetType();
 			if (v is Array a)
 			{
@@ -138,7 +144,7 @@ namespace UnityEngine
 				foreach (object x in (IList)v) { if (!CopyValue(x, map, depth + 1, out object e)) return false; n.Add(e); }
 				r = n; return true;
 			}
-			if (IsFramework(t) || !(t.Assembly == StubAsm || t.IsDefined(typeof(SerializableAttribute), false))) return false;
+			if (IsFramework(t) || !(t.Assembly == StubAsm || t.IsDefined(typeof(SerializableAttribute), false) || t.IsDefined(typeof(CompilerGeneratedAttribute), false))) return false;
 			object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(v, o, map, depth + 1);

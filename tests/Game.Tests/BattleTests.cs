@@ -16,8 +16,8 @@ public class BattleTests
 		PlayerScene.Run(manager =>
 		{
 			Run(manager, "frames 300", "click ManageUI.OpenSinglePlayerMenu", "click RaceButton#2.Click", "click ManageUI.ShowSPMatchSetup",
-				"click General.SetGameModeToNr 1", "click General.SetNumberOfAIPlayersToNr 1",
-				"click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape");
+				"click General.SetGameModeToNr 1", "click General.SetNumberOfAIPlayersToNr 1", "click ManageUI.ShowAdvancedMatchSetup",
+				"click ManageUI.seeAIMovesToggle.set_isOn true", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30", "key Escape");
 			General general = manager.GetComponent<General>();
 			ManageUI ui = manager.GetComponent<ManageUI>();
 			Player me = general.locallyControlledPlayer;
@@ -35,7 +35,11 @@ public class BattleTests
 				"frames 2", "key Mouse0", "key Mouse1", "frames 2");
 			ThingType[] bought = Object.FindObjectsOfType<ThingButton>().Take(2).Select(b => b.thingType).ToArray();
 			Assert.Equal(gold - bought[0].prices[0] - bought[1].prices[0], int.Parse(ui.goldText.text));
-			Run(manager, "key Space", "frames 300", "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2",
+			// The AI's orders are seen (the advanced setup's choice): its units show their movement lines.
+			Player ai = manager.GetComponent<ManageAI>().ais.Single().player;
+			Run(manager, "key Space", "frames 300");
+			Assert.Contains(Object.FindObjectsOfType<MovementLine>(), line => line.GetComponentInParent<Thing>().player == ai);
+			Run(manager, "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2",
 				"key Mouse0", "key Space", "frames 300", "click StatsManager.ShowBattleStats");
 			// Two turns ended: the stats count two rounds, and the rounds' regeneration left no unit above its maximum health.
 			Assert.Contains("Round: 2\n", manager.GetComponent<StatsManager>().battleStatsText.text);
@@ -43,15 +47,18 @@ public class BattleTests
 			Thing first = me.thingsBattle.Single(t => t.thingType == bought[0]);
 			Assert.Contains(me.thingsBattle, t => t.thingType == bought[1]);
 			Assert.Equal(new[] { 14000, 7000 }, new[] { first.currentPos.x, first.currentPos.y });
-			// The AI bought units and sent them away from its start location.
-			Player ai = manager.GetComponent<ManageAI>().ais.Single().player;
+			// The AI bought units and sent them away from its start location; the stats' player choice shows its stats.
 			Assert.True(ai.thingsBattle.Count > 1);
 			Assert.Contains(ai.thingsBattle, t => V2Int.Distance(t.currentPos, ai.startLocation) > 2000);
+			Run(manager, "click StatsManager.battleStatsPlayerDropDown.set_value 1");
+			Assert.StartsWith(ai.name + "\n", manager.GetComponent<StatsManager>().battleStatsText.text);
 
-			// After the battle the stats count its score once in the total.
+			// After the battle the stats count its score once in the total; the player choice shows the AI's.
 			Run(manager, "click General.QuitOrSurrenderBattle", "frames 400");
 			Assert.True(general.score > 0);
 			Assert.EndsWith(": " + general.score, ui.scoreSmallText.text);
+			Run(manager, "click StatsManager.gameEndStatsDropDown.set_value 1");
+			Assert.StartsWith(ai.name + "\n", GameObject.Find("FinishedStatsGeneral").GetComponent<UnityEngine.UI.Text>().text);
 		});
 	}
 

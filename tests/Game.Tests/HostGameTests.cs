@@ -30,6 +30,13 @@ public class HostGameTests
 				Until(manager, () => Show(manager).Contains("nameText: Second"));
 				Assert.Contains("nameText: Player", Show(manager));
 				second.Shows(manager, "nameText: Player", "nameText: Second");
+				// The second picks team 3 and a handicap of 60% in its slot, which the host's setup shows; the host's co-op
+				// shows on both (the slots' co-op label in place of the team), then the match is PvP again.
+				second.Send("click PlayerSlot#2.teamDD.set_value 3", "click PlayerSlot#2.handicapDD.set_value 2");
+				Until(manager, () => Show(manager).Contains("Label: Team 3") && Show(manager).Contains("Label: 60%"));
+				Program.Run(manager, "click ManageUI.coopToggle.set_isOn true");
+				second.Shows(manager, "MPGameName: Co-op", "teamCoopText: Co-op");
+				Program.Run(manager, "click ManageUI.coopToggle.set_isOn false");
 				Program.Run(manager, "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0");
 				Assert.Equal(net.startingGameCountDownOffValue, net.startingGameCountDown);
 				second.Send("click PlayerSlot#2.SelectRace", "click RaceButton#2.Click", "click ManageUI.ShowMPMatchSetup");

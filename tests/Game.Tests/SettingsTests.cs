@@ -52,7 +52,8 @@ public class SettingsTests
 				// language changes.
 				Run(manager, "click ManageUI.ShowSettingsMenu", "click ManageUI.ShowHotkeyMeny", "click ManageUI.ShowHotkeyListForOneCategory mainMenu",
 					"click ManageUI.StartWaitingForHotkeyPress", "key F2", "click ManageUI.AcceptFromHotkeysMenu", "click ManageUI.UpdateLanguageMenu");
-				Run(manager, LanguageButton("Deutsch"), "quit");
+				Run(manager, LanguageButton("Deutsch"), "click ManageUI.ShowFilterSettings", "click ManageUI.showGamesThatAreFullToggle.set_isOn false",
+					"click ManageUI.showPasswordProtectedToggle.set_isOn false", "click ManageUI.CloseFilterSettingsMenu", "quit");
 			}, afterRestart: manager =>
 			{
 				// Opening the settings menu fills its controls, which changes none of the settings; the
@@ -64,6 +65,12 @@ public class SettingsTests
 				Assert.Equal(new[] { false, true }, new[] { ShownAsChosen(100), ShownAsChosen(125) });
 				Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
 				Assert.Equal("1600x900", manager.GetComponent<ManageUI>().resolutionDropdown.captionText.text);
+				// The lobby list's filters hold: full and password protected games hidden, other regions' shown.
+				ManageUI filters = manager.GetComponent<ManageUI>();
+				Run(manager, "click ManageUI.ShowFilterSettings");
+				Assert.Equal(new[] { false, true, false }, new[] { filters.showGamesThatAreFullToggle.isOn, filters.showGamesInOtherRegionsToggle.isOn,
+					filters.showPasswordProtectedToggle.isOn });
+				Run(manager, "click ManageUI.CloseFilterSettingsMenu");
 				Run(manager, "click ManageUI.OpenSinglePlayerMenu", "click ManageUI.ShowSPMatchSetup", "click General.SetGameModeToNr 1",
 					"click General.SetNumberOfAIPlayersToNr 1", "click Net.CheckToStartGameOrSendStartGameRequestAsHostRightsPlayer 0", "frames 30",
 					"key Escape", "click ThingButton#1.Click", "mouse 16 2", "frames 2", "key Mouse0");
