@@ -449,11 +449,10 @@ public class AIService : MonoBehaviour
 										// reach.
 										bonusIfKingPresent += hostile.resources[0] * 200;//Make the ai want to run away from defending kings
 									}
-									// Each qualifying hostile overwrites the cell's risk rather
-									// than adding to it, so the last one in iteration order
-									// decides the value. Example: maxDistGrid 20, dist 5,
+									// The cell keeps the strongest risk among the qualifying
+									// hostiles. Example: maxDistGrid 20, dist 5,
 									// potential 400 gives (20-5)*400/100 = 60.
-									a.locationRisk[i, k] = (maxDistGrid - dist) * (killjoy.attackPotentialForAI + bonusIfKingPresent) / 100;
+									a.locationRisk[i, k] = Math.Max(a.locationRisk[i, k], (maxDistGrid - dist) * (killjoy.attackPotentialForAI + bonusIfKingPresent) / 100);
 
 								}
 							}
