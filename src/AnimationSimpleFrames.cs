@@ -12,6 +12,8 @@ public class AnimationSimpleFrames : MonoBehaviour
     private int spriteIndex;
     public float randomize;
     public AnimationSimpleFrames copyFrameDurationFrom;
+    private float baseFrameDuration;
+    private bool baseFrameDurationSet;
 
     void OnEnable()
     {
@@ -23,6 +25,11 @@ public class AnimationSimpleFrames : MonoBehaviour
             }
         }
 
+        if (!baseFrameDurationSet) {
+            baseFrameDuration = frameDuration;
+            baseFrameDurationSet = true;
+        }
+        frameDuration = baseFrameDuration;
         if (frameDuration <= 0)
             frameDuration = 0.08f;
         // Random.Range adds between 0 and randomize seconds, so multiple copies drift out of step.
