@@ -62,6 +62,7 @@ public class AreaGenerator : MonoBehaviour
 		if(result <= 0)
 		{
 			Debug.LogError("Area map invalid (" + result + ")" + areaMapFname + " generating default");
+			CleanLastGame();
 			GenerateAreasInsteadOfLoading(tplayers);
 		}
 
