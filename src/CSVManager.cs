@@ -24,7 +24,7 @@ public class CSVManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A field that starts with a quote is joined with the following fields up to the next one
+    /// A field that starts with a quote and has no closing quote is joined with the following fields up to the next one
     /// containing a quote, and then every quote is removed.
     /// </summary>
     public string[] SplitLine(string str)//Splits a line into its comma separated values
@@ -35,7 +35,7 @@ public class CSVManager : MonoBehaviour
         for (int i = 0; i < sArr.Length; i++)//Add the commas back for line items with multiple properties
         {
             // The first field is never joined, even when it starts with a quote.
-            if (i > 0 && sArr[i].Length > 0 && sArr[i].Substring(0, 1) == "\"")//Check only elements that starts with \" till the array ends
+            if (i > 0 && sArr[i].Length > 0 && sArr[i].Substring(0, 1) == "\"" && sArr[i].IndexOf("\"", 1) == -1)//Check only elements that starts with \" till the array ends
             {
                 // The joined pieces stay in the array as well, so a quoted comma gives extra
                 // trailing fields, e.g. a,"b,c" gives a / b,c / c.
