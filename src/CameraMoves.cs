@@ -347,9 +347,7 @@ public class CameraMoves : MonoBehaviour
     }
     public void ToV3(Vector3 v3)
     {
-        // The cast to int truncates below a thousandth of a unit.
-        V2Int fakePos = new V2Int((int)(v3.x * 1000), (int)(v3.y * 1000));
-        ToV2Int(fakePos);
+        camTrans.Translate(new Vector3(v3.x, v3.y, transform.position.z) - transform.position); //transform
     }
     public void ToV2Int(V2Int pos)
     {
