@@ -34,7 +34,6 @@ public class DialogueManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Return))
         {
-            ClearDialogue();
             NextMessage();
         }
     }
