@@ -852,12 +852,15 @@ public class GenerateMap : MonoBehaviour
 
 	public Thing Buy(int xx, int yy, ThingType tthingType, Player tplayer, WorldCircle worldCircle)
 	{
-		// The thing is created before resources are spent, and resources are still spent if
-		// CreateThing returns null.
+		// The thing is created before resources are spent, and resources are only spent if
+		// CreateThing returns a thing.
 		if (tplayer.HasResourcesToBuy(tthingType, 1, 0) == 1)
 		{
 			Thing tthing = CreateThing(xx, yy, tthingType, tplayer, worldCircle, 0, 1, 0, 0, 0, 0, -1, 0);
-			tplayer.SpendResourcesList(tthingType.prices, ref tplayer.resources, 1000);
+			if (tthing != null)
+			{
+				tplayer.SpendResourcesList(tthingType.prices, ref tplayer.resources, 1000);
+			}
 			return tthing;
 		}
 		return null;
