@@ -113,6 +113,7 @@ public class InGameActionButton : MonoBehaviour
 
         // Only type 0 gets a sprite and hotkeys; it uses the back sprite with the basic build menu
         // key and Escape.
+        hotkeys.Clear();
         if (ttype == 0) //Buildings
         {
             image.sprite = manageUI.backSprite;
