@@ -141,6 +141,13 @@ public class LeaderBoardCustom
 		switch (scoreIsAddedOnTopOfExistingScore)
 		{
 		case 1:
+			// Without one successful download a zero score may only mean "not fetched yet", so no
+			// total is uploaded rather than overwriting the stored sum with this increase alone.
+			if (myOldScore <= 0 && scoresHaveBeenDownloadedAtLeastOnceSuccessfully <= 0)
+			{
+				Debug2.LogError("Not updating summed score for leaderboard " + s_leaderboardName + " because myoldscore <= 0 and scores have not been downloaded successfully at least once");
+				return;
+			}
 			myOldScore += scoreIncrease;
 			break;
 		case 2:
