@@ -23,14 +23,14 @@ public class LoadingImage : MonoBehaviour
     }
 
     /// <summary>
-    /// The loop does not stop at the first sprite, so the image ends on the last usable sprite and
-    /// the sound plays once per usable sprite.
+    /// The loop stops at the first usable sprite, so the image shows that sprite and the sound
+    /// plays once.
     /// </summary>
     public void SwitchImage()
     {
         for (int i = 0; i < manageContent.thingTypes.Count; i++)
         {
-            // Starts from the last shown index so successive calls move through the list; the
+            // Starts after the last shown index so successive calls move through the list; the
             // modulo keeps the index in range.
             int num = (i + lastId) % manageContent.thingTypes.Count;
             if (num >= manageContent.thingTypes.Count)
@@ -43,11 +43,12 @@ public class LoadingImage : MonoBehaviour
                 continue;
             }
             image.sprite = thingType.spriteSizeFixedForUI;
-            lastId = num;
+            lastId = num + 1;
             if (general.soundSetting > 0 && general.loadSounds > 0)
             {
                 general.manageSound.PlaySoundOnScreenRandom(general.manageSound.arrowFlySounds, 0, 0);
             }
+            break;
         }
     }
 }
