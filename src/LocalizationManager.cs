@@ -38,6 +38,10 @@ public class LocalizationManager : MonoBehaviour
     /// on.
     /// </summary>
     private int tutorialTipsAdded;
+    /// <summary>
+    /// Key part recorded for each resource type when its phrase is registered.
+    /// </summary>
+    private Dictionary<ResourceType, string> resourceKeyPostfixes = new Dictionary<ResourceType, string>();
 
     private CSVManager csvManager;
     private General general;
@@ -800,6 +804,7 @@ public class LocalizationManager : MonoBehaviour
             // The key is built from the display name lowercased. Registration uses this string,
             // and lookups must produce exactly the same one.
             keyPostfix = resType.name.ToLower();
+            resourceKeyPostfixes[resType] = keyPostfix;
             AddPhrase("resources_" + keyPostfix + "_name", resType.name, 8);
         }
 
@@ -1476,8 +1481,12 @@ public class LocalizationManager : MonoBehaviour
             if (tt == null || tt.name == "A thing") continue;
 
             keyPostfix = tt.technicalName;
-            // The key uses technicalName directly. Registration used an id-based key when the
-            // technical name was "a_thing", and this line does not build that form.
+            // The key uses technicalName directly, except for "a_thing", which uses the same
+            // id-based key as registration.
+            if (keyPostfix == "a_thing")
+            {
+                keyPostfix = "thing_" + tt.id;
+            }
             tt.name = dictionary["things_" + keyPostfix + "_name"];
             tt.description = dictionary["things_" + keyPostfix + "_description"];
         }
@@ -1506,8 +1515,8 @@ public class LocalizationManager : MonoBehaviour
         {
             if (resType == null) continue;
 
-            // The key is built from technicalName lowercased.
-            keyPostfix = resType.technicalName.ToLower();
+            // The key is the one recorded at registration, built from the display name lowercased.
+            keyPostfix = resourceKeyPostfixes[resType];
             resType.name = dictionary["resources_" + keyPostfix + "_name"];
         }
 
@@ -1685,7 +1694,7 @@ public class LocalizationManager : MonoBehaviour
                     ThingType tt = manageContent.thingTypes[kv.Value.thingTypeID];
                     if (tt != null)
                     {
-                        string ttKey = "things_" + tt.technicalName + "_name";
+                        string ttKey = "things_" + (tt.technicalName == "a_thing" ? "thing_" + tt.id : tt.technicalName) + "_name";
                         if (dictionary.ContainsKey(ttKey))
                         {
                             kv.Value.name = dictionary[ttKey];
