@@ -128,6 +128,10 @@ public class ManageColorSchemes : MonoBehaviour
         // default rather than an old colour.
         foreach (Player pl in general.players)
         {
+            if (pl == null)
+            {
+                continue;
+            }
             pl.colorScheme = colorSchemes[0];
         }
 
