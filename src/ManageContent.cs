@@ -207,9 +207,8 @@ public class ManageContent : MonoBehaviour {
 				if (steamGameContent.dLCsAsked > 0){
 					LoadingBarNext();
 				}
-				// Both checks can pass in the same frame, which advances the step twice and skips
-				// step 1.
-				if (steamGameContent.steamNotYetInitiatedErrors > 240){
+				// Only one of the checks advances the step in a frame, so step 1 is not skipped.
+				else if (steamGameContent.steamNotYetInitiatedErrors > 240){
 					Debug2.LogError("Managecontent: DLC check timeout, player may not have DLCs enabled");
 					LoadingBarNext();
 				}
