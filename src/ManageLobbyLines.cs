@@ -328,7 +328,7 @@ public class ManageLobbyLines : MonoBehaviour
 	public void MoveInParentBeforeTitleHistory(JoinThisLobby m) // used by matchDB at least
 	{
 		if(titleHistory)
-			m.transform.parent.SetSiblingIndex(titleHistory.transform.parent.GetSiblingIndex()-1);
+			m.transform.SetSiblingIndex(titleHistory.transform.parent.GetSiblingIndex()-1);
 	}
 
     public void DeleteLinesAndLocalEntriesThatHaveNotBeenUpdated(List<SteamLobbyListEntryLocal> tlist, List<JoinThisLobby> buttonList, float timerMax)
@@ -528,7 +528,7 @@ public class ManageLobbyLines : MonoBehaviour
 
 				if (l.pingCustomHasBeenDone > 0 && l.joinThisLobbyLine != null)
 				{
-					UpdateUILine(l);
+					l.joinThisLobbyLine.Refresh(l);
 				}
 			}
 		}
@@ -630,7 +630,7 @@ public class ManageLobbyLines : MonoBehaviour
 			{
                 int correctOrderNr = le.sortingOrder;
 				// Orders start at 1, leaving index 0 for the server title.
-				le.joinThisLobbyLine.transform.parent.transform.SetSiblingIndex(correctOrderNr);
+				le.joinThisLobbyLine.transform.SetSiblingIndex(correctOrderNr);
 			}
 		}
 		// Started matches are moved last, so they end up next to the history title whatever the

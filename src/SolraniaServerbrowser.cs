@@ -168,7 +168,7 @@ public class SolraniaServerbrowser : MonoBehaviour
 					this.manageLobbyLines.CreateUILine(le, LobbyListEntryType.server);
 				}
 			} else {
-				this.manageLobbyLines.UpdateUILine(le);
+				le.joinThisLobbyLine.Refresh(le);
 			}
 		}
 
