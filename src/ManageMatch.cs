@@ -588,7 +588,7 @@ public class ManageMatch : MonoBehaviour {
 												owningOpponentSpecificThingTypeToSpawn = opponentPlayer.FindThingTypeByBaseThingType(thingTypeToSpawn.baseThingType);
 											}
 											if (owningOpponentSpecificThingTypeToSpawn == null) {
-												return;
+												break;
 											}
 
 											applicable = 1;
