@@ -98,11 +98,15 @@ public class ManageSeries : MonoBehaviour
         currentMatchCompleted = 0;
 
         // net or its list can be missing after quitting to the intro. Null entries inside the list
-        // are not skipped here.
+        // are skipped here.
         if (net != null && net.playerNets != null) // In case of quitting to intro
         {
             foreach (PlayerNet playerNet in net.playerNets)
             {
+                if (playerNet == null)
+                {
+                    continue;
+                }
                 playerNet.seriesPointsTotal = 0;
                 playerNet.seriesPointsLastGame = 0;
             }
@@ -293,6 +297,7 @@ public class ManageSeries : MonoBehaviour
         // Create a list of just active players
         // Must be a new list since manageLevels shuffles the order
         List<PlayerNet> playerNets = new List<PlayerNet>(net.playerNets);
+        playerNets.RemoveAll(p => p == null);
 
         if (playerNets.Count > 0)
         {
