@@ -28,6 +28,7 @@ public class ManageTestScripts : MonoBehaviour
 	float timerSinceStartedCreatingLocalHost = 0;
 	int createOrJoinNATTLobby = 0;
     float actionCooldown;
+	float localHostCooldown;
 	float actionCooldownBig;
 	NATTNetworkManager nattNetworkManager; 
 
@@ -89,12 +90,13 @@ public class ManageTestScripts : MonoBehaviour
 
 		
         actionCooldown -= Time.deltaTime;
-        if (actionCooldown <= 0)
+        localHostCooldown -= Time.deltaTime;
+        if (localHostCooldown <= 0)
         {
 			// The lobby check runs at most every actionCooldownBig * 5 seconds, 5 seconds with the
-			// value set in Awake. This shared cooldown also gates
+			// value set in Awake. actionCooldown, which counts down here, gates
 			// StartGameIfPlayerNetsNumberAtLeastOrLeaveLobbyIfTimeout.
-			actionCooldown = actionCooldownBig * 5;
+			localHostCooldown = actionCooldownBig * 5;
 			CreateOrJoinLocalHostUpdate();
         }
     }
@@ -125,6 +127,7 @@ public class ManageTestScripts : MonoBehaviour
 			manageUI.ShowMainMenuBack();
 			net.ResetNetGame(1);
 			general.nattNetworkManager.StartToAutoCreatingNatMatch();
+			timerSinceStartedCreatingLobby = 0;
             net.autoStartNextGameForTest = 1;
         }
     }
@@ -189,9 +192,9 @@ public class ManageTestScripts : MonoBehaviour
 				}
                 else
                 {
-                    // timerSinceStartedCreatingLobby is never reset in the code shown, so once 25
-                    // seconds of run time have passed, any lobby that is short of players is left
-                    // at the next check.
+                    // timerSinceStartedCreatingLobby restarts when a match is auto created, so a
+                    // lobby that is still short of players 25 seconds later is left at the next
+                    // check.
                     if (timerSinceStartedCreatingLobby >= 25)
                     {
                         Debug.Log("Quitting because other players have not joined in time");
