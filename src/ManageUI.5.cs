@@ -421,7 +421,7 @@ public partial class ManageUI : MonoBehaviour
             // priceFactor is in thousandths, so 1000 means full price. For example, a price of 15
             // with factor 500 needs 7 in integer division. prices and resources must have at least
             // as many entries as resourceTypes.
-            if (tplayer.resources[k] < prices[k] * priceFactor / 1000)
+            if (tplayer.resources[k] - (ignoreLocallySpentResource <= 0 && tplayer == general.locallyControlledPlayer ? GetLocallySpentResourceAmount(k) : 0) < prices[k] * priceFactor / 1000)
             {
                 return 0;
             }
