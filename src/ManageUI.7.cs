@@ -22,16 +22,15 @@ public partial class ManageUI : MonoBehaviour
         Thing selectedThing = manageSelection.GetFirstLocallySelectedThing();
         if(selectedThing != null)
         {
-            // IndexOf returns -1 when the selected unit is not idle. The lookup below would then
-            // throw, so such a value only works if the list is empty, and the guard above already
-            // returns in that case.
-            curId = things.IndexOf(selectedThing);
+            // Start just after the selected unit. IndexOf returns -1 when the selected unit is not
+            // idle, so the search then starts at the front of the list.
+            curId = things.IndexOf(selectedThing) + 1;
         }
         // With 3 idle units the cap is 4, so indices such as 1, 2, 0, 1 are tried before giving
         // up.
         int maxIterations = things.Count + 1;
         Thing nextSelection = null;
-        // Walk the idle list as a ring starting at the selected unit's index. The cap of Count + 1
+        // Walk the idle list as a ring starting just after the selected unit. The cap of Count + 1
         // visits every entry once plus the starting one, so the loop ends even when no entry
         // qualifies.
         while (maxIterations > 0)

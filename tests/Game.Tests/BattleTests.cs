@@ -39,8 +39,12 @@ public class BattleTests
 			Player ai = manager.GetComponent<ManageAI>().ais.Single().player;
 			Run(manager, "key Space", "frames 300");
 			Assert.Contains(Object.FindObjectsOfType<MovementLine>(), line => line.GetComponentInParent<Thing>().player == ai);
-			Run(manager, "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2",
-				"key Mouse0", "key Space", "frames 300", "click StatsManager.ShowBattleStats");
+			Run(manager, "mouse 16 2", "frames 2", "key Mouse0", "frames 10", "mouse 14 3.5", "frames 2", "key Mouse0");
+			// With the ordered goblin selected again (not idle), the idle units button selects an idle unit.
+			Run(manager, "frames 10", "mouse 5 8", "frames 2", "key Mouse1", "frames 10", "mouse 16 2", "frames 2", "key Mouse0", "frames 10",
+				"click IdleWorkerButton.Click");
+			Assert.Contains(manager.GetComponent<ManageSelection>().GetFirstLocallySelectedThing(), me.idleThings);
+			Run(manager, "key Space", "frames 300", "click StatsManager.ShowBattleStats");
 			// Two turns ended: the stats count two rounds, and the rounds' regeneration left no unit above its maximum health.
 			Assert.Contains("Round: 2\n", manager.GetComponent<StatsManager>().battleStatsText.text);
 			Assert.All(general.players.SelectMany(p => p.thingsBattle), t => Assert.True(t.hp <= t.hpMax, t.hp + " / " + t.hpMax));
