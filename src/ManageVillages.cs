@@ -65,8 +65,10 @@ public class ManageVillages : MonoBehaviour {
 	}
 
 	public int GetTotalProfitAtLevel (int level) {
-		// 50 per level. Any level outside 1 to 5, including 0, returns 250.
+		// 50 per level, so level 0 returns 0. Any other level outside 0 to 5 returns 250.
 		switch (level) {
+		case 0:
+			return 0;
 		case 1:
 			return 50;
 		case 2:
