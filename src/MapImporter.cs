@@ -63,6 +63,7 @@ public class MapImporter : MonoBehaviour
         manageMovement = GetComponent<ManageMovement>();
         manageUI = GetComponent<ManageUI>();
         worldManager = GetComponent<WorldManager>();
+        localizationManager = GetComponent<LocalizationManager>();
         mpMapFolders.Clear();
         mpMapFolders.Add(new MapFolder((int)MapFolderID.pvpStandard, "pvp_standard", "Standard PvP", "Play against other humans in a reasonably balanced environment.", mapFolderSprites[0]));
         mpMapFolders.Add(new MapFolder((int)MapFolderID.pvpSpecial, "pvp_special", "Special PvP", "Play against other humans in special situations. There is no guarantee that all factions are equally powerful on these maps.", mapFolderSprites[1]));
@@ -905,8 +906,7 @@ public class MapImporter : MonoBehaviour
 
             if (!Directory.Exists(fullPath))
             {
-                // localizationManager is never assigned in Init, so this line depends on it being
-                // set elsewhere.
+                // localizationManager is assigned in Init before any folder is created.
                 string s = localizationManager.RTags1(localizationManager.dictionary["menus_cant_create_folder"], name);
                 s += ": " + fullPath;
                 manageUI.ShowToast(s, Vector3.zero, 0);
