@@ -188,7 +188,7 @@ public class MovementLine : MonoBehaviour
                         if(lineMode==LineMode.midPoint)
                         {
                             lr.positionCount++;
-                            V2Int mid = manageMovement.CalcMidPosOfMovement(previousPos, targetPos);
+                            V2Int mid = manageMovement.CalcMidPosOfMovement(myPos, targetPos);
                             // With a midpoint the line has 3 points: start, mid at index 1, and
                             // target at index 2.
                             lr.SetPosition(lr.positionCount - 2, new Vector3(mid.x / 1000f, mid.y / 1000f));
