@@ -124,13 +124,13 @@ public class PlayerInGameInfo : MonoBehaviour
         goldShadowText.text = goldText.text;
         // The bar follows the first living king; with none alive it is hidden.
         Thing king = player.GetFirstAliveKing();
-        if (king != null)
+        if (barInUI != null && king != null)
         {
             // Written for winsText, goldText and nameText too: each shadow text mirrors its main
             // text, so set the main text first.
             barInUI.UpdateBar(king.hp, king.hpMax, 1, 0);
         }
-        else
+        else if (barInUI != null)
         {
             barInUI.Hide();
         }
