@@ -178,8 +178,8 @@ public class AbilityStatsUI : MonoBehaviour
 
         // Keeps the full 250-pixel width on screen and the top edge between 200 and the screen
         // height.
-        float clampedX = Mathf.Clamp(x, 0, Screen.currentResolution.width - width);
-        float clampedY = Mathf.Clamp(y + requiredContentSize * height, 200, Screen.currentResolution.height);
+        float clampedX = Mathf.Clamp(x, 0, Screen.width - width);
+        float clampedY = Mathf.Clamp(y + requiredContentSize * height, 200, Screen.height);
 
         var go = new Vector3(clampedX, clampedY, abilityToolTipOtherGameObject.transform.position.z);
         // Translate uses the object's local axes by default, so this delta lands on the target

@@ -367,8 +367,8 @@ public partial class ManageUI : MonoBehaviour
 	        float tpmax = 100;
             // The mouse tooltip is kept within the screen width minus its measured width, and at
             // least 100 units above the bottom.
-            x = Mathf.Clamp(tx, 0, Screen.currentResolution.width - (toolTipWidth));
-            y = Mathf.Clamp(ty, tpmax, Screen.currentResolution.height);
+            x = Mathf.Clamp(tx, 0, Screen.width - (toolTipWidth));
+            y = Mathf.Clamp(ty, tpmax, Screen.height);
         }
         
         
@@ -382,7 +382,7 @@ public partial class ManageUI : MonoBehaviour
     {
 	    // The first clamp reserves 400 units on the right before the real size is known. After the
 	    // content is sized, the position is clamped again using the actual rect.
-	    x = Mathf.Min(x, Screen.currentResolution.width - 400);
+	    x = Mathf.Min(x, Screen.width - 400);
 	    
 	    
 	    HideToolTip();
@@ -393,8 +393,8 @@ public partial class ManageUI : MonoBehaviour
 	    
 	    hideToolTipTimer = toolTipDuration;
 	    
-	    x = Mathf.Clamp(x, 0, Screen.currentResolution.width - toolTipForBuyables.toolTipRT.rect.width);
-	    y = Mathf.Clamp(y, toolTipForBuyables.toolTipRT.rect.height + buttonSize, Screen.currentResolution.height);
+	    x = Mathf.Clamp(x, 0, Screen.width - toolTipForBuyables.toolTipRT.rect.width);
+	    y = Mathf.Clamp(y, toolTipForBuyables.toolTipRT.rect.height + buttonSize, Screen.height);
 	    
 	    Vector3 pos = new Vector3(x, y, toolTipForBuyablesObject.transform.position.z) - toolTipForBuyablesObject.transform.position;
 	    toolTipForBuyablesObject.transform.Translate(pos);

@@ -32,8 +32,8 @@ Rect fullRect;
         totalHeight=titleHeight+itemCount*itemHeight;
         // Clamps the position so the whole box stays on screen. The pivot is at the horizontal
         // center and the top edge, so y must be at least totalHeight.
-        float x=Mathf.Clamp(Input.mousePosition.x,width/2,Screen.currentResolution.width - width/2);
-        float y=Mathf.Clamp(Input.mousePosition.y,totalHeight,Screen.currentResolution.height);
+        float x=Mathf.Clamp(Input.mousePosition.x,width/2,Screen.width - width/2);
+        float y=Mathf.Clamp(Input.mousePosition.y,totalHeight,Screen.height);
         transform.position=new Vector3(x,y,transform.position.z);
         fullRect=new Rect(x-width/2,y-totalHeight,width,totalHeight);
     }

@@ -1322,8 +1322,8 @@ public class TokenAssigningUI : MonoBehaviour
 			hideToolTipTimer = toolTipDuration;
 			float num = 350f;
 			float b = 200f;
-			float num2 = Mathf.Clamp(x, 0f, (float)Screen.currentResolution.width - num);
-			float num3 = Mathf.Clamp(y, b, Screen.currentResolution.height);
+			float num2 = Mathf.Clamp(x, 0f, (float)Screen.width - num);
+			float num3 = Mathf.Clamp(y, b, Screen.height);
 			Vector3 v = new Vector3(num2, num3, tokenToolTipGameObject.transform.position.z) - tokenToolTipGameObject.transform.position;
 			tokenToolTipGameObject.transform.Translate(v);
 		}

@@ -894,9 +894,9 @@ public class WorldUI : MonoBehaviour {
         float theYpos;
         float toolTipWidth = 350f;
         // Keeps the 350-wide tooltip inside the screen horizontally and at least 200 from the
-        // bottom. It uses the monitor resolution, not the window size.
-        theXpos = Mathf.Clamp(x, 0f, Screen.currentResolution.width - toolTipWidth);
-        theYpos = Mathf.Clamp(y, 200f, Screen.currentResolution.height);
+        // bottom.
+        theXpos = Mathf.Clamp(x, 0f, Screen.width - toolTipWidth);
+        theYpos = Mathf.Clamp(y, 200f, Screen.height);
         Vector3 trans = new Vector3 (theXpos, theYpos, circleToolTipObject.transform.position.z);
         Vector3 tranformation = trans - circleToolTipObject.transform.position;
         // Moves by the difference so only x and y change. z stays the same.
