@@ -166,6 +166,7 @@ public class Quest
 		string s = general.localizationManager.dictionary["quests_completed_message"] + ": " + name;
 		general.manageUI.ShowToast(s);
 
+		int wasStarted = started;
 		started = 1;
 		finished = 1;
 		questResult = QuestResult.succeeded;
@@ -177,7 +178,10 @@ public class Quest
 
 		// The loan is subtracted before the reward is added, so gold can briefly drop below its
 		// final value.
-		GiveBackBorrowedThings();
+		if (wasStarted > 0)
+		{
+			GiveBackBorrowedThings();
+		}
 
 		general.locallyControlledPlayer.resources[0] += rewardGold;
 		// Extra lives are granted only outside one-life mode, yet extraLivesFromQuests below still
@@ -237,6 +241,7 @@ public class Quest
 	/// </summary>
 	public void FinishFail()
 	{
+		int wasStarted = started;
 		started = 1;
 		finished = 1;
 		questResult = QuestResult.failed;
@@ -246,7 +251,10 @@ public class Quest
 			questGiver.ChangePlayerRep(-reputationLossOnfailure);
 		}
 
-		GiveBackBorrowedThings();
+		if (wasStarted > 0)
+		{
+			GiveBackBorrowedThings();
+		}
 		FreeAllObjectivesCircles();
 	}
 
