@@ -67,9 +67,8 @@ public class QuestManager : MonoBehaviour
 	
 	public void GenerateQuestGivers(Area a)
 	{
-		// Clamped to at least 1 and at most the number of giver types, but inserts and removals
-		// below change the list length, so the loop assumes the list still holds at least this
-		// many entries.
+		// Clamped to at least 1 and at most the number of giver types; inserts and removals below
+		// change the list length, so the loop also stops at the list's end.
 		int num = Mathf.Clamp(this.general.selectedMapSize.questGiversMaxCount, 1, this.manageContent.questGiverTypes.Count);
 		foreach (WorldCircle worldCircle in this.general.worldManager.worldCircles)
 		{
@@ -108,7 +107,7 @@ public class QuestManager : MonoBehaviour
 		}
 		// Index 0 takes the first non-special circle in the area's order; later indices use the
 		// circles' fresh random values (see FindWorldCircleForQuestGiver).
-		for (int index = 0; index < num; ++index)
+		for (int index = 0; index < num && index < questGiverTypeList.Count; ++index)
 		{
 			this.CreateQuestGiver(questGiverTypeList[index], a.worldCircles, index, a);
 		}
@@ -624,6 +623,8 @@ public class QuestManager : MonoBehaviour
 				for(int x = qg.questList.quests.Count-1; x >= 0; x--)
                 {
 					Quest q = qg.questList.quests[x];
+					if (q.started > 0)
+						continue;
 						for (int y = q.questObjectives.Count - 1; y >= 0; y--)
 						{
 							if (q.questObjectives[y].worldCircle == c)
