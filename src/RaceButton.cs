@@ -57,7 +57,7 @@ public class RaceButton : MonoBehaviour
         {
             Debug.LogError((object)"Race button needs race.startthings[0] to be leader");
         }
-        thingType = race.startThings[0].thingType;
+        thingType = race.startThings.Count > 0 ? race.startThings[0].thingType : null;
         terrainImage.sprite = race.chooseRaceBackground;
         if (IsLocked() > 0)
         {
