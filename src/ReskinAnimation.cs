@@ -35,6 +35,7 @@ public class ReskinAnimation: MonoBehaviour {
         foreach (SpriteRenderer renderer in renderers) {
             // Matches by sprite name, so both sheets have to use the same sprite names for the
             // swap to happen.
+            if (!renderer.sprite) continue;
             Sprite correspondingSprite = System.Array.Find(this.sprites, item => item.name == renderer.sprite.name);
             if (correspondingSprite) {
                 renderer.sprite = correspondingSprite;
