@@ -7,6 +7,7 @@ public class ScaleWithUI : MonoBehaviour  //attach at any sprite must be scaled 
     private ManageUI manageUI;
     private int hasBeenScaledWithUI = 0;
     private float originalWidth;
+    private float originalHeight;
 
     void OnEnable()
     {
@@ -18,12 +19,13 @@ public class ScaleWithUI : MonoBehaviour  //attach at any sprite must be scaled 
 		{
             hasBeenScaledWithUI = 1;
             originalWidth = rt.rect.width;
+            originalHeight = rt.rect.height;
 		}
 
         if (manageUI.canvasScaler != null)
         {
             float newWidth = originalWidth * manageUI.canvasScaler.scaleFactor;
-            rt.sizeDelta = new Vector2(newWidth - rt.rect.width, 0);
+            rt.sizeDelta = new Vector2(newWidth, originalHeight * manageUI.canvasScaler.scaleFactor);
         }
     }
 }
