@@ -357,7 +357,7 @@ public class Shooting : MonoBehaviour
             return;
         }
         // not enough health left for activating the ability
-        if (appliedAbility.casterLosesHealth > 0 && thing.hp < appliedAbility.casterLosesHealth)
+        if (appliedAbility.casterLosesHealth > 0 && thing.hp <= appliedAbility.casterLosesHealth)
         {
             retries = 0;
             return;
