@@ -204,7 +204,7 @@ namespace Solrania
 		/// <summary>
 		/// The Tags list is assigned by reference, so the copy and the source share one list.
 		/// </summary>
-		public MachineGetIn(MachineGetIn _copy) : base(null) { if (_copy == null) return; MachineID=_copy.MachineID; AllocationID=_copy.AllocationID; RegionID=_copy.RegionID; LocationType=_copy.LocationType; if (_copy.Tags!=null) Tags=_copy.Tags; Start=_copy.Start; End=_copy.End; }
+		public MachineGetIn(MachineGetIn _copy) : base(_copy) { if (_copy == null) return; MachineID=_copy.MachineID; AllocationID=_copy.AllocationID; RegionID=_copy.RegionID; LocationType=_copy.LocationType; if (_copy.Tags!=null) Tags=_copy.Tags; Start=_copy.Start; End=_copy.End; }
 	}
 
 	public class MachineSpec
@@ -481,7 +481,7 @@ namespace Solrania
 		/// defaults.
 		/// </summary>
 		public MatchMakingPartyInit(List<MatchmakingUser> _party=null, string _allocationid="", string _payloadid="", string _serverconnect="", MatchMakingInit _base=null) : base(_base) { if (_party!=null) Party=_party; AllocationID=_allocationid; PayloadID=_payloadid; ServerConnect=_serverconnect; }
-		public MatchMakingPartyInit(MatchMakingPartyInit _copy) : base(null, "", "", null) { if (_copy == null) return; if (_copy.Party!=null) Party=_copy.Party; AllocationID=_copy.AllocationID; PayloadID=_copy.PayloadID; ServerConnect=_copy.ServerConnect; }
+		public MatchMakingPartyInit(MatchMakingPartyInit _copy) : base(_copy) { if (_copy == null) return; if (_copy.Party!=null) Party=_copy.Party; AllocationID=_copy.AllocationID; PayloadID=_copy.PayloadID; ServerConnect=_copy.ServerConnect; }
 	}
 
 	public class MatchMakingStats

@@ -22,9 +22,8 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public LobbyStateIn(LobbyStateIn _copy)
-		: base("", 0, false, false, "", null)
+		: base(_copy)
 		{
-			// Only UserID and Password are taken from the source.
 			if (_copy == null) return;
 
 			this.UserID = _copy.UserID;

@@ -30,9 +30,8 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public LobbyStateOut(LobbyStateOut _copy)
-		: base("", 0, false, false, "", null)
+		: base(_copy)
 		{
-			// Only the fields declared here are taken from the source.
 			if (_copy == null) return;
 
 			this.InboxID = _copy.InboxID;

@@ -17,7 +17,7 @@ public class ServerBrowserStateOut : ServerBrowserStateBase {
 		Created = _created;
 		Updated = _updated;
 	}
-	public ServerBrowserStateOut(ServerBrowserStateOut _copy) : base("", "", 0, 0, "", (Dictionary<string, Variant>)null) {
+	public ServerBrowserStateOut(ServerBrowserStateOut _copy) : base(_copy) {
 		// A null _copy leaves both times at default(Timestamp).
 		if (_copy == null) { return; }
 		Created = _copy.Created;

@@ -104,7 +104,7 @@ public Region(string _regionid = "", string _displayname = "", ItemCommon _base 
     RegionID = _regionid;
     DisplayName = _displayname;
 }
-public Region(Region _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) {
+public Region(Region _copy) : base(_copy) {
     if (_copy == null) {
         return;
     }
@@ -164,7 +164,7 @@ public Provider(string _providerid = "", string _name = "", bool _clientprovisio
     ClientProvisionable = _clientprovisionable;
     ProvisioningAllowed = _provisioningallowed;
 }
-public Provider(Provider _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) {
+public Provider(Provider _copy) : base(_copy) {
     if (_copy == null) {
         return;
     }

@@ -16,11 +16,7 @@ namespace Solrania {
             Proj = _proj;
         }
 
-        /// <summary>
-        /// The base is built from an empty string rather than from the source, so AccountChange
-        /// fields are not copied; only Proj is.
-        /// </summary>
-        public AccountProjectDeleteIn(AccountProjectDeleteIn _copy) : base("") { 
+        public AccountProjectDeleteIn(AccountProjectDeleteIn _copy) : base(_copy) { 
             if (_copy == null) {
                 return;
             }
@@ -46,12 +42,7 @@ namespace Solrania {
             }
         }
 
-        /// <summary>
-        /// This copy constructor gives the ItemCommon base fixed empty values (zero, empty strings,
-        /// null ACL and Properties, default timestamps), so the copy does not carry the source's
-        /// base fields; only the Team fields below are copied.
-        /// </summary>
-        public Team(Team _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) { 
+        public Team(Team _copy) : base(_copy) { 
             // A null source yields a Team with only the field defaults, and no exception is
             // thrown.
             if (_copy == null) {
@@ -87,11 +78,7 @@ namespace Solrania {
             }
         }
 
-        /// <summary>
-        /// As with the other AccountChange requests, the base starts from an empty string and does
-        /// not take the source's base fields.
-        /// </summary>
-        public AccountTeamCreateIn(AccountTeamCreateIn _copy) : base("") { 
+        public AccountTeamCreateIn(AccountTeamCreateIn _copy) : base(_copy) { 
             if (_copy == null) {
                 return;
             }
@@ -116,10 +103,7 @@ namespace Solrania {
             Team = _team;
         }
 
-        /// <summary>
-        /// Only Team is copied; the AccountChange part starts from an empty string.
-        /// </summary>
-        public AccountTeamDeleteIn(AccountTeamDeleteIn _copy) : base("") { 
+        public AccountTeamDeleteIn(AccountTeamDeleteIn _copy) : base(_copy) { 
             if (_copy == null) {
                 return;
             }
@@ -221,11 +205,7 @@ namespace Solrania {
             }
         }
 
-        /// <summary>
-        /// The ItemCommon base gets fixed empty values, so only the Env fields below come from the
-        /// source.
-        /// </summary>
-        public Env(Env _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) { 
+        public Env(Env _copy) : base(_copy) { 
             if (_copy == null) {
                 return;
             }

@@ -93,11 +93,7 @@ namespace Solrania {
 			PasswordRequestExpiry = _passwordrequestexpiry;
 		}
 
-		/// <summary>
-		/// The ItemCommon part always starts from fixed defaults and is not taken from _copy; only
-		/// the fields declared here are copied.
-		/// </summary>
-		public Developer( Developer _copy ) :base(0, "", (ACL)null, null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) {
+		public Developer( Developer _copy ) :base(_copy) {
 			if (_copy == null) {
 				return;
 			}
@@ -407,10 +403,9 @@ namespace Solrania {
 		}
 
 		/// <summary>
-		/// The ItemCommon part gets fixed defaults, not _copy's values. The list fields below are
-		/// shared with _copy rather than duplicated.
+		/// The list fields below are shared with _copy rather than duplicated.
 		/// </summary>
-		public Account( Account _copy ) :base(0, "", (ACL)null, null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) {
+		public Account( Account _copy ) :base(_copy) {
 			if (_copy == null) {
 				return;
 			}
@@ -478,11 +473,7 @@ namespace Solrania {
 			}
 		}
 
-		/// <summary>
-		/// Account is always set to "" here; _copy's Account is not carried over, so callers must
-		/// set it again if it is needed.
-		/// </summary>
-		public AccountProjectCreateIn( AccountProjectCreateIn _copy ) :base("") {
+		public AccountProjectCreateIn( AccountProjectCreateIn _copy ) :base(_copy) {
 			if (_copy == null) {
 				return;
 			}
@@ -534,10 +525,9 @@ namespace Solrania {
 		}
 
 		/// <summary>
-		/// Only ID, Account, Desc and Envs come from _copy. Envs is shared, and ItemCommon starts
-		/// from fixed defaults.
+		/// Envs is shared with _copy rather than duplicated.
 		/// </summary>
-		public Proj( Proj _copy ) :base(0, "", (ACL)null, null, default(Timestamp), "", default(Timestamp), "", default(Timestamp)) {
+		public Proj( Proj _copy ) :base(_copy) {
 			if (_copy == null) {
 				return;
 			}

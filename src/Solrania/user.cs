@@ -70,11 +70,7 @@ namespace Solrania
             this.PWHash = _pwhash;
             this.Desc = _desc;
         }
-        /// <summary>
-        /// Copying only transfers the User fields. The ItemCommon part is always built from zero,
-        /// empty and default values and is never copied from _copy.
-        /// </summary>
-        public User(User _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp))
+        public User(User _copy) : base(_copy)
         {
             if (_copy == null) {
                 return;
@@ -232,11 +228,7 @@ namespace Solrania
             this.Name = _name;
             this.Count = _count;
         }
-        /// <summary>
-        /// As with User, the ItemCommon base of the copy is reset to defaults and never taken from
-        /// _copy.
-        /// </summary>
-        public InvItem(InvItem _copy) : base(0, "", (ACL)null, (Properties)null, default(Timestamp), "", default(Timestamp), "", default(Timestamp))
+        public InvItem(InvItem _copy) : base(_copy)
         {
             if (_copy == null) {
                 return;
@@ -315,11 +307,7 @@ namespace Solrania
         {
             this.UserID = _userid;
         }
-        /// <summary>
-        /// Only UserID is copied. Name and Count stay "" and 0 because the base is built with fixed
-        /// values rather than from _copy.
-        /// </summary>
-        public ProfileItemAddIn(ProfileItemAddIn _copy) : base("", 0L)
+        public ProfileItemAddIn(ProfileItemAddIn _copy) : base(_copy)
         {
             if (_copy == null) {
                 return;
@@ -374,11 +362,7 @@ namespace Solrania
         {
             this.UserIDTo = _useridto;
         }
-        /// <summary>
-        /// Only UserIDTo is copied. ID and Count from _copy are dropped, because the base is built
-        /// with "" and 0.
-        /// </summary>
-        public ProfileItemTransferIn(ProfileItemTransferIn _copy) : base("", 0L)
+        public ProfileItemTransferIn(ProfileItemTransferIn _copy) : base(_copy)
         {
             if (_copy == null) {
                 return;
