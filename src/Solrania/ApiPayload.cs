@@ -107,9 +107,7 @@ namespace Solrania
         /// A null source returns after the base defaults are set, leaving an empty filter.
         /// </summary>
         public PayloadGetIn(PayloadGetIn _copy) : base (
-            false,
-            0,
-            0
+            _copy
         )
         {
             if (_copy == null)
