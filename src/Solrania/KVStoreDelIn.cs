@@ -17,7 +17,7 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public KVStoreDelIn(KVStoreDelIn _copy)
-		: base("", "")
+		: base(_copy)
 		{
 		}
 
