@@ -20,9 +20,9 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public KVStoreKeyValue(KVStoreKeyValue _copy)
-		: base("", "")
+		: base(_copy)
 		{
-			// Only Value is taken from the source; the key parts stay as the base call set them.
+			// The key parts are copied by the base call; Value is taken from the source here.
 			if (_copy == null) return;
 
 			this.Value = _copy.Value;
