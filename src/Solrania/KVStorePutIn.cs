@@ -17,7 +17,7 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public KVStorePutIn(KVStorePutIn _copy)
-		: base("", null)
+		: base(_copy)
 		{
 		}
 
