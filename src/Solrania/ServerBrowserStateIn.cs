@@ -10,7 +10,7 @@ public class ServerBrowserStateIn : ServerBrowserStateBase {
 	public ServerBrowserStateIn(ServerBrowserStateBase _base = null) :
 			base(_base) {
 	}
-	public ServerBrowserStateIn(ServerBrowserStateIn _copy) : base("", "", 0, 0, "", (Dictionary<string, Variant>)null) {}
+	public ServerBrowserStateIn(ServerBrowserStateIn _copy) : base(_copy) {}
 }
 
 }  // namespace Solrania
