@@ -28,9 +28,8 @@ namespace Solrania
 		/// Copy constructor.
 		/// </summary>
 		public LobbyUserBase(LobbyUserBase _copy)
-		: base("", "", "", "", "")
+		: base(_copy)
 		{
-			// Only the fields declared here are taken from the source.
 			if (_copy == null) return;
 
 			this.Ready = _copy.Ready;
