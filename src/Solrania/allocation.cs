@@ -37,10 +37,9 @@ namespace Solrania
         }
 
         /// <summary>
-        /// The base arguments here are fixed, so pagination values on _copy are not carried over
-        /// and every copy starts from these.
+        /// Pagination values on _copy are carried over through the base copy constructor.
         /// </summary>
-        public AllocationGetIn(AllocationGetIn _copy) : base(false, 0, 0, "", false)
+        public AllocationGetIn(AllocationGetIn _copy) : base(_copy)
         {
             // A null _copy leaves every field at its initializer value, so AllocationIDs is an
             // empty list rather than null.
