@@ -194,6 +194,7 @@ public class SolraniaMatchMaking : MonoBehaviour
         if (error != null || result == null)
         {
             Debug.Log("MatchMakingStatus Error:" + error);
+            inProgressOfMMOneCall = 0;
             return;
         }
         
