@@ -488,7 +488,8 @@ public class Thing : MonoBehaviour
 
         if (thingType.alwaysForOwner >= 0)
         {
-            ChangePlayerTo(general.players[thingType.alwaysForOwner]);
+            player = general.players[thingType.alwaysForOwner];
+            RefreshOwnerSprite();
         }
         else
         {
