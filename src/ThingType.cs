@@ -614,11 +614,10 @@ public class ThingType
                         // drops anything below 1000. Example: 2500 hp with a factor of 1500 gives
                         // 2*1500 = 3000, not 3750.
                         hp = LongMath.Clamp((hp / 1000) * t.CalcThingHPFactor(), 1000, 4611686018427387903L);
-                        // The integer division and the 1000 floor can collapse hp to exactly 1000
-                        // when the base was not 1000. That case is treated as an overflow and
-                        // replaced with 1073741823, so a huge multiplied value does not end up as
-                        // minimum hp.
-                        if (hp == 1000 && baseThingType.hp != 1000)
+                        // With a raising factor, hp can only land on exactly 1000 (base not 1000)
+                        // through overflow; that case is replaced with 1073741823, so a huge
+                        // multiplied value does not end up as minimum hp.
+                        if (hp == 1000 && baseThingType.hp != 1000 && t.CalcThingHPFactor() > 1000)
                         {
                             hp = 1073741823;
                         }
@@ -629,7 +628,7 @@ public class ThingType
                         // guard as hp. Its upper clamp is far larger than the 1073741823 clamp
                         // used for additive damage above.
                         damage = LongMath.Clamp((damage / 1000) * t.CalcThingDamageDealFactor(), 1000, 4611686018427387903L);
-                        if (damage == 1000 && baseThingType.damage != 1000)
+                        if (damage == 1000 && baseThingType.damage != 1000 && t.CalcThingDamageDealFactor() > 1000)
                         {
                             damage = 1073741823;
                         }
@@ -681,7 +680,15 @@ public class ThingType
         // Price must be computed after the token loop, because it also sums the price changes from
         // the tokens of each ability in the current list.
         CalcPriceWithAllTokens();
+        List<Ability> abilitiesWithTokens = new List<Ability>(abilities);
         ConvertSpecialPropertiesToPlayerThingsAndAbilities(p);
+        foreach (Ability a in abilitiesWithTokens)
+        {
+            if (!abilities.Contains(a))
+            {
+                abilities.Add(a);
+            }
+        }
     }
 
     //Separate for "mount" changin in startRecruitDialog
