@@ -592,6 +592,10 @@ public class TokenAssigningUI : MonoBehaviour
 		{
 			ShowTokenList(tt.tokenList, tokenUISlotPrefab, thingTypeTokensParent, TokenUISlotCategory.regular);
 		}
+		else
+		{
+			ShowTokenList(tt.tokenList, tokenUISlotPrefab, thingTypeTokensParent, TokenUISlotCategory.regular, 0);
+		}
 		abilityUnderThingTypeUIs.Clear();
 		foreach (Transform item2 in abilitiesTokensParent)
 		{
@@ -622,7 +626,7 @@ public class TokenAssigningUI : MonoBehaviour
 
 	/// <summary>
 	/// Bar fills toward the next whole multiple of strengthDivider. Example: baseAIValue 250 with
-	/// divider 100 gives 2.5, the bar target is 300, and the label shows 2.5.
+	/// divider 100 gives 2.5, the bar target is 3, and the label shows 2.5.
 	/// </summary>
 	private void UpdateStrengthVisual()
 	{
@@ -639,7 +643,7 @@ public class TokenAssigningUI : MonoBehaviour
 			// Strength is recalculated first, since baseAIValue is read right after it.
 			general.worldManager.CalcThingTypeStrengthWithTokens(selectedThingType, selectedPlayer);
 			float num = (float)selectedThingType.baseAIValue / (float)general.strengthDivider;
-			float num2 = (Mathf.Floor(num) + 1f) * (float)general.strengthDivider;
+			float num2 = Mathf.Floor(num) + 1f;
 			thingTypeLevelBar.UpdateBar(Mathf.CeilToInt(num * 1000f), Mathf.CeilToInt(num2 * 1000f));
 			thingTypeLevelText.text = localizationManager.RTags1(localizationManager.dictionary["menus_thing_strength_bar"], (Mathf.Round(num * 10f) / 10f).ToString() ?? "");
 		}
