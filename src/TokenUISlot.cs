@@ -93,6 +93,7 @@ public class TokenUISlot : MonoBehaviour, IPointerEnterHandler, IPointerClickHan
 
 
         popBiggerOnHover = 1;
+        okTokenColor = Color.white;
         // Redraws whatever token was already assigned, under the new list and category.
         ShowToken(token);
         onDiscountObject.SetActive(false);
