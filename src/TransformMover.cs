@@ -53,6 +53,7 @@ public class TransformMover : MonoBehaviour
         gravity = tgravity;
         hasFlyingObject = thasFlyingObject;
         startPos = traGround.position;
+        timer = 0;
         targetPosVisual = targetV3Visual;
 
         // isMoving is set only when the positions differ; if they are equal it keeps its previous
@@ -163,7 +164,7 @@ public class TransformMover : MonoBehaviour
         }
         // The earlier hasFlyingObject is also checked, so a flying object from the last move
         // follows the jump.
-        if (thasFlyingObject > 0 || hasFlyingObject > 0)
+        if ((thasFlyingObject > 0 || hasFlyingObject > 0) && traFly != null)
         {
             traFly.position = v3Visual;
         }
