@@ -119,8 +119,11 @@ public class TutorialManager : MonoBehaviour
             // one.
             if (general.viewID == ViewID.battle)
             {
-                CheckConditions();
-                if (activeTip == TutorialTipID.endTurn)
+                if (tutorialEnabled > 0)
+                {
+                    CheckConditions();
+                }
+                if (activeTip == TutorialTipID.endTurn && tutorialEnabled > 0)
                 {
                     endTurnBattleButtonObject.SetActive(true);
                 }
@@ -128,7 +131,7 @@ public class TutorialManager : MonoBehaviour
                 {
                     endTurnBattleButtonObject.SetActive(false);
                 }
-                if (activeTip == TutorialTipID.gameSpeed)
+                if (activeTip == TutorialTipID.gameSpeed && tutorialEnabled > 0)
                 {
                     speedPlusButtonObject.SetActive(true);
                     speedMinusButtonObject.SetActive(true);
