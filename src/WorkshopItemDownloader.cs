@@ -91,6 +91,10 @@ public class WorkshopItemDownloader : MonoBehaviour
         // This callback fires for every download the client finishes, so results for other apps
         // are ignored.
         if (pCallback.m_unAppID == SteamUtils.GetAppID()) {
+            if (pCallback.m_nPublishedFileId != subscribedPublishedFileId_T) {
+                Debug.Log("OnDownloadItem: result is for another item: " + pCallback.m_nPublishedFileId);
+                return;
+            }
             if (pCallback.m_eResult == EResult.k_EResultOK) {
                 ulong sizeOnDisk;
                 string Folder;
@@ -99,7 +103,7 @@ public class WorkshopItemDownloader : MonoBehaviour
                 uint pathMaxLength = (uint)256 + 3;
                 uint timestamp;
                 bool bInstalled = SteamUGC.GetItemInstallInfo(subscribedPublishedFileId_T, out sizeOnDisk, out Folder, pathMaxLength, out timestamp);
-                if (Folder.Length >= pathMaxLength) {   
+                if (Folder != null && Folder.Length >= pathMaxLength) {   
                     Debug.LogError("OnDownloadItem: item path too long, path max length is " + (pathMaxLength - 1) + " path is: " + Folder + " item=" + subscribedPublishedFileId_T);
                     wsDownloadStatus = WSDownloadStatus.installPathTooLong;
                     return;
