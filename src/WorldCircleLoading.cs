@@ -126,7 +126,7 @@ public class WorldCircleLoading : MonoBehaviour
 
         // This comes after the things are created, so the things placed during loading are also
         // covered by the undiscovered state.
-        if (wc.discovered <= 0)
+        if (d.discovered <= 0)
         {
 			wc.UnDiscover();
 		}
