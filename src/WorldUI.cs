@@ -608,7 +608,7 @@ public class WorldUI : MonoBehaviour {
         }
         if (AnyWorldMenuIsOpen () > 0) {
             if (Input.GetKeyDown (manageHotkeys.GetHotkey (ManageHotkeys.HotkeyCategory.world, "back_to_world"))) {
-                manageUI.HideAllMenus ();
+                BackFromWorldMenus ();
             }
         }
         if (MarketButtonVisible() > 0) {

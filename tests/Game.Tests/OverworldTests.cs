@@ -40,6 +40,8 @@ public class OverworldTests
 			Assert.Same(me, target.player);
 			Assert.Same(target, world.FindMyWorldThing().worldCircle);
 			Assert.True(me.resources[0] > gold);
+			// The back to world key leaves the reward menu open, as its back button does.
+			Run("key Alpha1");
 			Assert.True(general.rewardsManager.tokenRewardMenu.activeSelf);
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.name == "VictoryConditionText");
 			Run("click RewardsManager.TakeReward 0");
