@@ -365,13 +365,13 @@ public class AIService : MonoBehaviour
 		{
 			if (p.diplomacy[hostile.id] <= 0)
 			{
-				foreach (Thing killjoy in hostile.thingsBattle)
+				foreach (Thing hostileThing in hostile.thingsBattle)
 				{
-					if (killjoy.isInvisible <= 0)
+					if (hostileThing.isInvisible <= 0)
 					{
-						if (killjoy.thingType.canAttack > 0 && killjoy.thingType.isMobile > 0)
+						if (hostileThing.thingType.canAttack > 0 && hostileThing.thingType.isMobile > 0)
 						{
-							a.locationGoodness[i, k] -= V2Int.Distance(tposGrid, killjoy.movement.gridPos);
+							a.locationGoodness[i, k] -= V2Int.Distance(tposGrid, hostileThing.movement.gridPos);
 						}
 					}
 				}
@@ -385,15 +385,15 @@ public class AIService : MonoBehaviour
 		{
 			if (p.diplomacy[hostile.id] <= 0)
 			{
-				foreach (Thing killjoy in hostile.thingsBattle)
+				foreach (Thing hostileThing in hostile.thingsBattle)
 				{
 					// Only visible, mobile, attacking hostile kings pull goodness down here; the
 					// ignore-risk variant counts every visible mobile attacker instead.
-					if(killjoy.isKing > 0 && killjoy.isInvisible <= 0)
+					if(hostileThing.isKing > 0 && hostileThing.isInvisible <= 0)
 					{
-						if (killjoy.thingType.canAttack > 0 && killjoy.thingType.isMobile > 0)
+						if (hostileThing.thingType.canAttack > 0 && hostileThing.thingType.isMobile > 0)
 						{
-							a.locationGoodness[i, k] -= V2Int.Distance(tposGrid, killjoy.movement.gridPos);
+							a.locationGoodness[i, k] -= V2Int.Distance(tposGrid, hostileThing.movement.gridPos);
 						}
 					}
 				}
@@ -429,20 +429,20 @@ public class AIService : MonoBehaviour
 
 				if (hostile.diplomacy[p.id] <= 0)
 				{
-					foreach (Thing killjoy in hostile.thingsBattle)
+					foreach (Thing hostileThing in hostile.thingsBattle)
 					{
-						if (manageMatch.ThingNotNull(killjoy) > 0)
+						if (manageMatch.ThingNotNull(hostileThing) > 0)
 						{
-							if (killjoy.thingType.canAttack > 0 && killjoy.isInvisible <= 0)
+							if (hostileThing.thingType.canAttack > 0 && hostileThing.isInvisible <= 0)
 							{
-								int dist = V2Int.Distance(tposGrid, killjoy.movement.gridPos);
+								int dist = V2Int.Distance(tposGrid, hostileThing.movement.gridPos);
 								// Distances here are in grid cells, while movement and shoot
 								// ranges are in world units (1000 per cell), hence the /1000 after
 								// padding each range by one cellSize.
-								if(dist <= (killjoy.realMovementRange + general.cellSize / 1) / 1000 || dist <= (killjoy.longestShootRangeForAI + general.cellSize / 1) / 1000)
+								if(dist <= (hostileThing.realMovementRange + general.cellSize / 1) / 1000 || dist <= (hostileThing.longestShootRangeForAI + general.cellSize / 1) / 1000)
 								{
 									int bonusIfKingPresent = 0;
-									if(killjoy == hostileKing)
+									if(hostileThing == hostileKing)
 									{
 										// resources[0] is scaled by 200 so a hostile king with a
 										// large reserve dominates the risk of every cell it can
@@ -452,7 +452,7 @@ public class AIService : MonoBehaviour
 									// The cell keeps the strongest risk among the qualifying
 									// hostiles. Example: maxDistGrid 20, dist 5,
 									// potential 400 gives (20-5)*400/100 = 60.
-									a.locationRisk[i, k] = Math.Max(a.locationRisk[i, k], (maxDistGrid - dist) * (killjoy.attackPotentialForAI + bonusIfKingPresent) / 100);
+									a.locationRisk[i, k] = Math.Max(a.locationRisk[i, k], (maxDistGrid - dist) * (hostileThing.attackPotentialForAI + bonusIfKingPresent) / 100);
 
 								}
 							}
