@@ -627,23 +627,23 @@ public class Arrow : MonoBehaviour
     {
         if (ability != null && ability.arrowParticles != 0)
         {
-            if (ability.arrowParticles == (int)DroppableParticles.light)
+            if (ability.arrowParticles == DroppableParticles.light)
             {
                 ShowDroppableParticles(lightDroppableParticlesPrefab);
             }
-            else if (ability.arrowParticles == (int)DroppableParticles.dustLarge)
+            else if (ability.arrowParticles == DroppableParticles.dustLarge)
             {
                 ShowDroppableParticles(dustProjectileParticlesLargePrefab);
             }
-            else if (ability.arrowParticles == (int)DroppableParticles.dustSmall)
+            else if (ability.arrowParticles == DroppableParticles.dustSmall)
             {
                 ShowDroppableParticles(dustProjectileParticlesSmallPrefab);
             }
-            else if (ability.arrowParticles == (int)DroppableParticles.darkness)
+            else if (ability.arrowParticles == DroppableParticles.darkness)
             {
                 ShowDroppableParticles(darknessDroppableParticlesPrefab);
             }
-            else if (ability.arrowParticles == (int)DroppableParticles.wax)
+            else if (ability.arrowParticles == DroppableParticles.wax)
             {
                 ShowDroppableParticles(waxDroppableParticlesPrefab);
             }

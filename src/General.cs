@@ -1847,7 +1847,7 @@ public class General : MonoBehaviour
 	/// </summary>
 	public long CalcTSAmount(int resourceTypeId, int amount)
 	{
-		return (long)amount * (7919 + 104729L * resourceTypeId);
+		return amount * (7919 + 104729L * resourceTypeId);
 	}
 
 	/// <summary>

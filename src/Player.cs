@@ -424,7 +424,7 @@ public class Player
     {
         for (int rt = 0; rt < manageContent.resourceTypes.Count; rt++)
         {
-            tsres[rt] = (long)general.CalcTSAmount(rt, resources[rt]);
+            tsres[rt] = general.CalcTSAmount(rt, resources[rt]);
         }
     }
 

@@ -17,7 +17,7 @@ namespace Steamworks
 
 	public record struct CGameID(ulong m_GameID)
 	{
-		public CGameID(AppId_t app) : this((ulong)app.m_AppId) { }
+		public CGameID(AppId_t app) : this(app.m_AppId) { }
 		public static explicit operator ulong(CGameID id) => id.m_GameID;
 		public override string ToString() => m_GameID.ToString();
 	}

@@ -245,7 +245,7 @@ namespace UnityEngine
 					g.transform.m_parent?.m_children.Remove(g.transform);
 					g.transform.m_parent = null;
 					break;
-				case Transform t:
+				case Transform:
 					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
 					return;
 				case Component c:
