@@ -1112,7 +1112,7 @@ public class ManageMatch : MonoBehaviour {
 				manageAnalytics.LevelEndMetaStats();
 			}
 			HarvestUnminedResources();
-			matchFinishResult = 1;
+			matchFinishResult = FinishResult.victory;
 			general.manageTokens.CleanAITokensAfterWonBattle();
 			if (general.gameMode.hasOverWorld > 0) {
 				worldManager.battlesWon += 1;

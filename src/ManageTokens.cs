@@ -464,8 +464,8 @@ public class ManageTokens : MonoBehaviour
             return;
         }
 
-        // Runs only when the match finished with result 1.
-        if (general.manageMatch.matchFinishResult != 1)
+        // Runs only when the match finished with a victory.
+        if (general.manageMatch.matchFinishResult != FinishResult.victory)
         {
             return;
         }

@@ -594,7 +594,7 @@ public partial class ManageUI: MonoBehaviour {
 			// its thing type is null.
 			for (int r = manageOrders.myListOfOrders.Count - 1; r >= 0; r--) {
 				Order o = manageOrders.myListOfOrders [r];
-				if (o != null && o.orderType == 0) {
+				if (o != null && o.orderType == OrderType.buy) {
 					manageOrders.myListOfOrders.Remove (o);
 					shouldRemoveNormalPlaceHolder = 1;
 					ThingType tt = manageContent.thingTypes[o.i1];
@@ -626,7 +626,7 @@ public partial class ManageUI: MonoBehaviour {
 			Order o = manageOrders.myListOfOrders [r];
 			// Matches an order to the placeholder by its exact coordinates. Only the first match
 			// from the end is removed.
-			if (o != null && o.orderType == 0 && o.xTimesK == tp.xx && o.yTimesK == tp.yy) {
+			if (o != null && o.orderType == OrderType.buy && o.xTimesK == tp.xx && o.yTimesK == tp.yy) {
 				manageOrders.myListOfOrders.Remove (o);
 				ThingType tt = manageContent.thingTypes[o.i1];
 				if (tt != null) {

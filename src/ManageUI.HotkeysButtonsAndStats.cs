@@ -968,7 +968,7 @@ public partial class ManageUI : MonoBehaviour
 			        scoreBigText.text = d["game_end_stats_quitted"] + " " + d["game_end_stats_score"] + ": " + (score);
 		        }
 			    break;
-		    case 1:
+		    case FinishResult.victory:
 		        scoreBigText.text = d["game_end_stats_victory"] + " " + d["game_end_stats_score"] + ": " + (score);
 			    break;
 		    case 2:

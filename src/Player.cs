@@ -873,7 +873,7 @@ public class Player
 
         foreach (Order o in general.manageOrders.myListOfOrders)
         {
-            if (o.orderType == 0)
+            if (o.orderType == OrderType.buy)
             {
                 ThingType thisTT = manageContent.thingTypes[o.i1];
                 if(thisTT == null)

@@ -232,7 +232,7 @@ public class TutorialManager : MonoBehaviour
                                         int foundit = 0;
                                         foreach (Order newOrder in item2.thingOrders.newOrders)
                                         {
-                                            if (newOrder.orderType == 14) //Cast
+                                            if (newOrder.orderType == OrderType.Shoot) //Cast
                                             {
                                                 item.completed = 1;
                                                 ActivateTip(TutorialTipID.shiftOrders);
