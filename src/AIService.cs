@@ -641,7 +641,6 @@ public class AIService : MonoBehaviour
 	}
 	public void ListRelocateToSaferSquares(AI a, Thing t)
 	{
-		Player p = a.player;
 		for (int x = 0; x < manageMovement.mapSizeGrids; x++)
 		{
 			for (int z = 0; z < manageMovement.mapSizeGrids; z++)
@@ -871,7 +870,6 @@ public class AIService : MonoBehaviour
 	{
 
 		V2Int tgtPosGrid = general.CalcGridPos(aa.targetPos1000);
-		V2Int casterPosGrid = t.movement.gridPos;
 
 		if (ai.reservedShootTarget[tgtPosGrid.x, tgtPosGrid.y] > 0)
 		{

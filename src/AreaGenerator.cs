@@ -283,7 +283,6 @@ public class AreaGenerator : MonoBehaviour
 
 	Area CreateArea(float xx, float yy, int round, int idInRound, Player p, TerrainType tt, AreaMapData areaMapData)
 	{
-		ManageContent managecontent = general.manageContent;
 		// Ids start at 1 and follow creation order.
 		Area a = new Area(areas.Count + 1, xx, yy, round, idInRound, p, tt, general, areaMapData);
 		areas.Add(a);

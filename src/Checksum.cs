@@ -43,7 +43,6 @@ public class CheckSum
         General general = GameObject.Find("Manager").GetComponent<General>();
         ManageMatch tmm = general.manageMatch;
         Net net = general.net;
-        ManageAI tmai = general.manageAI;
 
         str = "";
 

@@ -195,7 +195,6 @@ public class Circle : MonoBehaviour
     public void AddThing(Thing tthing)
     {
         things.Add(tthing);
-        ThingType ttype = tthing.thingType;
         circlePlayerLists[tthing.player.id].ourThings.Add(tthing);
 
         foreach(Player p in general.players)

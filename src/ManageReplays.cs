@@ -117,7 +117,6 @@ public class ManageReplays : MonoBehaviour {
 		MemoryStream rms = new MemoryStream ();
 		formatter.Serialize (rms, replay);
 		byte[] b = rms.ToArray ();
-		string playerLogPath = Application.persistentDataPath + "/Player.log";
 
 		string webHook = "";
 		if (playersCount <= 1 ) {

@@ -614,7 +614,6 @@ public partial class ManageUI : MonoBehaviour
             return;
         }
         string text = dict["lobbies_joining_game"] + ":";
-        var lobby1 = steamLobbyManager.currentLobby;
         text += "\n" + dict["lobbies_joining_steam"];
         if (nattNetworkManager.natMatchWithDataToJoin != "")
         {
@@ -637,7 +636,6 @@ public partial class ManageUI : MonoBehaviour
             return;
         }
         string text = dict["lobbies_creating_game"] + ":";
-        var lobby1 = steamLobbyManager.currentLobby;
         text += "\n" + dict["lobbies_creating_steam"];
         if (nattNetworkManager.autoCreateAttempts > 0)
         {
