@@ -439,7 +439,7 @@ public class AIService : MonoBehaviour
 								// Distances here are in grid cells, while movement and shoot
 								// ranges are in world units (1000 per cell), hence the /1000 after
 								// padding each range by one cellSize.
-								if(dist <= (hostileThing.realMovementRange + general.cellSize / 1) / 1000 || dist <= (hostileThing.longestShootRangeForAI + general.cellSize / 1) / 1000)
+								if(dist <= (hostileThing.realMovementRange + general.cellSize) / 1000 || dist <= (hostileThing.longestShootRangeForAI + general.cellSize) / 1000)
 								{
 									int bonusIfKingPresent = 0;
 									if(hostileThing == hostileKing)
