@@ -15,7 +15,7 @@ public String ServerConnect = "";
 public LobbyUserState(string _serverconnect = "", LobbyUserBase _base = null) : base(_base) {
     ServerConnect = _serverconnect;
 }
-public LobbyUserState(LobbyUserState _copy) : base((LobbyUserBase)_copy) {
+public LobbyUserState(LobbyUserState _copy) : base(_copy) {
     // A null source returns early, so ServerConnect keeps its "" initializer.
     if (_copy == null) {
         return;
@@ -32,7 +32,7 @@ public String LobbyID = "";
 public LobbyUserIn(string _lobbyid = "", LobbyUserState _base = null) : base(_base) {
     LobbyID = _lobbyid;
 }
-public LobbyUserIn(LobbyUserIn _copy) : base((LobbyUserState)_copy) {
+public LobbyUserIn(LobbyUserIn _copy) : base(_copy) {
     // A null source returns early, so LobbyID keeps its "" initializer.
     if (_copy == null) {
         return;
