@@ -747,6 +747,16 @@ public class LocalizationManager : MonoBehaviour
         tutorialManager.numberOfTutorialTips++;
     }
 
+    /// <summary>
+    /// The key part of a thing type's phrases: its technical name, except for "a_thing", which
+    /// several things share and which would make AddPhrase throw on the duplicate, so those get an
+    /// id-based one.
+    /// </summary>
+    string ThingKeyPostfix(ThingType tt)
+    {
+        return tt.technicalName == "a_thing" ? "thing_" + tt.id : tt.technicalName;
+    }
+
     /* This method should be called once when the game starts. 
      */
     public void PopulateLocalizationFromHardCodedPart2()
@@ -760,13 +770,7 @@ public class LocalizationManager : MonoBehaviour
             // the two methods agree on which things have keys.
             if (tt == null || tt.name == "A thing") continue;
 
-            keyPostfix = tt.technicalName;
-            // Things whose technical name is "a_thing" get an id-based key, because several of
-            // them would otherwise share the same key and make AddPhrase throw on the duplicate.
-            if (keyPostfix == "a_thing")
-            {
-                keyPostfix = "thing_" + tt.id;
-            }
+            keyPostfix = ThingKeyPostfix(tt);
 
             AddPhrase("things_" + keyPostfix + "_name", tt.name, 22);
             AddPhrase("things_" + keyPostfix + "_description", tt.description, 85);
@@ -1480,13 +1484,7 @@ public class LocalizationManager : MonoBehaviour
         {
             if (tt == null || tt.name == "A thing") continue;
 
-            keyPostfix = tt.technicalName;
-            // The key uses technicalName directly, except for "a_thing", which uses the same
-            // id-based key as registration.
-            if (keyPostfix == "a_thing")
-            {
-                keyPostfix = "thing_" + tt.id;
-            }
+            keyPostfix = ThingKeyPostfix(tt);
             tt.name = dictionary["things_" + keyPostfix + "_name"];
             tt.description = dictionary["things_" + keyPostfix + "_description"];
         }
@@ -1694,7 +1692,7 @@ public class LocalizationManager : MonoBehaviour
                     ThingType tt = manageContent.thingTypes[kv.Value.thingTypeID];
                     if (tt != null)
                     {
-                        string ttKey = "things_" + (tt.technicalName == "a_thing" ? "thing_" + tt.id : tt.technicalName) + "_name";
+                        string ttKey = "things_" + ThingKeyPostfix(tt) + "_name";
                         if (dictionary.ContainsKey(ttKey))
                         {
                             kv.Value.name = dictionary[ttKey];
