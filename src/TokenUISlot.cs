@@ -105,7 +105,6 @@ public class TokenUISlot : MonoBehaviour, IPointerEnterHandler, IPointerClickHan
         // Stored after popBiggerOnHover is set so Update can restore the exact prefab scale when
         // the pointer leaves.
         popBiggerInitialScale = popBiggerTransform.localScale;
-        okTokenColor = Color.white;
     }
 
     /// <summary>
