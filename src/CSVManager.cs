@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class CSVManager : MonoBehaviour
@@ -25,7 +26,7 @@ public class CSVManager : MonoBehaviour
 
     /// <summary>
     /// A field that starts with a quote and has no closing quote is joined with the following fields up to the next one
-    /// containing a quote, and then every quote is removed.
+    /// containing a quote, which leave the array, and then every quote is removed.
     /// </summary>
     public string[] SplitLine(string str)//Splits a line into its comma separated values
     {
@@ -37,14 +38,15 @@ public class CSVManager : MonoBehaviour
             // The first field is never joined, even when it starts with a quote.
             if (i > 0 && sArr[i].Length > 0 && sArr[i].Substring(0, 1) == "\"" && sArr[i].IndexOf("\"", 1) == -1)//Check only elements that starts with \" till the array ends
             {
-                // The joined pieces stay in the array as well, so a quoted comma gives extra
-                // trailing fields, e.g. a,"b,c" gives a / b,c / c.
-                for (int y = i + 1; y < sArr.Length; y++)
+                int y = i + 1;
+                for (; y < sArr.Length; y++)
                 {
                     sArr[i] += "," + sArr[y];//Add comma and consecutive value(s) to index with start value
                     if (sArr[y].IndexOf("\"") != -1)
                         break;
                 }
+                // The joined pieces leave the array, so the fields after them keep their positions.
+                sArr = sArr.Take(i + 1).Concat(sArr.Skip(y + 1)).ToArray();
             }
         }
 
