@@ -60,13 +60,11 @@ using UnityEngine.UI;
                 return;
             }
             this.HideAllPopups();
-            // The popup is created before the empty-list check, so an empty list leaves an
-            // uninitialized popup on screen.
-            Popup popup = Instantiate<GameObject>(this.popupPrefab, this.uiPopupParent).GetComponent<Popup>();
             if (tlist.Count <= 0)
             {
                 return;
             }
+            Popup popup = Instantiate<GameObject>(this.popupPrefab, this.uiPopupParent).GetComponent<Popup>();
             int count = tlist.Count;
             popup.Init(localizationManager.dictionary["menus_what_level_token_to_smith"], count);
             for (int i = 0; i < count; i++)
