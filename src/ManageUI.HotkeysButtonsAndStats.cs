@@ -340,15 +340,12 @@ public partial class ManageUI : MonoBehaviour
     {
         HideToolTip();
         
-        toolTipTextComponent.text = toolTipText;
-
         toolTipTextComponent.color = Color.white;
-        // The text component was assigned before the wrap, so a changed string is only displayed
-        // on the next call.
         if (toolTipText != str)
         {
             toolTipText = StringMaxWidth(str, tooltipMaxLineLength);
         }
+        toolTipTextComponent.text = toolTipText;
 
         UpdateToolTipWidth();
         toolTipGroup.SetActive(true);
