@@ -118,10 +118,14 @@ public class ManageSelection : MonoBehaviour {
 
 			manageUI.RefreshButtonsGroupWithSelected (0, 0);
 
-			//remove selection request
 			if (manageMatch.ThingNotNull (s.thing) > 0) {
-
-				MarkThingNotSelectedLocally (s.thing, 0);
+				if (s.addToSelection > 0) {
+					MarkOnlyThingSelectedLocally (s.thing);
+				}
+				//remove selection request
+				else {
+					MarkThingNotSelectedLocally (s.thing, 0);
+				}
 			}
 		}
 	}
