@@ -173,6 +173,7 @@ public class ManageReplays : MonoBehaviour {
 		Debug.Log ("Loading Replay: " + associatedFname);
 
 		BinaryFormatter bf = new BinaryFormatter ();
+		bf.Binder = new ReplayBinder ();
 		FileStream file = File.Open (replayDirectory + "/" + associatedFname, FileMode.Open);
 
 		Replay replay = null;
