@@ -321,6 +321,12 @@ public class SteamGameContent : MonoBehaviour
                 Debug.Log("Received stats and achievements from Steam\n");
                 m_bStatsValid = true;
 
+                // Steam refuses achievements set before the stats have arrived: those of this session are set now.
+                foreach (AchievementID id in thisSessionAchievedAchievementIds)
+                {
+                    SteamUserStats.SetAchievement(id.ToString());
+                }
+
                 // load achievements
                 foreach (Achievement_t ach in m_Achievements)
                 {

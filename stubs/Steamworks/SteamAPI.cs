@@ -28,6 +28,8 @@ namespace Steamworks
 			userName = Env("STEAM_USER_NAME", "Player");
 			appId = uint.TryParse(Env("STEAM_APP_ID", ""), out uint app) && app > 0 ? app : 480;
 			language = Env("STEAM_LANGUAGE", "english");
+			// A new session has its stats and achievements once it asks for them.
+			SteamUserStats.received = false;
 			return on = true;
 		}
 

@@ -14,7 +14,7 @@ namespace Steamworks
 		static readonly List<string> unstored = new List<string>();
 		static readonly List<Board> boards = new List<Board>();
 		static readonly List<LeaderboardEntry_t[]> downloads = new List<LeaderboardEntry_t[]>();
-		static bool received;
+		internal static bool received;
 
 		static ulong Game => (ulong)new CGameID(SteamUtils.GetAppID());
 

@@ -51,7 +51,7 @@ public class SteamContentTests
 	}
 
 	[Fact]
-	public void AnAddOnThatSteamReportsInstalledIsRecorded()
+	public void AStartRecordsAnAddOnThatSteamReportsInstalledAndUnlocksItsAchievement()
 	{
 		SteamApps.SetDlcInstalledForTests(new AppId_t(0), true);
 		try
@@ -60,6 +60,9 @@ public class SteamContentTests
 			{
 				Program.Run(manager, "frames 300");
 				Assert.Equal("0", manager.GetComponent<ManageDLCs>().GetInstalledDLCsString());
+				// Unlocked at the start, before the stats had arrived.
+				SteamUserStats.GetAchievement(AchievementID.START_APP.ToString(), out bool started);
+				Assert.True(started);
 			});
 		}
 		finally
